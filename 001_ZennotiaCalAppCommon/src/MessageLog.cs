@@ -398,7 +398,7 @@ namespace Zennotia.CalApp.Common
             {
                 refID = LogMessage("Exception context not available.", LogEntryType.DeveloperInterest, LogEntryPriority.High);
             }
-            refID = LogHttpContext(System.Web.HttpContext.Current, LogEntryType.DeveloperInterest, LogEntryPriority.High, refID);
+            refID = LogHttpContext(context, LogEntryType.DeveloperInterest, LogEntryPriority.High, refID);
             return refID;
         }
         /// <summary>

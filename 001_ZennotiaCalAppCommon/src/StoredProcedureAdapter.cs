@@ -182,6 +182,7 @@ namespace Zennotia.CalApp.Common
 
 								case SqlDbType.Binary:
 								case SqlDbType.Image:
+								case SqlDbType.Timestamp:
 								case SqlDbType.VarBinary:
 									parameter.Value = paramValue;
 									break;
@@ -201,7 +202,6 @@ namespace Zennotia.CalApp.Common
 
 								case SqlDbType.DateTime:
 								case SqlDbType.SmallDateTime:
-								case SqlDbType.Timestamp:
 									parameter.Value = Convert.ToDateTime(paramValue);
 									break;
 

@@ -5,14 +5,19 @@
  * exposes that count as a UTC DateTime, as raw seconds, or as week plus time-of-week, and every
  * property reads or rewrites the same field. A static constructor fills a table of leap-second
  * instants in both UTC and GPS seconds. The conversion methods consult that table before any
- * instance is used.
+ * instance is used. Utilities holds the static helpers the shapefile writers and the stored
+ * procedure adapter share: fixed-width ASCII and big-endian writes, writing BinaryFile objects
+ * out, spotting SQL Server busy errors and marking DateTime columns with a DateTimeMode.
  */
 using System;
 using System.Collections.Generic;
+using System.Data;
+using System.Data.SqlClient;
 using System.IO;
 using System.Linq;
 using System.Net.NetworkInformation;
 using System.Security.Cryptography;
+using System.Text;
 using System.Web;
 using System.Xml.Serialization;
 
@@ -303,6 +308,75 @@ namespace Zennotia.CalApp.Common
             // The remainder within the week. For example, 1,000,000 seconds gives 1,000,000 -
             // 604,800 = 395,200.
             return Convert.ToInt32(gpsSeconds % GPSTime.SECONDS_PER_WEEK);
+        }
+    }
+
+    public static class Utilities
+    {
+        /// <summary>
+        /// Writes exactly length ASCII bytes: the value is cut to length or padded with NULs
+        /// (padWithNull) or spaces. For example (11, "NAME", true) gives NAME and seven NULs.
+        /// </summary>
+        public static void WriteASCIIString(BinaryWriter writer, int length, string value, bool padWithNull)
+        {
+            if (value.Length > length)
+            {
+                value = value.Substring(0, length);
+            }
+            writer.Write(Encoding.ASCII.GetBytes(value.PadRight(length, padWithNull ? '\0' : ' ')));
+        }
+
+        /// <summary>
+        /// Writes the four bytes of value most significant first: 9994 gives 00 00 27 0A.
+        /// </summary>
+        public static void WriteBigEndian(BinaryWriter writer, int value)
+        {
+            writer.Write((byte)(value >> 24));
+            writer.Write((byte)(value >> 16));
+            writer.Write((byte)(value >> 8));
+            writer.Write((byte)value);
+        }
+
+        /// <summary>
+        /// Writes each file's Content to directory/FileName, replacing a file already there.
+        /// </summary>
+        public static void WriteBinaryFiles(string directory, List<BinaryFile> files)
+        {
+            foreach (BinaryFile file in files)
+            {
+                File.WriteAllBytes(Path.Combine(directory, file.FileName), file.Content);
+            }
+        }
+
+        /// <summary>
+        /// True for a SQL Server error worth retrying: a deadlock victim (1205) or a timeout (-2).
+        /// </summary>
+        public static bool IsSqlBusyError(Exception e)
+        {
+            SqlException sqlException = e as SqlException;
+            return sqlException != null && (sqlException.Number == 1205 || sqlException.Number == -2);
+        }
+
+        public static void SetDateTimeMode(DataSet dataSet, DataSetDateTime mode)
+        {
+            foreach (DataTable table in dataSet.Tables)
+            {
+                SetDateTimeMode(table, mode);
+            }
+        }
+
+        /// <summary>
+        /// Sets the mode of every DateTime column; call it before the table gets rows.
+        /// </summary>
+        public static void SetDateTimeMode(DataTable dataTable, DataSetDateTime mode)
+        {
+            foreach (DataColumn column in dataTable.Columns)
+            {
+                if (column.DataType == typeof(DateTime))
+                {
+                    column.DateTimeMode = mode;
+                }
+            }
         }
     }
 }

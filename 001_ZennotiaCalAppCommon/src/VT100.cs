@@ -60,19 +60,19 @@ namespace Zennotia.CalApp.Common
 		/// When this escape sequence is sent/received, 
 		/// the terminal store the TEXT ATTRIBUTES (color and font attribute). 
 		/// </summary>
-		public const string ATTRIBUTE_SAVE = "Ʒ";
+		public const string ATTRIBUTE_SAVE = "\u001B7";
 
 		/// <summary>
 		/// Attribute-Restore Escape Sequence. 
 		/// When this escape sequence is sent/received, 
 		/// the terminal restores the TEXT ATTRIBUTES (color and font attribute). 
 		/// </summary>
-		public const string ATTRIBUTE_RESTORE = "Ƹ";
+		public const string ATTRIBUTE_RESTORE = "\u001B8";
 
 		/// <summary>
 		/// Next line escape sequence
 		/// </summary>
-		public const string NEXT_LINE = "ƾ";
+		public const string NEXT_LINE = "\u001BE";
 
 		/// <summary>
 		/// Cursor-Save Escape Sequence. 
@@ -122,7 +122,7 @@ namespace Zennotia.CalApp.Common
 		/// the terminal resets itself. 
 		/// No command reset alone. 
 		/// </summary>
-		public const string RESET = "Ƽ";
+		public const string RESET = "\u001Bc";
 
 		/// <summary>
 		/// Wrap or not wrap behavior after one line fill in the SCREEN
@@ -140,7 +140,7 @@ namespace Zennotia.CalApp.Common
 		public const string FONT_RESET = "\x1B[0m";
 		public const string FONT_BOLD = "\x1B[1m";
 		public const string FONT_DIM = "\x1B[2m";
-		public const string FONT_UNDERLINE = "\x1B[3m";
+		public const string FONT_UNDERLINE = "\x1B[4m";
 		public const string FONT_INVERT = "\x1B[7m";
 		public const string FONT_INVISIBLE = "\x1B[8m";
 
