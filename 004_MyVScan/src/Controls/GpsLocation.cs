@@ -12,7 +12,6 @@ using Xceed.Wpf.Toolkit;
 using MyVScan;
 using System.Windows.Controls.Primitives;
 using GMap.NET.WindowsPresentation;
-using UnitMod;
 using GMap.NET.MapProviders;
 
 namespace MyVScan.Controls

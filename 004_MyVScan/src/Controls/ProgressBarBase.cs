@@ -3,8 +3,6 @@
  */
 using System.CodeDom.Compiler;
 using System.Windows;
-using Xceed.Wpf.Toolkit.Core;
-using Xceed.Wpf.Toolkit.Primitives;
 using System.Windows.Media.Effects;
 using System.Windows.Controls.Primitives;
 using System.Windows.Controls;

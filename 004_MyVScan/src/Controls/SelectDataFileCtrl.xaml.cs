@@ -296,7 +296,7 @@ namespace MyVScan.Controls
                     _main._SetFilterPage.UnqualifiedChk.IsChecked = false;
                     _main._SetFilterPage.UnqualifiedChk.IsEnabled = true;
                     break;
-                // The self test detail, calibration and service reports (5, 6 and 7) share one
+                // The self test summary, self test detail and calibration reports (5, 6 and 7) share one
                 // preset: the data and event combos are disabled, and both filter checkboxes are
                 // disabled and unchecked. None of these branches touches DataCombo's list or
                 // selection, so both stay as the previous report left them.
@@ -1237,7 +1237,7 @@ namespace MyVScan.Controls
                             _main._SetFilterPage.allDataItem.IsEnabled = false;
                             _main._SetFilterPage.EventCombo.IsReadOnly = false;
                             break;
-                        // The self test, calibration and service templates (5–7) get the same
+                        // The self test summary, detail and calibration templates (5–7) get the same
                         // disabled state as the built-in presets. DataCombo keeps its previous
                         // list and selection.
                         case 5:

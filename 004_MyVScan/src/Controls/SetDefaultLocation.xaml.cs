@@ -24,13 +24,13 @@ namespace MyVScan.Controls
         /// The application's main window, used to reach its data-file page; the cast uses as, so it
         /// is null if the main window is of another type.
         /// </summary>
-        MainWindowV2.MainWindow _main;
+        MainWindow _main;
 
    
         public SetDefaultLocation()
         {
             InitializeComponent();
-            _main = System.Windows.Application.Current.MainWindow as MainWindowV2.MainWindow;
+            _main = System.Windows.Application.Current.MainWindow as MainWindow;
 
             // These values are replaced below, either by the same setting or by the fallback
             // folder when the setting is empty.

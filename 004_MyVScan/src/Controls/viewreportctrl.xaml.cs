@@ -1461,10 +1461,10 @@ namespace MyVScan.Controls
                 float docWidth = document.PageSize.Width - document.LeftMargin - document.RightMargin;
                 foreach (var item in lstTitle)
                 {
-                    var title = new Paragraph(item.Key + ":  " + item.Value, new Font(Font.FontFamily.TIMES_ROMAN, 12));
+                    var title = new Paragraph(item.Key + ":  " + item.Value, new Font(Font.TIMES_ROMAN, 12));
                     document.Add(title);
                 }
-                document.Add(new Paragraph("\r\n", new Font(Font.FontFamily.TIMES_ROMAN, 12)));
+                document.Add(new Paragraph("\r\n", new Font(Font.TIMES_ROMAN, 12)));
                 if (_main._SelectDataFilePage.viewTypeIndex == 3 || _main._SelectDataFilePage.viewTypeIndex == 8)  //  locator data export pdf.
                 {
                     var heardList = new List<string>();
@@ -1491,7 +1491,7 @@ namespace MyVScan.Controls
                             if (column.Visibility == Visibility.Visible)
                             {
                                 table.AddCell(new Phrase(column.Header.ToString(),
-                                     new Font(Font.FontFamily.TIMES_ROMAN, 8.5f)));
+                                     new Font(Font.TIMES_ROMAN, 8.5f)));
                             }
                         }
                         // Data columns are chosen by substring matches on DataCombo's text, in the
@@ -1531,7 +1531,7 @@ namespace MyVScan.Controls
                         {
                             heardList.Add("LowBattery");
                             table.AddCell(new Phrase("LowBattery", 
-                                new Font(Font.FontFamily.TIMES_ROMAN, 8.5f)));
+                                new Font(Font.TIMES_ROMAN, 8.5f)));
                         }
                         if (_main._SetFilterPage.DataCombo.Text.Contains("Upload Overdue"))
                             heardList.Add("UploadOverdue");
@@ -1542,7 +1542,7 @@ namespace MyVScan.Controls
                     // them. With 450 records, rows are written at records 200 and 400, and the
                     // last 50 go out with the final Add after Complete is set to true.
                     table.HeaderRows = 1;
-                    table.Complete = false;
+                    table.ElementComplete = false;
                     int i = 0;
                     foreach (var element in rootCopy.Elements())
                     {
@@ -1556,11 +1556,11 @@ namespace MyVScan.Controls
                             var date = new DateTime(1970, 1, 1, 0, 0, 0, DateTimeKind.Utc);
                             date = date.AddSeconds(time);
                             string result = date.ToString();
-                            table.AddCell(new Phrase(result, new Font(Font.FontFamily.TIMES_ROMAN, 8.5f)));
+                            table.AddCell(new Phrase(result, new Font(Font.TIMES_ROMAN, 8.5f)));
                         }
                         else
                         {
-                            table.AddCell(new Phrase( "", new Font(Font.FontFamily.TIMES_ROMAN, 8.5f)));
+                            table.AddCell(new Phrase( "", new Font(Font.TIMES_ROMAN, 8.5f)));
                         }
 
                         if (_main._SelectDataFilePage.viewTypeIndex == 1 || _main._SelectDataFilePage.viewTypeIndex == 4
@@ -1573,22 +1573,22 @@ namespace MyVScan.Controls
                             double result = 0;
                             if (double.TryParse(rtc.ToString(), out result))
                             {
-                                table.AddCell(new Phrase(string.Format("{0:F7}", result / 3600000.0), new Font(Font.FontFamily.TIMES_ROMAN, 8.5f)));
+                                table.AddCell(new Phrase(string.Format("{0:F7}", result / 3600000.0), new Font(Font.TIMES_ROMAN, 8.5f)));
                             }
                             else
                             {
-                                table.AddCell(new Phrase("", new Font(Font.FontFamily.TIMES_ROMAN, 8.5f)));
+                                table.AddCell(new Phrase("", new Font(Font.TIMES_ROMAN, 8.5f)));
                             }
 
                             rtc = element.Element("LatitudeValue").Value;
                             result = 0;
                             if (double.TryParse(rtc.ToString(), out result))
                             {
-                                table.AddCell(new Phrase(string.Format("{0:F7}", result / 3600000.0), new Font(Font.FontFamily.TIMES_ROMAN, 8.5f)));
+                                table.AddCell(new Phrase(string.Format("{0:F7}", result / 3600000.0), new Font(Font.TIMES_ROMAN, 8.5f)));
                             }
                             else
                             {
-                                table.AddCell(new Phrase("", new Font(Font.FontFamily.TIMES_ROMAN, 8.5f)));
+                                table.AddCell(new Phrase("", new Font(Font.TIMES_ROMAN, 8.5f)));
                             }
                         }
 
@@ -1597,7 +1597,7 @@ namespace MyVScan.Controls
                         for (var j = 0; j < heardList.Count; j++)
                         {
                             rtc = element.Element(heardList[j]).Value;
-                            table.AddCell(new Phrase(rtc, new Font(Font.FontFamily.TIMES_ROMAN, 8.5f)));
+                            table.AddCell(new Phrase(rtc, new Font(Font.TIMES_ROMAN, 8.5f)));
                         }
 
                         i++;
@@ -1606,7 +1606,7 @@ namespace MyVScan.Controls
                             document.Add(table);
                         }
                     }
-                    table.Complete = true;
+                    table.ElementComplete = true;
                     document.Add(table);
                 }
                 else
@@ -1624,7 +1624,7 @@ namespace MyVScan.Controls
                             var rfPart = new RectangleF(0, 0, chart.Width, chart.Height);
 
                             var bmPartImage = bitmap.Clone(rfPart, PixelFormat.Undefined);
-                            var img = Image2.GetInstance(bmPartImage, BaseColor.WHITE);
+                            var img = Image2.GetInstance(PngBytes(bmPartImage));
                             img.ScalePercent((docWidth / chart.Width) * 100);
                             document.Add(img);
                         }));
@@ -1643,7 +1643,7 @@ namespace MyVScan.Controls
                                     e.Frames.Add(BitmapFrame.Create(map.map.ToImageSource() as BitmapSource));
                                     e.Save(ms);
                                     ms.Flush();
-                                    var img = Image2.GetInstance(System.Drawing.Image.FromStream(ms), BaseColor.WHITE);
+                                    var img = Image2.GetInstance(PngBytes(System.Drawing.Image.FromStream(ms)));
                                     img.ScalePercent(80);
                                     document.Add(img);
                                 }
@@ -1697,6 +1697,16 @@ namespace MyVScan.Controls
         }
 
         /// <summary>
+        /// PNG bytes of a drawn image, the form in which iTextSharp takes it.
+        /// </summary>
+        private static byte[] PngBytes(Image image)
+        {
+            var png = new MemoryStream();
+            image.Save(png, ImageFormat.Png);
+            return png.ToArray();
+        }
+
+        /// <summary>
         /// Copies the grid as it is displayed into a PDF table. It builds a header row from the
         /// visible columns, then reads each visible cell's TextBlock text row by row. It must run
         /// on the UI thread.
@@ -1717,7 +1727,7 @@ namespace MyVScan.Controls
                 if (column.Visibility == Visibility.Visible)
                 {
                     table.AddCell(new Phrase(column.Header.ToString(),
-                         new Font(Font.FontFamily.TIMES_ROMAN, 8.5f)));
+                         new Font(Font.TIMES_ROMAN, 8.5f)));
                 }
             }
             table.HeaderRows = 1;
@@ -1747,7 +1757,7 @@ namespace MyVScan.Controls
                                 if (content != null)
                                 {
                                     table.AddCell(new Phrase(content.Text,
-                                        new Font(Font.FontFamily.TIMES_ROMAN, 8.5f)));
+                                        new Font(Font.TIMES_ROMAN, 8.5f)));
                                 }
                             }
                         }
@@ -1781,7 +1791,7 @@ namespace MyVScan.Controls
                 if (column.Visibility == Visibility.Visible)
                 {
                     table.AddCell(new Phrase(column.Header.ToString(),
-                         new Font(Font.FontFamily.TIMES_ROMAN, 8.5f)));
+                         new Font(Font.TIMES_ROMAN, 8.5f)));
                 }
             }
             table.HeaderRows = 1;
@@ -1798,15 +1808,15 @@ namespace MyVScan.Controls
                         if (element.Name == "record")
                         {
                             table.AddCell(new Phrase(element.Element("frequency").Value.ToString(),
-                                 new Font(Font.FontFamily.TIMES_ROMAN, 8.0f)));
+                                 new Font(Font.TIMES_ROMAN, 8.0f)));
                             table.AddCell(new Phrase(element.Element("current").Value.ToString(),
-                                 new Font(Font.FontFamily.TIMES_ROMAN, 8.0f)));
+                                 new Font(Font.TIMES_ROMAN, 8.0f)));
                             table.AddCell(new Phrase("Bottom High    " + element.Element("bottom_high").Value.ToString()
                                 + "    \r\nBottom Low    " + element.Element("bottom_low").Value.ToString(),
-                                 new Font(Font.FontFamily.TIMES_ROMAN, 8.0f)));
+                                 new Font(Font.TIMES_ROMAN, 8.0f)));
                             table.AddCell(new Phrase("Top High    " + element.Element("top_high").Value.ToString()
                                 + "    \r\nTop Low    " + element.Element("top_low").Value.ToString(),
-                                 new Font(Font.FontFamily.TIMES_ROMAN, 8.0f)));
+                                 new Font(Font.TIMES_ROMAN, 8.0f)));
                         }
                     }
                 }

@@ -500,7 +500,7 @@ namespace MyVScan.Util
 						{
 							continue;
 						}
-						documentOldBinRecord = array2[0];
+						documentOldBinRecord = dataRow;
 						if (!string.IsNullOrEmpty(documentOldBinRecord["version-label"].ToString()))
 						{
 							flag = true;
