@@ -234,7 +234,8 @@ namespace MyVScan
                 cook.start_datetime = Convert.ToDateTime(_SelectDataFilePage.StartDateTextbox.Text);
             if (!string.IsNullOrEmpty(_SelectDataFilePage.EndDateTextbox.Text))
                 cook.end_datetime = Convert.ToDateTime(_SelectDataFilePage.EndDateTextbox.Text);
-            if (_SetFilterPage.AOIChk.IsChecked == true)
+            // An area is chosen on the map; until then (all bounds 0) the file's own bounds stay.
+            if (_SetFilterPage.AOIChk.IsChecked == true && minLatitude < maxLatitude)
             {
                 cook.min_latitude = minLatitude;
                 cook.max_latitude = maxLatitude;

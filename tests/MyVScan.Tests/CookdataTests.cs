@@ -1,10 +1,10 @@
 /*
  * Cookdata (004) queries, as the main window makes a report from a data file: a small .db3 in the
  * schema Rawdata writes, then the time span, the depth filter, the area of interest, the event
- * filter and the mode summary. Cookdata's XML cache goes to a temp folder (XDG_DATA_HOME).
- * Cookdata is internal to MyVScan, and Mono cannot read MyVScan's friend assemblies (among its
- * assembly attributes are WPF's AssemblyAssociatedContentFile, from PresentationCore, which Mono
- * lacks), so the tests reach it by reflection.
+ * filter, the mode summary and the header's self-test status. Cookdata's XML cache goes to a
+ * temp folder (XDG_DATA_HOME). Cookdata is internal to MyVScan, and Mono cannot read MyVScan's
+ * friend assemblies (among its assembly attributes are WPF's AssemblyAssociatedContentFile, from
+ * PresentationCore, which Mono lacks), so the tests reach it by reflection.
  */
 using System;
 using System.Data.SQLite;
@@ -149,6 +149,19 @@ namespace MyVScan.Tests
             Assert.Equal("10", time("Radio"));
             Assert.Equal("5", time("Power50"));
             Assert.Equal("15", time("total-time"));
+        }
+
+        [Fact]
+        public void The_last_two_self_tests_give_the_header_s_test_status_and_next_test_date()
+        {
+            Info(1000, 1.0);
+            Exec("create table tab_selfte (rowid integer primary key, tabid integer, rtc integer, powerbe integer, radiobe integer, gennybe integer, status integer);");
+            Exec("insert into tab_selfte (rtc, status) values (1000, 2), (1600, 0);");
+
+            object cook = Activator.CreateInstance(Cookdata, db);
+
+            Assert.Equal("Pass", Cookdata.GetProperty("last_cal_staus").GetValue(cook));
+            Assert.Equal(2200u, Cookdata.GetProperty("next_cal_date").GetValue(cook));
         }
     }
 }

@@ -60,6 +60,8 @@ namespace MyVScan.Controls
             // The executable's last write date is shown as the last update date, with the time
             // part dropped.
             AppLastUpdateTextbox.Text = File.GetLastWriteTime(Assembly.GetExecutingAssembly().Location).Date.ToShortDateString();
+            // Firmware from disk is for dongle level 3, as UploadFirmware re-enables it.
+            updateFromDiskBtn.IsEnabled = _main.dongleView.IsLevel3;
 
             // All three check events share one handler signature: a status, plus a message that is
             // shown only when it is non-empty.

@@ -24,13 +24,6 @@ namespace MyVScan.Controls
 	{
 		#region Properties
 
-		public Style AlternatingRowBorderStyle { get; set; }
-		public Style DocumentHeaderTextStyle { get; set; }
-		public Style DocumentFooterTextStyle { get; set; }
-		public Style TableCellTextStyle { get; set; }
-		public Style TableHeaderTextStyle { get; set; }
-		public Style TableHeaderBorderStyle { get; set; }
-		public Style GridContainerStyle { get; set; }
 		public List<KeyValuePair<string, string>> DocumentTitle { get; set; }
 		public Thickness PageMargin { get; set; }
 
@@ -117,7 +110,7 @@ namespace MyVScan.Controls
 			for (int i = _pageStarts[pageNumber]; i < end; i++)
 				rows.Children.Add(CreateRow(i));
 
-			var page = new DockPanel { Style = GridContainerStyle };
+			var page = new DockPanel();
 			var footer = CreateDocumentFooter(pageNumber + 1);
 			DockPanel.SetDock(footer, Dock.Bottom);
 			page.Children.Add(footer);
@@ -137,7 +130,6 @@ namespace MyVScan.Controls
 				mainstack.Children.Add(new TextBlock
 				{
 					Margin = new Thickness(20, 3, 20, 3),
-					Style = DocumentHeaderTextStyle,
 					TextWrapping = TextWrapping.Wrap,
 					Text = titleline.Key + ":  " + titleline.Value
 				});
@@ -150,8 +142,8 @@ namespace MyVScan.Controls
 			var grid = CreateRowGrid();
 			for (int c = 0; c < _columns.Count; c++)
 			{
-				var text = new TextBlock { Style = TableHeaderTextStyle, FontWeight = FontWeights.Bold, TextWrapping = TextWrapping.Wrap, Text = Convert.ToString(_columns[c].Header) };
-				AddCell(grid, c, text, TableHeaderBorderStyle);
+				var text = new TextBlock { FontWeight = FontWeights.Bold, TextWrapping = TextWrapping.Wrap, Text = Convert.ToString(_columns[c].Header) };
+				AddCell(grid, c, text);
 			}
 			return grid;
 		}
@@ -165,7 +157,7 @@ namespace MyVScan.Controls
 				FrameworkElement content;
 				if (_columns[c] is DataGridBoundColumn)
 				{
-					var text = new TextBlock { Style = TableCellTextStyle, TextWrapping = TextWrapping.Wrap, DataContext = item };
+					var text = new TextBlock { TextWrapping = TextWrapping.Wrap, DataContext = item };
 					text.SetBinding(TextBlock.TextProperty, ((DataGridBoundColumn)_columns[c]).Binding);
 					content = text;
 				}
@@ -177,7 +169,7 @@ namespace MyVScan.Controls
 				{
 					content = new TextBlock();
 				}
-				AddCell(grid, c, content, index % 2 == 1 ? AlternatingRowBorderStyle : null);
+				AddCell(grid, c, content);
 			}
 			return grid;
 		}
@@ -193,12 +185,10 @@ namespace MyVScan.Controls
 			return grid;
 		}
 
-		private void AddCell(Grid grid, int column, FrameworkElement content, Style borderStyle)
+		private void AddCell(Grid grid, int column, FrameworkElement content)
 		{
 			content.Margin = new Thickness(3, 1, 3, 1);
 			var border = new Border { BorderBrush = Brushes.Gray, BorderThickness = new Thickness(0.5), Child = content };
-			if (borderStyle != null)
-				border.Style = borderStyle;
 			Grid.SetColumn(border, column);
 			grid.Children.Add(border);
 		}
@@ -206,10 +196,9 @@ namespace MyVScan.Controls
 		private FrameworkElement CreateDocumentFooter(int pageNumber)
 		{
 			var footer = new Grid { Margin = new Thickness(0, 10, 0, 0) };
-			footer.Children.Add(new TextBlock { Style = DocumentFooterTextStyle, Text = DateTime.UtcNow.ToString("dd-MMM-yyy HH:mm") });
+			footer.Children.Add(new TextBlock { Text = DateTime.UtcNow.ToString("dd-MMM-yyy HH:mm") });
 			footer.Children.Add(new TextBlock
 			{
-				Style = DocumentFooterTextStyle,
 				Text = "Page " + pageNumber + " of " + PageCount,
 				HorizontalAlignment = HorizontalAlignment.Right
 			});

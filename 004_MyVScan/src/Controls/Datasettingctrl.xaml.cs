@@ -3,7 +3,7 @@
  * time span into the data-selection and filter pages. The upload click checks the device, asks how
  * many logs it holds and asks for a database name. It then starts a BackgroundWorker that pulls
  * files one at a time and reports a percentage and a "current/end" label to the progress bar. The
- * completion handler finishes the device session and, if the serial-named database exists, reads
+ * completion handler finishes the device session and, if the database it wrote exists, reads
  * its start and end times on a second worker. One Rawdata instance links these steps and must be
  * open before the worker starts.
  */
@@ -207,9 +207,9 @@ namespace MyVScan.Controls
             btnUploadFile.IsEnabled = true;
             if (told_to_go)
             {
-                // The database looked for is named after the device serial number in the raw data
-                // folder, e.g. "VS01.db3", whatever name was typed in the dialog.
-                string fn1 = Path.Combine(_main._SetDefaultLocation.RawDataPath.Text, rawdat.serialno + ".db3");
+                // The database looked for is the one just written: the name typed in the dialog
+                // (the serial number by default), e.g. "VS01.db3", in the raw data folder.
+                string fn1 = Path.Combine(_main._SetDefaultLocation.RawDataPath.Text, rawdat.databaseName + ".db3");
                 if (File.Exists(fn1))
                 {
                     _main._SelectDataFilePage.FilePathTextbox.Text = fn1;
@@ -247,7 +247,7 @@ namespace MyVScan.Controls
                 }
                 else
                 {
-                    // When the serial-named file is missing, an already selected database is
+                    // When that file is missing, an already selected database is
                     // re-read synchronously on the UI thread.
                     if (!string.IsNullOrEmpty(_main._SelectDataFilePage.FilePathTextbox.Text))
                     {

@@ -25,6 +25,16 @@ namespace MyVScan.Controls
         public FeaturesCtrl()
         {
             InitializeComponent();
+            // Items in the order of the indexes they are bound to: Imperial and Metric are
+            // MeasurementUnits false and true; 5, 15 and 60 minutes are PowerDownIndex and
+            // StanbyTimeIndex 0, 1 and 2.
+            UnitCombo.Items.Add(MyVScan.Properties.Resources.ImperialText);
+            UnitCombo.Items.Add(MyVScan.Properties.Resources.MetricText);
+            foreach (string minutes in new string[] { MyVScan.Properties.Resources.Minutes5, MyVScan.Properties.Resources.Minutes15, MyVScan.Properties.Resources.Minutes60 })
+            {
+                powerDownCombo.Items.Add(minutes);
+                standbyCombo.Items.Add(minutes);
+            }
             this.Loaded += new RoutedEventHandler(FeaturesCtrl_Loaded);
         }
 
@@ -46,6 +56,15 @@ namespace MyVScan.Controls
             DateTime date1970 = Convert.ToDateTime(new DateTime(1970, 1, 1, 0, 0, 0, DateTimeKind.Utc));
             TimeSpan ts = dateUtc.Subtract(date1970);
             double dateMS = ts.TotalSeconds;
+        }
+        /// <summary>
+        /// Item 0 is LastMode (-1) and item i the frequency i - 1, as ResetStartMode lists them;
+        /// the -1 of a cleared list is not stored.
+        /// </summary>
+        private void StartLocatorCombo_SelectionChanged(object sender, SelectionChangedEventArgs e)
+        {
+            if (StartLocatorCombo.SelectedIndex >= 0)
+                _main.configView.startLocatorModeIndex = (short)(StartLocatorCombo.SelectedIndex - 1);
         }
         void ShowTimer_Elapsed(object sender, ElapsedEventArgs e)
         {

@@ -232,7 +232,7 @@ namespace MyVScan.Controls
                     {
                         _main.mtc = _main.MtCon.CreateCommandVM100();
                         // The payload is "1," followed by the ToString text of configurationLock
-                        // from CfgData, not the toggle's IsChecked value.
+                        // from CfgData, which lockBtn_Click has set from the toggle.
                         rt = _main.mtc.vScan_SendCfgToLocator(CMD_SET_CONFIGURE_LOCKDOWN, "1" + "," + _main.configView.CfgData.lockdownConfig.configurationLock.ToString());
                         if (rt != 1)
                         {
@@ -783,7 +783,8 @@ namespace MyVScan.Controls
         {
             // ToggleButton flips IsChecked before raising Click, so the check below sees the new
             // state. SetLockDownStatus only queues the send, so the label, message and flags
-            // change right away, whatever the locator later answers.
+            // change right away, whatever the locator later answers. 0xFE is the locked value.
+            _main.configView.ConfigurationLock = (byte)(lockBtn.IsChecked == true ? 0xFE : 0xFF);
             SetLockDownStatus();
 
             if (lockBtn.IsChecked == true)

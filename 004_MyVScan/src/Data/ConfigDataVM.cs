@@ -160,6 +160,7 @@ namespace MyVScan.Data
             NotifyChanged("UserSelectable");
             NotifyChanged("Gain");
             NotifyChanged("Gps");
+            NotifyChanged("Bluetooth");
             NotifyChanged("Depth");
             NotifyChanged("Current");
             NotifyChanged("SoundOption");

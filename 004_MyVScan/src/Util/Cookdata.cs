@@ -170,7 +170,7 @@ namespace MyVScan.Util
                 command.CommandText = "select status from tab_selfte order by rtc desc limit 1;";
                 try
                 {
-                    UInt32 status = (UInt32)command.ExecuteScalar();
+                    UInt32 status = Convert.ToUInt32(command.ExecuteScalar());
                     if (status == 0)
                         cal_status = "Pass";
                     else
