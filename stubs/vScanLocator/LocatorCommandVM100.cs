@@ -3,8 +3,7 @@
  * through MMSInterop's serial link. SET commands are held by command id until the WRITE command of
  * their group commits them to the locator's settings (ReviewCtrl sends each group and then its
  * WRITE with "1,1"); a restore (1490) committed by 1509 drops the 14xx configuration settings.
- * 4104 (upload time) is taken at once. Of the queries, 1000 is a ping, 4100 gives the number of
- * stored logs and 1005 the serial number. Uploads read the file in blocks and report progress.
+ * The one query, 1005, gives the serial number. Uploads read the file in blocks and report progress.
  */
 using System.Collections.Generic;
 using System.IO;
@@ -19,7 +18,6 @@ namespace vScanLocator
         private const uint ERROR_FILE_NOT_FOUND = 2;
         private const uint ERROR_NOT_SUPPORTED = 50;
         private const ushort SET_CONFIGURE_SN = 1005;
-        private const ushort SET_UPLOAD_TIME = 4104;
         private const ushort RESTORE_CONFIGURE = 1490;
         private const int BlockSize = 1024;
 
@@ -68,31 +66,17 @@ namespace vScanLocator
                 pending[id].Add(value);
                 return OK;
             }
-            if (id == SET_UPLOAD_TIME)
-            {
-                locator.settings[id] = new List<string> { value };
-                return OK;
-            }
             return ERROR_NOT_SUPPORTED;
         }
 
         public uint vScan_GetCfgFromLocator(ushort id, string payload, out string result)
         {
             result = string.Empty;
-            switch (id)
-            {
-                case 1000:
-                    return 0;
-                case 4100:
-                    // The stand-in stores no logs.
-                    result = "0";
-                    return 0;
-                case SET_CONFIGURE_SN:
-                    if (locator.settings.TryGetValue(SET_CONFIGURE_SN, out List<string> sn))
-                        result = sn.Last();
-                    return 0;
-            }
-            return ERROR_NOT_SUPPORTED;
+            if (id != SET_CONFIGURE_SN)
+                return ERROR_NOT_SUPPORTED;
+            if (locator.settings.TryGetValue(SET_CONFIGURE_SN, out List<string> sn))
+                result = sn.Last();
+            return 0;
         }
 
         public uint vScan_UploadSplash(string bmpPath, IMTCConnection.FileTransferProgress progress)
