@@ -143,6 +143,8 @@ namespace MyVScan.Controls
                         // Saving with RawFormat keeps the image's own encoding, so a PNG stays a
                         // PNG instead of being converted.
                         im.Save(ms, im.RawFormat);
+                        // Disposing frees the file, which the next save rewrites.
+                        im.Dispose();
                         _main.configView.CfgData.displayConfig.splashSource = ms.ToArray();
                         ms.Close();
                     }
