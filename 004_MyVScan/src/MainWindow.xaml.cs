@@ -125,6 +125,9 @@ namespace MyVScan
 
             CanvasWithControl canvas = navigate.NavigateIndex == (int)NavigateType.Config ? cfgCanvas : navigate.NavigateIndex == (int)NavigateType.Data ? dataCanvas : optionCanvas;
             canvas.Move(navigate.PageIndex);
+            // The start modes follow the frequencies as they are each time the Features page is shown.
+            if (canvas == cfgCanvas && navigate.PageIndex == cfgCanvas.Children.IndexOf(_FeaturesPage))
+                ResetStartMode();
         }
 
         private static Visibility Shown(bool visible)
