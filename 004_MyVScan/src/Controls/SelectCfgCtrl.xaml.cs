@@ -49,6 +49,18 @@ namespace MyVScan.Controls
         {
             _main.configView.UpdateVM(data, _main.m_bConnected, _main.dongleView.Level);
             _main.ResetStartMode();
+            // The splash the Review page saved in the file goes back where the Display page keeps
+            // a converted splash, so that it is shown, sent and saved again.
+            if (data.displayConfig.splashSource != null)
+            {
+                File.WriteAllBytes(_main._DisplayPage.tempSplashFileName, data.displayConfig.splashSource);
+                _main._DisplayPage.ConvertBitmapToSplash(_main._DisplayPage.tempSplashFileName);
+            }
+            else
+            {
+                _main._DisplayPage.selectSplash = false;
+                _main._DisplayPage.AddLogoChk.IsChecked = false;
+            }
         }
     }
 }
