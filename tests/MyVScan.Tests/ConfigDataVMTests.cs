@@ -2,9 +2,12 @@
  * ConfigDataVM (004), the view-model the configuration pages edit: a configuration handed to
  * UpdateVM, the bit fields of the hardware word, the active-low action bits of a warning byte, and
  * schedules and periods kept in seconds but shown in days or weeks, with UInt32.MaxValue (unset)
- * shown as empty text.
+ * shown as empty text, and the printed layout text.
  */
 using System.Collections.Generic;
+using System.Globalization;
+using System.Reflection;
+using System.Resources;
 using MyVScan.Data;
 using Xunit;
 
@@ -13,6 +16,20 @@ namespace MyVScan.Tests
     public class ConfigDataVMTests
     {
         readonly ConfigDataVM vm = new ConfigDataVM();
+
+        /// <summary>
+        /// The program's texts, read from its embedded resources: Mono cannot build the program's own
+        /// ResourceManager, which reads the assembly's WPF attributes.
+        /// </summary>
+        class EmbeddedTexts : ResourceManager
+        {
+            readonly ResourceSet texts = new ResourceSet(typeof(ConfigDataVM).Assembly.GetManifestResourceStream("MyVScan.Properties.Resources.resources"));
+
+            public override string GetString(string name, CultureInfo culture)
+            {
+                return texts.GetString(name);
+            }
+        }
 
         [Fact]
         public void UpdateVM_shows_a_loaded_configuration_and_announces_it()
@@ -121,6 +138,18 @@ namespace MyVScan.Tests
 
             vm.CfgData.maintenanceConfig.rentalExpiredDays = 90000;
             Assert.Equal("", vm.RentalExpiredDaysText);
+        }
+
+        [Theory]
+        [InlineData((ushort)0xFFFF, "Funnel")]
+        [InlineData((ushort)0xFFFE, "Dashboard")]
+        [InlineData((ushort)0xFFFB, "Bar")]
+        [InlineData((ushort)0xFFF7, "Curtains")]
+        public void The_printed_layout_is_the_one_chosen(ushort layout, string text)
+        {
+            typeof(ConfigDataVM).Assembly.GetType("MyVScan.Properties.Resources").GetField("resourceMan", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, new EmbeddedTexts());
+            vm.DisplayLayout = layout;
+            Assert.Equal(text, vm.DisplayLayoutText);
         }
     }
 }

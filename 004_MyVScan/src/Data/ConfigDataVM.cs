@@ -1558,7 +1558,7 @@ namespace MyVScan.Data
 
         public string DisplayLayoutText
         {
-            get { return Properties.Resources.FunnelText; }
+            get { return Funnel ? Properties.Resources.FunnelText : Dashboard ? Properties.Resources.DashboardText : Bar ? Properties.Resources.BarText : Curtains ? Properties.Resources.CurtainsText : Properties.Resources.EnumNotConfigured; }
             set
             {
                 ;

@@ -74,6 +74,12 @@ namespace MyVScan.Properties {
             }
         }
         
+        internal static string BarText {
+            get {
+                return ResourceManager.GetString("BarText", resourceCulture);
+            }
+        }
+        
         internal static string CancelledByUser {
             get {
                 return ResourceManager.GetString("CancelledByUser", resourceCulture);
@@ -92,6 +98,12 @@ namespace MyVScan.Properties {
             }
         }
         
+        internal static string CurtainsText {
+            get {
+                return ResourceManager.GetString("CurtainsText", resourceCulture);
+            }
+        }
+        
         internal static string CzechText {
             get {
                 return ResourceManager.GetString("CzechText", resourceCulture);
@@ -101,6 +113,12 @@ namespace MyVScan.Properties {
         internal static string DanishText {
             get {
                 return ResourceManager.GetString("DanishText", resourceCulture);
+            }
+        }
+        
+        internal static string DashboardText {
+            get {
+                return ResourceManager.GetString("DashboardText", resourceCulture);
             }
         }
         
