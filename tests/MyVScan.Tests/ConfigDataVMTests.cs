@@ -2,8 +2,9 @@
  * ConfigDataVM (004), the view-model the configuration pages edit: a configuration handed to
  * UpdateVM, the bit fields of the hardware word, the active-low action bits of a warning byte, and
  * schedules and periods kept in seconds but shown in days or weeks, with UInt32.MaxValue (unset)
- * shown as empty text, and the printed layout text.
+ * shown as empty text, end dates kept as seconds since 1970, and the printed layout text.
  */
+using System;
 using System.Collections.Generic;
 using System.Globalization;
 using System.Reflection;
@@ -138,6 +139,21 @@ namespace MyVScan.Tests
 
             vm.CfgData.maintenanceConfig.rentalExpiredDays = 90000;
             Assert.Equal("", vm.RentalExpiredDaysText);
+        }
+
+        [Fact]
+        public void A_picked_end_date_is_kept_in_seconds_since_1970_and_no_date_as_unset()
+        {
+            vm.ServiceEndDate = new DateTime(2030, 1, 2);
+            Assert.Equal(1893542400u, vm.ServiceEndPeriod);
+            vm.ServiceEndDate = null;
+            Assert.Equal(uint.MaxValue, vm.ServiceEndPeriod);
+
+            var data = new vScanCfgData();
+            data.maintenanceConfig.rentalEndPeriod = 1893542400;
+            vm.UpdateVM(data, false, 0);
+            Assert.Equal(new DateTime(2030, 1, 2), vm.RentalEndDate);
+            Assert.Null(vm.ServiceEndDate);
         }
 
         [Theory]

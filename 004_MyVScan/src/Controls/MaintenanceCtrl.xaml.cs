@@ -26,8 +26,10 @@ namespace MyVScan.Controls
 
         /// <summary>
         /// Picking a date closes the popup and writes the date with ToShortDateString, so the
-        /// format follows the current culture. If the selection was cleared, the calendar's
-        /// DisplayDate is written instead. The rental handler below works the same way.
+        /// format follows the current culture. If the selection was cleared, the box is emptied.
+        /// The calendar's SelectedDate is bound to ServiceEndDate, so a picked date sets the end
+        /// period and a loaded configuration selects its date here. The rental handler below works
+        /// the same way.
         /// </summary>
         private void EndDateCtrl_SelectedDatesChanged(object sender, SelectionChangedEventArgs e)
         {
@@ -38,7 +40,7 @@ namespace MyVScan.Controls
             }
             else
             {
-                DateEndTextbox.Text = EndDateCtrl.DisplayDate.ToShortDateString();
+                DateEndTextbox.Text = string.Empty;
             }
         }
 
@@ -65,7 +67,7 @@ namespace MyVScan.Controls
             }
             else
             {
-                RentalDateEndTextbox.Text = RentalEndDateCtrl.DisplayDate.ToShortDateString();
+                RentalDateEndTextbox.Text = string.Empty;
             }
         }
 

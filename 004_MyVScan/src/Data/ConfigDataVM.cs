@@ -130,6 +130,8 @@ namespace MyVScan.Data
             NotifyChanged("ServiceStatusEnable");
             NotifyChanged("RentalStatusEnable");
             NotifyChanged("RentalEndPeriod");
+            NotifyChanged("ServiceEndDate");
+            NotifyChanged("RentalEndDate");
             NotifyChanged("ShutdownAfterServiceExpired");
             NotifyChanged("ServiceExpiredDays");
             NotifyChanged("ServiceExpiredDaysText");
@@ -885,8 +887,8 @@ namespace MyVScan.Data
         }
 
         /// <summary>
-        /// Raw end of the service period, passed through unchanged; unlike the expiry lengths it
-        /// has no text form here.
+        /// Raw end of the service period, passed through unchanged; ServiceEndDate shows it as a
+        /// date.
         /// </summary>
         public UInt32 ServiceEndPeriod
         {
@@ -956,7 +958,7 @@ namespace MyVScan.Data
         }
 
         /// <summary>
-        /// Raw rental end value; no conversion or text form is built from it here.
+        /// Raw rental end value; RentalEndDate shows it as a date.
         /// </summary>
         public UInt32 RentalEndPeriod
         {
@@ -971,6 +973,32 @@ namespace MyVScan.Data
                     cfgData.maintenanceConfig.rentalEndPeriod = value;
                     NotifyChanged("RentalEndPeriod");
                 }
+            }
+        }
+
+        /// <summary>
+        /// The end periods as the Maintenance page's calendars pick them: seconds since 1970-01-01
+        /// UTC, as the locator's RTC counts, so 2 January 1970 is 86400; UInt32.MaxValue is no date.
+        /// </summary>
+        private static readonly DateTime periodOrigin = new DateTime(1970, 1, 1, 0, 0, 0, DateTimeKind.Utc);
+
+        public DateTime? ServiceEndDate
+        {
+            get { return cfgData.maintenanceConfig.serviceEndPeriod != UInt32.MaxValue ? periodOrigin.AddSeconds(cfgData.maintenanceConfig.serviceEndPeriod) : (DateTime?)null; }
+            set
+            {
+                ServiceEndPeriod = value.HasValue ? (UInt32)(value.Value - periodOrigin).TotalSeconds : UInt32.MaxValue;
+                NotifyChanged("ServiceEndDate");
+            }
+        }
+
+        public DateTime? RentalEndDate
+        {
+            get { return cfgData.maintenanceConfig.rentalEndPeriod != UInt32.MaxValue ? periodOrigin.AddSeconds(cfgData.maintenanceConfig.rentalEndPeriod) : (DateTime?)null; }
+            set
+            {
+                RentalEndPeriod = value.HasValue ? (UInt32)(value.Value - periodOrigin).TotalSeconds : UInt32.MaxValue;
+                NotifyChanged("RentalEndDate");
             }
         }
 
