@@ -2,9 +2,13 @@
  * ConfigDataVM (004), the view-model the configuration pages edit: a configuration handed to
  * UpdateVM, the bit fields of the hardware word, the active-low action bits of a warning byte, and
  * schedules and periods kept in seconds but shown in days or weeks, with UInt32.MaxValue (unset)
- * shown as empty text.
+ * shown as empty text, end dates kept as seconds since 1970, and the printed layout text.
  */
+using System;
 using System.Collections.Generic;
+using System.Globalization;
+using System.Reflection;
+using System.Resources;
 using MyVScan.Data;
 using Xunit;
 
@@ -13,6 +17,20 @@ namespace MyVScan.Tests
     public class ConfigDataVMTests
     {
         readonly ConfigDataVM vm = new ConfigDataVM();
+
+        /// <summary>
+        /// The program's texts, read from its embedded resources: Mono cannot build the program's own
+        /// ResourceManager, which reads the assembly's WPF attributes.
+        /// </summary>
+        class EmbeddedTexts : ResourceManager
+        {
+            readonly ResourceSet texts = new ResourceSet(typeof(ConfigDataVM).Assembly.GetManifestResourceStream("MyVScan.Properties.Resources.resources"));
+
+            public override string GetString(string name, CultureInfo culture)
+            {
+                return texts.GetString(name);
+            }
+        }
 
         [Fact]
         public void UpdateVM_shows_a_loaded_configuration_and_announces_it()
@@ -121,6 +139,33 @@ namespace MyVScan.Tests
 
             vm.CfgData.maintenanceConfig.rentalExpiredDays = 90000;
             Assert.Equal("", vm.RentalExpiredDaysText);
+        }
+
+        [Fact]
+        public void A_picked_end_date_is_kept_in_seconds_since_1970_and_no_date_as_unset()
+        {
+            vm.ServiceEndDate = new DateTime(2030, 1, 2);
+            Assert.Equal(1893542400u, vm.ServiceEndPeriod);
+            vm.ServiceEndDate = null;
+            Assert.Equal(uint.MaxValue, vm.ServiceEndPeriod);
+
+            var data = new vScanCfgData();
+            data.maintenanceConfig.rentalEndPeriod = 1893542400;
+            vm.UpdateVM(data, false, 0);
+            Assert.Equal(new DateTime(2030, 1, 2), vm.RentalEndDate);
+            Assert.Null(vm.ServiceEndDate);
+        }
+
+        [Theory]
+        [InlineData((ushort)0xFFFF, "Funnel")]
+        [InlineData((ushort)0xFFFE, "Dashboard")]
+        [InlineData((ushort)0xFFFB, "Bar")]
+        [InlineData((ushort)0xFFF7, "Curtains")]
+        public void The_printed_layout_is_the_one_chosen(ushort layout, string text)
+        {
+            typeof(ConfigDataVM).Assembly.GetType("MyVScan.Properties.Resources").GetField("resourceMan", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, new EmbeddedTexts());
+            vm.DisplayLayout = layout;
+            Assert.Equal(text, vm.DisplayLayoutText);
         }
     }
 }
