@@ -295,6 +295,8 @@ namespace MyVScan
                 case 1:
                 case 4:
                     root = view.rootCopy = cook.Submit(selector, current, depth, fields);
+                    // ShowMap adds its markers to those on the map: the last report's go first.
+                    view.map.map.Markers.Clear();
                     if (root != null)
                         view.map.ShowMap(root, list, list.Count);
                     break;
@@ -332,7 +334,15 @@ namespace MyVScan
             view.selfTestDatagrid.Visibility = Shown(type == 6);
             view.calReport.Visibility = Shown(type == 7);
             if (root == null)
+            {
+                // No earlier report stays shown or goes to Print and Export: the chart is emptied,
+                // the grids let go of their rows, and no view is shown.
+                view.ClearChart();
+                view.datagrid.DataContext = view.selfTestSummary.DataContext = view.selfTestDatagrid.DataContext = view.calReport.DataContext = null;
+                view.host.Visibility = view.map.Visibility = view.datagrid.Visibility = Visibility.Collapsed;
+                view.selfTestSummary.Visibility = view.selfTestDatagrid.Visibility = view.calReport.Visibility = Visibility.Collapsed;
                 MessageBox.Show(this, "No data for this report in the selected file and time span.");
+            }
         }
 
         /// <summary>

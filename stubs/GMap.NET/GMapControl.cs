@@ -3,13 +3,14 @@
  * GMapControl is a plain WPF panel on a blank background. It keeps the centre Position, the Zoom
  * (held within MinZoom..MaxZoom), the provider, the access mode and its Markers, and places each
  * marker's Shape with its top-left corner on the marker's Position, projected in Web Mercator
- * (256 * 2^Zoom pixels round the world) around the centre. Dragging with DragButton pans, the wheel
- * zooms by one level, and dragging with another button draws a band whose corners become
- * SelectedArea. ToImageSource renders the control as it is shown.
+ * (256 * 2^Zoom pixels round the world) around the centre, until the marker leaves Markers.
+ * Dragging with DragButton pans, the wheel zooms by one level, and dragging with another button
+ * draws a band whose corners become SelectedArea. ToImageSource renders the control as it is shown.
  */
 using System;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;
+using System.Collections.Specialized;
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Input;
@@ -65,6 +66,13 @@ namespace GMap.NET.WindowsPresentation
             SetZIndex(band, int.MaxValue);
             Markers.CollectionChanged += (s, e) =>
             {
+                // A marker that leaves Markers takes its Shape off the map; Clear (a Reset) takes all but the band.
+                if (e.Action == NotifyCollectionChangedAction.Reset)
+                    Children.RemoveRange(1, Children.Count - 1);
+                if (e.OldItems != null)
+                    foreach (GMapMarker m in e.OldItems)
+                        if (m.Shape != null)
+                            Children.Remove(m.Shape);
                 if (e.NewItems != null)
                     foreach (GMapMarker m in e.NewItems)
                         if (m.Shape != null)
