@@ -111,7 +111,7 @@ namespace MyVScan.Controls
         public XElement rootCalRportCopy;
         public List<double> lstLqq;
         /// <summary>
-        /// Mode counts written as the single data row of the CSV export for view type 0. A
+        /// Mode counts written as the single data row of the CSV and Excel exports for view type 0. A
         /// non-empty list must hold at least eight entries, because indices 0 to 7 are read
         /// directly.
         /// </summary>
@@ -1530,8 +1530,6 @@ namespace MyVScan.Controls
                         if (_main._SetFilterPage.DataCombo.Text.Contains("Low Battery"))
                         {
                             heardList.Add("LowBattery");
-                            table.AddCell(new Phrase("LowBattery", 
-                                new Font(Font.TIMES_ROMAN, 8.5f)));
                         }
                         if (_main._SetFilterPage.DataCombo.Text.Contains("Upload Overdue"))
                             heardList.Add("UploadOverdue");
@@ -2618,6 +2616,18 @@ namespace MyVScan.Controls
                                     }
                                 }
                             }
+                        }
+                    }
+                    else if (_main._SelectDataFilePage.viewTypeIndex == 0)
+                    {
+                        // The mode summary, as the CSV export writes it: the eight mode names and
+                        // lstMode's eight values below them.
+                        string[] modes = { "Active-131", "Active-33", "Active-CP100", "Active-CP120", "Radio", "Power 50", "Power 60", "Metal" };
+                        for (rowCol = 0; rowCol < modes.Length; rowCol++)
+                        {
+                            sheet.setCol(rowCol, 15);
+                            sheet.writeStr(rowNum, rowCol, modes[rowCol], format);
+                            sheet.writeStr(rowNum + 1, rowCol, lstMode[rowCol].ToString(), format);
                         }
                     }
                     else
