@@ -273,7 +273,7 @@ namespace MyVScan.Util
 
 		public WebClient webClient;
 
-		private const string MyLocatorUri = "https://downloads.example/";
+		private readonly string MyLocatorUri = System.Configuration.ConfigurationManager.AppSettings["UpdateServer"];
 
 		private bool authorizationRequired;
 
@@ -390,7 +390,7 @@ namespace MyVScan.Util
 			authorizationRequired = false;
 			try
 			{
-				webClient.OpenRead("https://downloads.example/session/new/");
+				webClient.OpenRead(MyLocatorUri + "session/new/");
 			}
 			catch (WebException ex)
 			{
@@ -415,7 +415,7 @@ namespace MyVScan.Util
 			updateState = UpdateStatus.Checking;
 			if (documentList.Rows.Count == 0)
 			{
-				webClient.DownloadStringAsync(new Uri("https://downloads.example/documents.xml"));
+				webClient.DownloadStringAsync(new Uri(MyLocatorUri + "documents.xml"));
 			}
 			else
 			{
@@ -426,7 +426,7 @@ namespace MyVScan.Util
 		public void WebOldVersionStartChecking()
 		{
 			updateState = UpdateStatus.Checking;
-			webClient.DownloadStringAsync(new Uri("https://downloads.example/documents/" + ldrID + "/old_versions.xml"));
+			webClient.DownloadStringAsync(new Uri(MyLocatorUri + "documents/" + ldrID + "/old_versions.xml"));
 		}
 
 		public void WebUpdateCompleteChecking()
@@ -548,7 +548,7 @@ namespace MyVScan.Util
 		{
 			string text = string.Empty;
 			bool flag = false;
-			string text2 = "https://downloads.example/documents/";
+			string text2 = MyLocatorUri + "documents/";
 			string text3 = string.Empty;
 			switch (updateType)
 			{
@@ -603,7 +603,7 @@ namespace MyVScan.Util
 				string url = text2 + text3 + "/download";
 				if (updateType == UpdateType.OldLdr)
 				{
-					url = "https://downloads.example/document_versions/" + text3 + "/download";
+					url = MyLocatorUri + "document_versions/" + text3 + "/download";
 				}
 				updateState = UpdateStatus.Saving;
 				webClient.DownloadFileAsync(new Uri(url), filePath);
