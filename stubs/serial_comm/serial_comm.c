@@ -4,7 +4,7 @@
  * called there: cdecl, ANSI strings, BOOL results, one port at a time, 8 data bits, no parity, one
  * stop bit, over the Windows serial API. Every read waits at most READ_WAIT ms for its first byte;
  * read_block and read_line_withtoken give up once LINE_WAIT ms pass with no byte. Callers' buffers
- * hold BUF_SIZE bytes. Built with mingw-w64: x86_64-w64-mingw32-gcc -shared -O2 -o serial_comm.dll serial_comm.c
+ * hold BUF_SIZE bytes. Built with mingw-w64: i686-w64-mingw32-gcc -shared -O2 -o serial_comm.dll serial_comm.c
  */
 #include <windows.h>
 #include <string.h>
