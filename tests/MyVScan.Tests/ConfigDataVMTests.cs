@@ -6,9 +6,6 @@
  */
 using System;
 using System.Collections.Generic;
-using System.Globalization;
-using System.Reflection;
-using System.Resources;
 using MyVScan.Data;
 using Xunit;
 
@@ -17,20 +14,6 @@ namespace MyVScan.Tests
     public class ConfigDataVMTests
     {
         readonly ConfigDataVM vm = new ConfigDataVM();
-
-        /// <summary>
-        /// The program's texts, read from its embedded resources: Mono cannot build the program's own
-        /// ResourceManager, which reads the assembly's WPF attributes.
-        /// </summary>
-        class EmbeddedTexts : ResourceManager
-        {
-            readonly ResourceSet texts = new ResourceSet(typeof(ConfigDataVM).Assembly.GetManifestResourceStream("MyVScan.Properties.Resources.resources"));
-
-            public override string GetString(string name, CultureInfo culture)
-            {
-                return texts.GetString(name);
-            }
-        }
 
         [Fact]
         public void UpdateVM_shows_a_loaded_configuration_and_announces_it()
@@ -163,7 +146,7 @@ namespace MyVScan.Tests
         [InlineData((ushort)0xFFF7, "Curtains")]
         public void The_printed_layout_is_the_one_chosen(ushort layout, string text)
         {
-            typeof(ConfigDataVM).Assembly.GetType("MyVScan.Properties.Resources").GetField("resourceMan", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, new EmbeddedTexts());
+            ProgramStrings.Install();
             vm.DisplayLayout = layout;
             Assert.Equal(text, vm.DisplayLayoutText);
         }

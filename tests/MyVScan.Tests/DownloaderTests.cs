@@ -5,10 +5,7 @@
  */
 using System;
 using System.Diagnostics;
-using System.Globalization;
 using System.IO;
-using System.Reflection;
-using System.Resources;
 using System.Threading;
 using System.Threading.Tasks;
 using MyVScan.Util;
@@ -69,7 +66,8 @@ namespace MyVScan.Tests
         {
             public Downloader.WebCheckingAndUpdatingStatus Run()
             {
-                typeof(Downloader).Assembly.GetType("MyVScan.Properties.Resources").GetField("resourceMan", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, new ProgramStrings());
+                // Downloader sends a message of the program's with each status.
+                ProgramStrings.Install();
                 // WebClient then reports on a pool thread, not on the test's own context that waits here.
                 SynchronizationContext.SetSynchronizationContext(null);
                 var status = new TaskCompletionSource<Downloader.WebCheckingAndUpdatingStatus>();
@@ -79,18 +77,6 @@ namespace MyVScan.Tests
                 Assert.True(status.Task.Wait(30000), "no status from the update check");
                 return status.Task.Result;
             }
-        }
-
-        /// <summary>
-        /// The program's own strings. Under Mono a ResourceManager over MyVScan.exe can't be made
-        /// (it reads the assembly's attributes, and WPF's are not there), so the messages that
-        /// Downloader sends with each status are read straight from the embedded resources.
-        /// </summary>
-        class ProgramStrings : ResourceManager
-        {
-            readonly ResourceSet set = new ResourceSet(typeof(Downloader).Assembly.GetManifestResourceStream("MyVScan.Properties.Resources.resources"));
-
-            public override string GetString(string name, CultureInfo culture) { return set.GetString(name); }
         }
     }
 }
