@@ -330,20 +330,19 @@ namespace MyVScan
                     break;
             }
 
-            view.host.Visibility = Shown(type == 0 || type == 2);
-            view.map.Visibility = Shown(type == 1 || type == 4);
-            view.datagrid.Visibility = Shown(type == 3 || type == 8);
-            view.selfTestSummary.Visibility = Shown(type == 5);
-            view.selfTestDatagrid.Visibility = Shown(type == 6);
-            view.calReport.Visibility = Shown(type == 7);
-            if (root == null)
+            // No earlier report stays shown or goes to Print and Export: without data no view is
+            // shown, the chart is emptied and the grids let go of their rows.
+            bool found = root != null;
+            view.host.Visibility = Shown(found && (type == 0 || type == 2));
+            view.map.Visibility = Shown(found && (type == 1 || type == 4));
+            view.datagrid.Visibility = Shown(found && (type == 3 || type == 8));
+            view.selfTestSummary.Visibility = Shown(found && type == 5);
+            view.selfTestDatagrid.Visibility = Shown(found && type == 6);
+            view.calReport.Visibility = Shown(found && type == 7);
+            if (!found)
             {
-                // No earlier report stays shown or goes to Print and Export: the chart is emptied,
-                // the grids let go of their rows, and no view is shown.
                 view.ClearChart();
                 view.datagrid.DataContext = view.selfTestSummary.DataContext = view.selfTestDatagrid.DataContext = view.calReport.DataContext = null;
-                view.host.Visibility = view.map.Visibility = view.datagrid.Visibility = Visibility.Collapsed;
-                view.selfTestSummary.Visibility = view.selfTestDatagrid.Visibility = view.calReport.Visibility = Visibility.Collapsed;
                 MessageBox.Show(this, "No data for this report in the selected file and time span.");
             }
         }
