@@ -11,6 +11,7 @@ using System;
 using System.Data;
 using System.Data.SqlClient;
 using System.Xml;
+using System.Xml.XPath;
 using System.Collections;
 
 namespace Zennotia.CalApp.Common
@@ -590,8 +591,8 @@ namespace Zennotia.CalApp.Common
 			this.command.Connection = transaction.Connection;
 			this.command.Transaction = transaction;
 
-			// With CloseConnection, closing this reader also closes the transaction's connection.
-			return this.command.ExecuteReader(CommandBehavior.SequentialAccess | CommandBehavior.CloseConnection);
+			// Without CloseConnection, closing this reader leaves the transaction's connection open.
+			return this.command.ExecuteReader(CommandBehavior.SequentialAccess);
 		}
 		#endregion
 
@@ -635,8 +636,10 @@ namespace Zennotia.CalApp.Common
 			{
 				connection.Open();
 				// The procedure must return XML, such as a FOR XML result, for ExecuteXmlReader to
-				// succeed.
-				reader = this.command.ExecuteXmlReader();
+				// succeed. That reader cannot close the connection, so the XML is read whole and
+				// the returned reader reads that copy after the connection is closed.
+				reader = new XPathDocument(this.command.ExecuteXmlReader(), XmlSpace.Preserve).CreateNavigator().ReadSubtree();
+				connection.Close();
 			}
 			catch (Exception ex)
 			{
