@@ -135,6 +135,9 @@ namespace Zennotia.CalApp.Common
             leapSecondsUTC.Add(new DateTime(1998, 12, 31, 23, 59, 59, 0, DateTimeKind.Utc));
             leapSecondsUTC.Add(new DateTime(2005, 12, 31, 23, 59, 59, 0, DateTimeKind.Utc));
             leapSecondsUTC.Add(new DateTime(2008, 12, 31, 23, 59, 59, 0, DateTimeKind.Utc));
+            leapSecondsUTC.Add(new DateTime(2012, 6, 30, 23, 59, 59, 0, DateTimeKind.Utc));
+            leapSecondsUTC.Add(new DateTime(2015, 6, 30, 23, 59, 59, 0, DateTimeKind.Utc));
+            leapSecondsUTC.Add(new DateTime(2016, 12, 31, 23, 59, 59, 0, DateTimeKind.Utc));
 
             leapSecondsGPS = new List<uint>();
             // Entry i gets i extra seconds, because i earlier leap seconds have already been

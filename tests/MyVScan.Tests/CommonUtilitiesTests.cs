@@ -14,6 +14,7 @@ namespace MyVScan.Tests
         [InlineData("1980-01-06T00:00:00", 0, 0, 0)]
         [InlineData("1999-08-21T23:59:47", 13, 1024, 0)]          // week rollover, 13 leap seconds
         [InlineData("2006-01-01T00:00:00", 14, 1356, 14)]         // just after the 2005 leap second
+        [InlineData("2017-01-01T00:00:00", 18, 1930, 18)]         // just after the 2016 leap second
         public void GPSTimeRoundTripsBetweenUtcAndWeekTime(string utc, int leapSeconds, int week, int tow)
         {
             DateTime time = DateTime.SpecifyKind(DateTime.Parse(utc), DateTimeKind.Utc);
