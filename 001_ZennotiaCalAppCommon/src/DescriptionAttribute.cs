@@ -6,6 +6,7 @@
  * They fall back to the value's own name whenever the text they need is missing or empty.
  */
 using System;
+using System.Collections.Concurrent;
 using System.Collections.Generic;
 using System.ComponentModel;
 using System.Linq;
@@ -128,7 +129,7 @@ namespace Zennotia.CalApp.Common
         /// <summary>
         /// Cache for speeding up calls.
         /// </summary>
-        static Dictionary<Enum, DescriptionAttribute> cache = new Dictionary<Enum, DescriptionAttribute>();
+        static ConcurrentDictionary<Enum, DescriptionAttribute> cache = new ConcurrentDictionary<Enum, DescriptionAttribute>();
 
         /// <summary>
         /// Get the DescriptionAttribute for an enum value.
@@ -166,7 +167,7 @@ namespace Zennotia.CalApp.Common
                             if (attributes.Length > 0)
                             {
                                 // Only the first matching attribute is cached and returned.
-                                cache.Add(value, attributes[0]);
+                                cache.TryAdd(value, attributes[0]);
                                 return attributes[0];
                             }
                         }

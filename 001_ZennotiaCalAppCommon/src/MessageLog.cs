@@ -151,8 +151,9 @@ namespace Zennotia.CalApp.Common
 				// errorLogFileName is used as a format string with the current local time as {0}.
 				// A setting such as errors_{0:yyyyMMdd}.txt would give one file per day, while a
 				// name without {0} puts every entry in one file. Stray braces make Format throw,
-				// which the catch turns into -1. The using block closes the file so the next call
-				// can open it again.
+				// which the catch turns into -1. The lock keeps two threads from opening the file
+				// at once, and the using block closes the file so the next call can open it again.
+				lock (typeof(MessageLog))
 				using (StreamWriter sw = File.AppendText(
 					                           string.Format(errorLogFileName, DateTime.Now))) {
 					sw.Write (logText);

@@ -114,6 +114,8 @@ namespace Zennotia.CalApp.Common
 		/// </summary>
 		public RetryFailedException():base()
 		{
+			AllExceptions = new Exception[0];
+			AllFailTimes = new DateTime[0];
 		}
 
 		/// <summary>
