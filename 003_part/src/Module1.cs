@@ -7,6 +7,8 @@ using System.Security;
 using System.Security.Permissions;
 using System.Threading;
 
+[assembly: InternalsVisibleTo("MyVScan.Tests")]
+
 internal partial class Module1 {
 	[FixedAddressValueType]
 	internal static Progress vtablesProgress;
@@ -266,7 +268,7 @@ internal partial class Module1 {
 	[DllImport("kernel32", SetLastError = true, CallingConvention = CallingConvention.StdCall)]
 	[MethodImpl(MethodImplOptions.Unmanaged)]
 	[SuppressUnmanagedCodeSecurity]
-	internal static extern unsafe uint GetFileAttributesW(char* fileName);
+	internal static extern unsafe uint GetFileAttributesA(sbyte* fileName);
 
 	[DllImport("msvcp140", SetLastError = true, CallingConvention = CallingConvention.ThisCall)]
 	[MethodImpl(MethodImplOptions.Unmanaged)]
@@ -890,7 +892,7 @@ internal partial class Module1 {
 			int index = 0;
 			do
 			{
-				crc = (ushort)(ch[index] << 8 ^ (uint)(crc << 8));
+				crc = (ushort)(ch[index] << 8 ^ crc);
 				crc = (ushort)((((uint)crc & 0x8000u) != 0) ? (((uint)crc << 1) ^ poly) : ((uint)crc << 1));
 				crc = (ushort)((((uint)crc & 0x8000u) != 0) ? (((uint)crc << 1) ^ poly) : ((uint)crc << 1));
 				crc = (ushort)((((uint)crc & 0x8000u) != 0) ? (((uint)crc << 1) ^ poly) : ((uint)crc << 1));
@@ -909,7 +911,7 @@ internal partial class Module1 {
 		{
 			do
 			{
-				crc = (ushort)(pad[padIndex] << 8 ^ (uint)(crc << 8));
+				crc = (ushort)(pad[padIndex] << 8 ^ crc);
 				crc = (ushort)((((uint)crc & 0x8000u) != 0) ? (((uint)crc << 1) ^ poly) : ((uint)crc << 1));
 				crc = (ushort)((((uint)crc & 0x8000u) != 0) ? (((uint)crc << 1) ^ poly) : ((uint)crc << 1));
 				crc = (ushort)((((uint)crc & 0x8000u) != 0) ? (((uint)crc << 1) ^ poly) : ((uint)crc << 1));
@@ -934,15 +936,15 @@ internal partial class Module1 {
 		{
 			do
 			{
-				crc = (ch[index] ^ crc) << 24;
-				crc = (((crc & 0x8000u) != 0) ? ((crc << 1) ^ poly) : (crc * 2));
-				crc = (((crc & 0x8000u) != 0) ? ((crc << 1) ^ poly) : (crc * 2));
-				crc = (((crc & 0x8000u) != 0) ? ((crc << 1) ^ poly) : (crc * 2));
-				crc = (((crc & 0x8000u) != 0) ? ((crc << 1) ^ poly) : (crc * 2));
-				crc = (((crc & 0x8000u) != 0) ? ((crc << 1) ^ poly) : (crc * 2));
-				crc = (((crc & 0x8000u) != 0) ? ((crc << 1) ^ poly) : (crc * 2));
-				crc = (((crc & 0x8000u) != 0) ? ((crc << 1) ^ poly) : (crc * 2));
-				crc = (((crc & 0x8000u) != 0) ? ((crc << 1) ^ poly) : (crc * 2));
+				crc ^= (uint)ch[index] << 24;
+				crc = (((crc & 0x80000000u) != 0) ? ((crc << 1) ^ poly) : (crc * 2));
+				crc = (((crc & 0x80000000u) != 0) ? ((crc << 1) ^ poly) : (crc * 2));
+				crc = (((crc & 0x80000000u) != 0) ? ((crc << 1) ^ poly) : (crc * 2));
+				crc = (((crc & 0x80000000u) != 0) ? ((crc << 1) ^ poly) : (crc * 2));
+				crc = (((crc & 0x80000000u) != 0) ? ((crc << 1) ^ poly) : (crc * 2));
+				crc = (((crc & 0x80000000u) != 0) ? ((crc << 1) ^ poly) : (crc * 2));
+				crc = (((crc & 0x80000000u) != 0) ? ((crc << 1) ^ poly) : (crc * 2));
+				crc = (((crc & 0x80000000u) != 0) ? ((crc << 1) ^ poly) : (crc * 2));
 				index++;
 			}
 			while (index < count);
@@ -1443,12 +1445,12 @@ internal partial class Module1 {
 
 	internal unsafe static int PathExists(sbyte* path)
 	{
-		return (GetFileAttributesW((char*)path) != uint.MaxValue) ? 1 : 0;
+		return (GetFileAttributesA(path) != uint.MaxValue) ? 1 : 0;
 	}
 
 	internal unsafe static int IsDirectory(sbyte* path)
 	{
-		uint attributes = GetFileAttributesW((char*)path);
+		uint attributes = GetFileAttributesA(path);
 		return (attributes != uint.MaxValue && (attributes & 16u) != 0u) ? 1 : 0;
 	}
 
@@ -2881,7 +2883,7 @@ internal partial class Module1 {
 
 	internal static int IsSpace(int ch)
 	{
-		if (ch > 9 && ch < 13)
+		if (ch >= 9 && ch <= 13)
 		{
 			return ch;
 		}
@@ -3626,7 +3628,7 @@ internal partial class Module1 {
 						}
 						catch (OutOfMemoryException)
 						{
-							IntPtr newBlock = Marshal.ReAllocHGlobal(new IntPtr(begin), new IntPtr((int)(*__pexit_list_size * 4u + 8u)));
+							IntPtr newBlock = Marshal.ReAllocHGlobal(new IntPtr(begin), new IntPtr((int)(*__pexit_list_size * 4u + 16u)));
 							end = (delegate*<void>*)((byte*)end + ((byte*)newBlock.ToPointer() - (byte*)begin));
 							begin = (delegate*<void>*)newBlock.ToPointer();
 							*__pexit_list_size = *__pexit_list_size + 4u;
