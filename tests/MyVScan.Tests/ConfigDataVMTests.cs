@@ -32,6 +32,23 @@ namespace MyVScan.Tests
             Assert.Contains("DayorWeeksNumForCalCheck", changed);
         }
 
+        [Fact]
+        public void Editing_a_loaded_configuration_leaves_the_caller_s_record_as_it_was()
+        {
+            var data = new vScanCfgData();
+            vm.UpdateVM(data, false, 0);
+
+            vm.HardwareData = 0;
+            vm.DisplayLayout = 0xFFFE;
+            vm.Language = 1;
+            vm.ProximityWarning = 0;
+
+            Assert.Equal(4038571136u, data.hardwareConfig.hardwareData);
+            Assert.Equal((ushort)0xFFFF, data.displayConfig.displayLayout);
+            Assert.Equal((byte)0xFF, data.featuresConfig.language);
+            Assert.Equal((byte)0xFF, data.warningConfig.proximityWarning);
+        }
+
         [Theory]
         [InlineData(0x00000000u, 0, 0, 0, false)]
         [InlineData(0x00011480u, 1, 1, 1, true)]

@@ -275,6 +275,10 @@ namespace MyVScan.Util
 
 		private readonly string MyLocatorUri = System.Configuration.ConfigurationManager.AppSettings["UpdateServer"];
 
+		private readonly string DownloadUser = System.Configuration.ConfigurationManager.AppSettings["DownloadUser"];
+
+		private readonly string DownloadPassword = System.Configuration.ConfigurationManager.AppSettings["DownloadPassword"];
+
 		private bool authorizationRequired;
 
 		private static Downloader downloader;
@@ -370,7 +374,7 @@ namespace MyVScan.Util
 
 		public void CreateWebClient()
 		{
-			webClient.Headers.Add("Authorization", "Basic " + Convert.ToBase64String(Encoding.ASCII.GetBytes("DOWNLOAD_USER:DOWNLOAD_PASSWORD")));
+			webClient.Headers.Add("Authorization", "Basic " + Convert.ToBase64String(Encoding.ASCII.GetBytes(DownloadUser + ":" + DownloadPassword)));
 			webClient.DownloadStringCompleted += webClient_DownloadStringCompleted;
 			webClient.DownloadFileCompleted += webClient_DownloadFileCompleted;
 			string text = WebRequest.DefaultWebProxy.GetProxy(new Uri(MyLocatorUri)).ToString();
@@ -767,10 +771,38 @@ namespace MyVScan.Data
 		public vScanCfgData Clone()
 		{
 			vScanCfgData vScanCfgData = new vScanCfgData();
-			vScanCfgData.hardwareConfig = hardwareConfig;
-			vScanCfgData.displayConfig = displayConfig;
-			vScanCfgData.featuresConfig = featuresConfig;
-			vScanCfgData.warningConfig = warningConfig;
+			vScanCfgData.hardwareConfig.electronicID = hardwareConfig.electronicID;
+			vScanCfgData.displayConfig.displayLayout = displayConfig.displayLayout;
+			vScanCfgData.displayConfig.splashSource = displayConfig.splashSource;
+			vScanCfgData.displayConfig.displayCal = displayConfig.displayCal;
+			vScanCfgData.featuresConfig.time = featuresConfig.time;
+			vScanCfgData.featuresConfig.GPSSync = featuresConfig.GPSSync;
+			vScanCfgData.featuresConfig.language = featuresConfig.language;
+			vScanCfgData.featuresConfig.measurementUnits = featuresConfig.measurementUnits;
+			vScanCfgData.featuresConfig.userSelectable = featuresConfig.userSelectable;
+			vScanCfgData.featuresConfig.soundOption = featuresConfig.soundOption;
+			vScanCfgData.featuresConfig.GPSStandbyTime = featuresConfig.GPSStandbyTime;
+			vScanCfgData.featuresConfig.autoPowerDown = featuresConfig.autoPowerDown;
+			vScanCfgData.featuresConfig.startLocatorModeIndex = featuresConfig.startLocatorModeIndex;
+			vScanCfgData.warningConfig.proximityWarning = warningConfig.proximityWarning;
+			vScanCfgData.warningConfig.overloadWarning = warningConfig.overloadWarning;
+			vScanCfgData.warningConfig.swingWarning = warningConfig.swingWarning;
+			vScanCfgData.warningConfig.overheadWarning = warningConfig.overheadWarning;
+			vScanCfgData.warningConfig.lowBattery = warningConfig.lowBattery;
+			vScanCfgData.warningConfig.dataUploadRemind = warningConfig.dataUploadRemind;
+			vScanCfgData.warningConfig.selfTextCalFailed = warningConfig.selfTextCalFailed;
+			vScanCfgData.warningConfig.daysToCal = warningConfig.daysToCal;
+			vScanCfgData.warningConfig.calWarning = warningConfig.calWarning;
+			vScanCfgData.warningConfig.firstDaysToServiceRental = warningConfig.firstDaysToServiceRental;
+			vScanCfgData.warningConfig.firstWarning = warningConfig.firstWarning;
+			vScanCfgData.warningConfig.secondDaysToServiceRental = warningConfig.secondDaysToServiceRental;
+			vScanCfgData.warningConfig.secondWarning = warningConfig.secondWarning;
+			vScanCfgData.warningConfig.thirdDaysToServiceRental = warningConfig.thirdDaysToServiceRental;
+			vScanCfgData.warningConfig.thirdWarning = warningConfig.thirdWarning;
+			vScanCfgData.warningConfig.daysExpired0 = warningConfig.daysExpired0;
+			vScanCfgData.warningConfig.expiredWarning = warningConfig.expiredWarning;
+			vScanCfgData.warningConfig.daysExpired = warningConfig.daysExpired;
+			vScanCfgData.warningConfig.daysExpiredWarning = warningConfig.daysExpiredWarning;
 			vScanCfgData.hardwareConfig.hardwareData = hardwareConfig.hardwareData;
 			vScanCfgData.frequencyNum = frequencyNum;
 			for (int i = 0; i < frequencyNum; i++)
