@@ -2,8 +2,9 @@
  * Shows the running application's file version and build date, reacts to the shared Downloader
  * singleton's check and download events for the application, the latest firmware and the previous
  * firmware, and flashes firmware onto the connected device. Downloader.updateType is the busy
- * flag: each flow sets it before starting a download, and the finish handlers and UploadFirmware
- * put it back to None, so a second request is refused with TryLater while one is running. Firmware
+ * flag: each flow sets it before starting a download (a disk install sets Ldr before its upload),
+ * and the finish handlers and UploadFirmware put it back to None, so a second request is refused
+ * with TryLater while one is running. Firmware
  * installation runs on a separate thread in UploadFirmware, which reports progress through
  * FileTransferProgressCallback and UpdateProgBar and sends every UI change back with
  * Dispatcher.Invoke. The options expander's Tag is set whenever either update is on offer and
@@ -35,7 +36,7 @@ namespace MyVScan.Controls
         MainWindow _main;
         /// <summary>
         /// Set by the disk-update path so that UploadFirmware re-enables the disk button instead of
-        /// a download button; UploadFirmware's finally block always clears it.
+        /// a download button; UploadFirmware clears it whenever it ends.
         /// </summary>
         internal bool fromDisk;
         public UpdateProgress progUpdate;
@@ -90,6 +91,9 @@ namespace MyVScan.Controls
                     break;
 
                 case Downloader.WebCheckingAndUpdatingStatus.UpdateAvaliable:
+                    // The button comes back unless the user confirms, so a refused or declined
+                    // rollback can be tried again.
+                    btnRollback.IsEnabled = true;
                     // Another download or install is running, so the rollback is refused rather
                     // than overwriting updateType.
                     if (Downloader.GetInstance().updateType != Downloader.UpdateType.None)
@@ -121,7 +125,9 @@ namespace MyVScan.Controls
                     {
                         MessageBox.Show(_main, msg);
                     }
+                    btnRollback.IsEnabled = true;
                     progressPanel.Visibility = Visibility.Hidden;
+                    Downloader.GetInstance().updateType = Downloader.UpdateType.None;
                     break;
             }
         }
@@ -241,11 +247,16 @@ namespace MyVScan.Controls
         }
 
         /// <summary>
-        /// Starts the application download; its results come back through
-        /// AboutCtrl_OnCheckAppUpdatedFinnished.
+        /// Starts the application download, refused with TryLater while another operation holds
+        /// updateType; its results come back through AboutCtrl_OnCheckAppUpdatedFinnished.
         /// </summary>
         private void UpdateApp_Click(object sender, RoutedEventArgs e)
         {
+            if (Downloader.GetInstance().updateType != Downloader.UpdateType.None)
+            {
+                System.Windows.MessageBox.Show(_main, Properties.Resources.TryLater);
+                return;
+            }
             UpdateApp.IsEnabled = false;
             progressPanel.Visibility = Visibility.Visible;
             progressBar.Value = 0;
@@ -308,7 +319,7 @@ namespace MyVScan.Controls
                         _main.mtc.UploadFirmware(filename as string, progressCallback, false);
 
                         this.Dispatcher.Invoke(new Action(() => System.Windows.MessageBox.Show(_main, Properties.Resources.FirmwareUpdatedSucc)));
-                        progressCallback(100, 0);
+                        progressCallback(100, 100);
 
                         // Restores the button that started this install: the disk button (enabled
                         // according to dongleView.IsLevel3), the firmware button for Ldr, or the
@@ -367,11 +378,18 @@ namespace MyVScan.Controls
             }
 
             // Reached after an open failure, an interop exception or when no device is connected.
-            // It resets the busy flag and hides progress, and re-enables the firmware button only
-            // if the device is still connected.
+            // It resets the busy flag and hides progress, gives the disk and rollback buttons back,
+            // and re-enables the firmware button only while a firmware update is on offer and the
+            // device is still connected.
+            fromDisk = false;
             this.Dispatcher.Invoke(new Action(() =>
             {
-                UpdateFirmwareBtn.IsEnabled = _main.m_bConnected;
+                UpdateFirmwareBtn.IsEnabled = _main.m_bConnected && (UpdateFirmwareBtn.Tag.ToString() != "");
+                updateFromDiskBtn.IsEnabled = _main.dongleView.IsLevel3;
+                if (Downloader.GetInstance().updateType == Downloader.UpdateType.OldLdr)
+                {
+                    btnRollback.IsEnabled = true;
+                }
                 Downloader.GetInstance().updateType = Downloader.UpdateType.None;
                 if (UpdateApp.Tag.ToString() == "")
                 {
@@ -469,6 +487,8 @@ namespace MyVScan.Controls
                     // Must be set before the thread starts, because UploadFirmware reads it when
                     // it finishes.
                     fromDisk = true;
+                    // Holds the busy flag during the upload, which UploadFirmware puts back to None.
+                    Downloader.GetInstance().updateType = Downloader.UpdateType.Ldr;
                     ParameterizedThreadStart thread = new ParameterizedThreadStart(this.UploadFirmware);
                     threadUpdateFirmware = new Thread(thread);
                     threadUpdateFirmware.Start(filepath);
@@ -484,6 +504,13 @@ namespace MyVScan.Controls
         /// </summary>
         private void btnRollback_Click(object sender, RoutedEventArgs e)
         {
+            // Refused while another operation holds updateType: the check would share the WebClient
+            // of a running download, which throws on a second transfer.
+            if (Downloader.GetInstance().updateType != Downloader.UpdateType.None)
+            {
+                System.Windows.MessageBox.Show(_main, Properties.Resources.TryLater);
+                return;
+            }
             if (!string.IsNullOrEmpty(Downloader.GetInstance().ldrID))
             {
                 btnRollback.IsEnabled = false;
