@@ -28,9 +28,10 @@ namespace MyVScan.Controls
     {
         /// <summary>
         /// Shared worker that turns a point list into markers; callers cancel it when it is busy
-        /// before starting it again with a new list.
+        /// and leave the new list in pendingList, which it starts with once the cancelled run ends.
         /// </summary>
         public BackgroundWorker work = null;
+        private List<PointLatLngEx> pendingList;
         public bool isBusy = false;
         private MainWindow _main;
 
@@ -62,6 +63,7 @@ namespace MyVScan.Controls
             try
             {
                 System.Net.Dns.GetHostEntry("www.google.com");
+                map.Manager.Mode = GMap.NET.AccessMode.ServerAndCache;
             }
             catch
             {
@@ -79,7 +81,6 @@ namespace MyVScan.Controls
             this.mapList.Add(GMap.NET.MapProviders.GMapProviders.BingMap);
 
             map.MapProvider = GMap.NET.MapProviders.GMapProviders.GoogleMap;
-            map.Manager.Mode = GMap.NET.AccessMode.ServerAndCache;
 
             this.mapComboBox.ItemsSource = mapList;
             this.mapComboBox.DisplayMemberPath = "Name";
@@ -104,6 +105,15 @@ namespace MyVScan.Controls
             work = new BackgroundWorker();
             work.DoWork += work_DoWork;
             work.WorkerSupportsCancellation = true;
+            work.RunWorkerCompleted += (o, ea) =>
+            {
+                if (pendingList != null)
+                {
+                    var next = pendingList;
+                    pendingList = null;
+                    work.RunWorkerAsync(next);
+                }
+            };
 
             // The control subscribes its own handler to the selection event, so every raised
             // selection also writes the main window bounds.
@@ -150,13 +160,15 @@ namespace MyVScan.Controls
             bw.RunWorkerCompleted += (o, ea) =>
             {
                 _main.busyIndicator.IsBusy = false;
+                if (ea.Error != null)
+                    MessageBox.Show(_main, ea.Error.Message);
             };
             bw.DoWork += (o, ea) =>
             {
                 Cookdata data = new Cookdata(filepath);
 
                 // Date text goes through Convert.ToDateTime, so an unparsable date throws inside
-                // the worker, which still ends by clearing the busy indicator.
+                // the worker, which still ends by clearing the busy indicator and shows the error.
                 Dispatcher.Invoke(() =>
                 {
                     if (!string.IsNullOrEmpty(_main._SelectDataFilePage.StartDateTextbox.Text))
@@ -218,8 +230,12 @@ namespace MyVScan.Controls
                     }
 
                     if (work.IsBusy)
+                    {
+                        pendingList = oGeocodeList;
                         work.CancelAsync();
-                    work.RunWorkerAsync(oGeocodeList);
+                    }
+                    else
+                        work.RunWorkerAsync(oGeocodeList);
                 });
             };
 
@@ -295,15 +311,22 @@ namespace MyVScan.Controls
             if (oGeocodeList.Count > 0)
                 map.Position = oGeocodeList[oGeocodeList.Count / 2].pt;
 
-            if (!work.CancellationPending)
+            if (work.IsBusy)
+                pendingList = oGeocodeList;
+            else
                 work.RunWorkerAsync(oGeocodeList);
         }
 
         public void SetMarks(List<PointLatLng> pointLst)
         {
+            List<PointLatLngEx> points = pointLst.ConvertAll(p => new PointLatLngEx { pt = p });
             if (work.IsBusy)
+            {
+                pendingList = points;
                 work.CancelAsync();
-            work.RunWorkerAsync(pointLst);
+            }
+            else
+                work.RunWorkerAsync(points);
         }
 
         #region MapControl Function
@@ -311,7 +334,7 @@ namespace MyVScan.Controls
         /// <summary>
         /// Each marker is created in its own Invoke at SystemIdle priority, so input and rendering
         /// run between markers and the loop waits for each one. Markers are added to those already
-        /// on the map; none are removed here.
+        /// on the map; none are removed here. A cancel stops the loop before the next marker.
         /// </summary>
         private void work_DoWork(object sender, DoWorkEventArgs e)
         {
@@ -325,8 +348,12 @@ namespace MyVScan.Controls
                 {
                     foreach (PointLatLngEx point in pointlist)
                     {
+                        if (work.CancellationPending)
+                            break;
                         Dispatcher.Invoke(System.Windows.Threading.DispatcherPriority.SystemIdle, new Action(() =>
                             {
+                                if (work.CancellationPending)
+                                    return;
                                 var pmarker = new GMapMarker(point.pt);
 
                                 // Without text, the marker shows the string form of its position.
