@@ -114,6 +114,10 @@ namespace MyVScan.Controls
 				dockPanel.LastChildFill = true;
 				dockPanel.Margin = new Thickness(10, 40, 10, 40);
 
+				// An element has one parent, so a later call takes the image from the earlier page.
+				var oldPanel = _documentSource.Parent as Panel;
+				if (oldPanel != null)
+					oldPanel.Children.Remove(_documentSource);
 				dockPanel.Children.Add(_documentSource);
 				gridContainer.Children.Add(dockPanel);
 			}
