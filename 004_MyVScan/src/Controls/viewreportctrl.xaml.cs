@@ -1006,8 +1006,8 @@ namespace MyVScan.Controls
                 };
                 // RunWorkerCompleted is raised on the thread that called RunWorkerAsync, which is
                 // the UI thread here. It also runs when DoWork throws, so the busy indicator is
-                // cleared in every case.
-                bk.RunWorkerCompleted += (o, ea) => { _main.busyIndicator.IsBusy = false; };
+                // cleared in every case, and an error that left the exporter is shown.
+                bk.RunWorkerCompleted += (o, ea) => { _main.busyIndicator.IsBusy = false; if (ea.Error != null) MessageBox.Show(_main, ea.Error.Message); };
                 bk.RunWorkerAsync();
             }
         }
@@ -1678,15 +1678,14 @@ namespace MyVScan.Controls
             }
             catch (DocumentException de)
             {
-                // DocumentException and IOException are only written to standard error, so the
-                // user sees no message for them. Any other exception passes through the finally
-                // block and ends the worker, whose completion handler only hides the busy
-                // indicator.
-                Console.Error.WriteLine(de.Message);
+                // DocumentException and IOException are shown on the UI thread. Any other
+                // exception passes through the finally block and ends the worker, whose
+                // completion handler shows it.
+                Dispatcher.Invoke(new Action(() => { MessageBox.Show(_main, de.Message); }));
             }
             catch (IOException ioe)
             {
-                Console.Error.WriteLine(ioe.Message);
+                Dispatcher.Invoke(new Action(() => { MessageBox.Show(_main, ioe.Message); }));
             }
             finally
             {
@@ -1850,7 +1849,7 @@ namespace MyVScan.Controls
         private void ExportToBitmap(string fileName)
         {
             // The whole export runs on the UI thread because it reads the chart and the map. View
-            // types 0 and 2 save the chart image, 1 and 4 write the map as BMP bytes under the
+            // types 0 and 2 save the chart image, 1 and 4 write the map as JPEG bytes under the
             // chosen name, and any other view creates no file.
             Dispatcher.Invoke(new Action(() =>
             {
@@ -1860,7 +1859,7 @@ namespace MyVScan.Controls
                     // the same dimensions as the on-screen chart.
                     var bitmap = new Bitmap(chart.Width, chart.Height);
                     chart.DrawToBitmap(bitmap, new System.Drawing.Rectangle(new System.Drawing.Point(0, 0), chart.Bounds.Size));
-                    bitmap.Save(fileName);
+                    bitmap.Save(fileName, ImageFormat.Jpeg);
 
                 }
                 else
@@ -1869,7 +1868,7 @@ namespace MyVScan.Controls
                     {
                         using (var ms = new MemoryStream())
                         {
-                            var e = new BmpBitmapEncoder();
+                            var e = new JpegBitmapEncoder();
                             e.Frames.Add(BitmapFrame.Create(map.map.ToImageSource() as BitmapSource));
                             e.Save(ms);
                             var fs = new FileStream(fileName, System.IO.FileMode.Create);
@@ -1993,7 +1992,8 @@ namespace MyVScan.Controls
                                 {
                                     strResult = "Error";
                                 }
-                                sb.Append("," + strResult);
+                                // Quoted, as the numbered lines hold line breaks.
+                                sb.Append(",\"" + strResult + "\"");
                             }
                             // Status is appended raw after the three decoded results, matching the
                             // five-column header.
@@ -2351,7 +2351,7 @@ namespace MyVScan.Controls
             {
                 // Any failure is shown with its full exception text. The finally block then closes
                 // the file, so rows written before the failure stay in it.
-                MessageBox.Show(_main, ex.ToString());
+                Dispatcher.Invoke(new Action(() => { MessageBox.Show(_main, ex.ToString()); }));
             }
             finally
             {
@@ -2832,7 +2832,7 @@ namespace MyVScan.Controls
             }
             catch (Exception ex)
             {
-                MessageBox.Show(_main, ex.ToString());
+                Dispatcher.Invoke(new Action(() => { MessageBox.Show(_main, ex.ToString()); }));
             }
 
         }
