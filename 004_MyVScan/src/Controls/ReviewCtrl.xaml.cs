@@ -3,7 +3,8 @@
  * series of commands sent to a connected vScan locator. Every handler works on state owned by
  * MainWindow through _main: configView.CfgData is the live configuration, configFileData receives
  * a Clone of it after a save or a completed send, and MtCon and mtc carry the device connection.
- * Device work is always queued onto the UI dispatcher with BeginInvoke. Each device operation
+ * Device work runs on the UI dispatcher: the hardware write waits for it with Invoke so that its
+ * result reaches the caller, and the other sends are queued with BeginInvoke. Each device operation
  * opens the connection, creates the command object, sends SET commands with their payloads,
  * commits each group with a WRITE command, and closes the connection. The two send paths refuse to
  * run while the lock toggle is checked, and the full send moves progressBar in fixed steps, with
@@ -158,7 +159,7 @@ namespace MyVScan.Controls
             }
             // BinaryFormatter writes the full object graph of CfgData. Every type reachable from
             // it must be marked serializable, or Serialize throws SerializationException.
-            System.IO.FileStream fs = new System.IO.FileStream(fileName, System.IO.FileMode.OpenOrCreate);
+            System.IO.FileStream fs = new System.IO.FileStream(fileName, System.IO.FileMode.Create);
             BinaryFormatter bf = new BinaryFormatter();
             bf.Serialize(fs, _main.configView.CfgData);
             fs.Close();
@@ -239,15 +240,17 @@ namespace MyVScan.Controls
                         if (rt != 1)
                         {
                             System.Windows.MessageBox.Show(_main, "Send Lockdown Config to vScan Failed." + String.Format(" Error Message(Error Code = {0}): {1}", rt, MainWindow.GetSysErrMsg(rt)));
+                            _main.MtCon.vScan_Close();
                             return;
                         }
 
                         // The lockdown value is committed with the features write command; a
-                        // result other than 1 stops before the snapshot and close below.
+                        // result other than 1 closes the connection and stops before the snapshot.
                         rt = _main.mtc.vScan_SendCfgToLocator(CMD_WRITE_FEATURES_CONFIGURATION, "1,1");
                         if (rt != 1)
                         {
                             System.Windows.MessageBox.Show(_main, "Write Lockdown Config to vScan Failed." + String.Format(" Error Message(Error Code = {0}): {1}", rt, MainWindow.GetSysErrMsg(rt)));
+                            _main.MtCon.vScan_Close();
                             return;
                         }
                     }
@@ -281,7 +284,7 @@ namespace MyVScan.Controls
         public bool SetHardwareToLocator()
         {
             // bRet starts true and is set to false on a lock refusal or on a failure inside the
-            // queued action.
+            // dispatched action.
             bool bRet = true;
             if (_main.m_bConnected)
             {
@@ -294,9 +297,9 @@ namespace MyVScan.Controls
                     return bRet;
                 }
 
-                // The sends are queued on the UI dispatcher rather than run inline; vScan_Open is
-                // called inside the queued action.
-                this.Dispatcher.BeginInvoke(new System.Action(() =>
+                // The sends run on the UI dispatcher and Invoke waits for them, so bRet holds their
+                // result when it is returned; vScan_Open is called inside the action.
+                this.Dispatcher.Invoke(new System.Action(() =>
                 {
                     int openResult = _main.MtCon.vScan_Open();
                     if (openResult == 0)
@@ -346,7 +349,7 @@ namespace MyVScan.Controls
                                 }
 
                                 progressBar.Value = 16;
-                                // DoEvents lets the bar repaint while the queued action keeps the
+                                // DoEvents lets the bar repaint while the action keeps the
                                 // UI thread busy.
                                 System.Windows.Forms.Application.DoEvents();
                             }
@@ -588,10 +591,15 @@ namespace MyVScan.Controls
                                             // which routes percentages through progUpdate into the
                                             // bar.
                                             rt = _main.mtc.vScan_UploadSplash(_main._DisplayPage.tempSplashFileName, cp);
+                                            if (rt != 1)
+                                            {
+                                                System.Windows.MessageBox.Show(_main, "Send Splash to vScan Failed." + String.Format(" Error Message(Error Code = {0}): {1}", rt, MainWindow.GetSysErrMsg(rt)));
+                                                return;
+                                            }
                                         }
 
                                         // make sure the progress bar shows as 100% - if we didn't transfer a splash screen, we still need the bar to fill up
-                                        cp(100, 0);
+                                        cp(100, 100);
                                     }
 
                                     // The display write is sent whether or not a splash was
@@ -710,9 +718,9 @@ namespace MyVScan.Controls
                                         progressBar.Value = 0;
                                     }));
                                 }
-                                catch
+                                catch (Exception ex)
                                 {
-
+                                    System.Windows.MessageBox.Show(_main, ex.Message, "Error Message");
                                 }
                                 finally
                                 {
