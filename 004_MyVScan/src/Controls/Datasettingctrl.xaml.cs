@@ -57,7 +57,8 @@ namespace MyVScan.Controls
                 return;
             }
             // A result of 0 means no logs and -1 means the query failed; any other value goes on
-            // to the save dialog, and both failure exits close the device connection first.
+            // to the save dialog. Both failure exits and a cancelled dialog close the device
+            // connection.
             int ret = rawdat.QueryvScan_bin();
             if (ret == 0)
             {
@@ -117,7 +118,10 @@ namespace MyVScan.Controls
                 progressText.Text = "";
             }
             else
+            {
+                rawdat.ClosevScan_bin();
                 btnUploadFile.IsEnabled = true;
+            }
         }
 
         /// <summary>
@@ -182,7 +186,7 @@ namespace MyVScan.Controls
         }
 
         /// <summary>
-        /// Cancelled is set only by the early exit in DoWork.
+        /// Cancelled is set only by the early exit in DoWork, and Error by an exception thrown there.
         /// </summary>
         private void bgWorker_RunWorkerCompleted(object sender, RunWorkerCompletedEventArgs e)
         {
@@ -190,6 +194,10 @@ namespace MyVScan.Controls
             if ((e.Cancelled == true))
             {
                 MessageBox.Show(_main, "Your database is same with the data log in vScan");
+            }
+            else if (e.Error != null)
+            {
+                MessageBox.Show(_main, e.Error.Message, "Error");
             }
             else
             {
@@ -201,7 +209,7 @@ namespace MyVScan.Controls
             this.Dispatcher.Invoke(new Action(() => { 
                 progressBar._image.StopAnimation(); 
             }));
-            // Runs for both outcomes, before the device connection is closed.
+            // Runs for every outcome, before the device connection is closed.
             rawdat.update_lastvcal_rtc();
             rawdat.ClosevScan_bin();
             btnUploadFile.IsEnabled = true;
