@@ -25,8 +25,8 @@ namespace MyVScan.Controls
     {
         MainWindow _main;
         /// <summary>
-        /// Set once a conversion succeeds; the logo check box clears it, and sets it again only
-        /// when the splash file exists.
+        /// Set once a conversion succeeds; a failed conversion and the logo check box clear it,
+        /// and the box sets it again only when the splash file exists.
         /// </summary>
         public bool selectSplash = false;
         public string tempSplashFileName = string.Empty;
@@ -86,7 +86,8 @@ namespace MyVScan.Controls
         }
 
         /// <summary>
-        /// Failure at any step leaves the preview and selectSplash unchanged.
+        /// Failure at any step shows a message and leaves no splash: the file, the preview,
+        /// selectSplash and the logo check box are all cleared.
         /// </summary>
         public void ConvertBitmapToSplash(string filename)
         {
@@ -118,6 +119,10 @@ namespace MyVScan.Controls
                 // Also removes a splash file left by an earlier successful conversion.
                 if (File.Exists(this.tempSplashFileName))
                     File.Delete(this.tempSplashFileName);
+                image.Source = null;
+                this.selectSplash = false;
+                AddLogoChk.IsChecked = false;
+                MessageBox.Show(_main, MyVScan.Properties.Resources.LoadSplashFailed);
             }
         }
 
@@ -231,6 +236,8 @@ namespace MyVScan.Controls
             else
                 if (File.Exists(_main._DisplayPage.tempSplashFileName))
                     selectSplash = true;    
+                else
+                    AddLogoChk.IsChecked = false;
             SetUI();
         }
 
