@@ -39,10 +39,13 @@ namespace MyVScan.Controls
         }
 
         /// <summary>
-        /// Setup waits for Loaded so that the main window is in place when it is read.
+        /// Setup waits for Loaded so that the main window is in place when it is read. Loaded can
+        /// fire again, so the timer and the combo item are set up only the first time.
         /// </summary>
         void FeaturesCtrl_Loaded(object sender, RoutedEventArgs e)
         {
+            if (showTimer != null)
+                return;
             _main = Application.Current.MainWindow as MainWindow;
             showTimer = new System.Timers.Timer();
             showTimer.Interval = 1000.0;
@@ -71,9 +74,11 @@ namespace MyVScan.Controls
             // Send priority runs the tick on the UI thread ahead of other queued work.
             this.Dispatcher.Invoke(DispatcherPriority.Send, new Action(delegate
             {
-                // The text is parsed and formatted with the current culture, so an edit it cannot
-                // parse makes Convert.ToDateTime throw.
-                DateTime dt = Convert.ToDateTime(DateTimeTextbox.Text);
+                // The text is parsed and formatted with the current culture; an edit it cannot
+                // parse is left as typed and the clock waits until it parses again.
+                DateTime dt;
+                if (!DateTime.TryParse(DateTimeTextbox.Text, out dt))
+                    return;
                 DateTime newDT = dt.AddSeconds(1.0);
                 DateTimeTextbox.Text = newDT.ToString();
                 // Asks WPF to re-check command CanExecute states on each tick.
