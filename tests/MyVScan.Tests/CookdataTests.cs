@@ -151,17 +151,27 @@ namespace MyVScan.Tests
             Assert.Equal("15", time("total-time"));
         }
 
-        [Fact]
-        public void The_last_two_self_tests_give_the_header_s_test_status_and_next_test_date()
+        [Theory]
+        [InlineData(0, "Pass")]
+        [InlineData(-1, "Fail")]
+        public void The_last_two_self_tests_give_the_header_s_test_status_and_next_test_date(int status, string text)
         {
             Info(1000, 1.0);
             Exec("create table tab_selfte (rowid integer primary key, tabid integer, rtc integer, powerbe integer, radiobe integer, gennybe integer, status integer);");
-            Exec("insert into tab_selfte (rtc, status) values (1000, 2), (1600, 0);");
+            Exec("insert into tab_selfte (rtc, status) values (1000, 2), (1600, @p0);", status);
 
             object cook = Activator.CreateInstance(Cookdata, db);
 
-            Assert.Equal("Pass", Cookdata.GetProperty("last_cal_staus").GetValue(cook));
+            Assert.Equal(text, Cookdata.GetProperty("last_cal_staus").GetValue(cook));
             Assert.Equal(2200u, Cookdata.GetProperty("next_cal_date").GetValue(cook));
+        }
+
+        [Fact]
+        public void A_data_file_without_records_opens_from_1970()
+        {
+            object cook = Activator.CreateInstance(Cookdata, db);
+
+            Assert.Equal(new DateTime(1970, 1, 1), Cookdata.GetProperty("start_datetime").GetValue(cook));
         }
     }
 }

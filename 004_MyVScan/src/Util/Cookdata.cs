@@ -111,15 +111,18 @@ namespace MyVScan.Util
             dbConnection.Open();
 
             command = new SQLiteCommand("select min(rtc) from tab_info;", dbConnection);
-            rtc_start = Convert.ToUInt32(command.ExecuteScalar());
+            object result = command.ExecuteScalar();
+            if (!Convert.IsDBNull(result))
+                rtc_start = Convert.ToUInt32(result);
 
             command.CommandText = "select max(rtc) from tab_info;";
-            rtc_end = Convert.ToUInt32(command.ExecuteScalar());
+            result = command.ExecuteScalar();
+            if (!Convert.IsDBNull(result))
+                rtc_end = Convert.ToUInt32(result);
             dt_start = dt_origin.AddSeconds(rtc_start);
             dt_end = dt_origin.AddSeconds(rtc_end);
 
             command.CommandText = "select min(longitude) from tab_gps;";
-            object result;
             result = command.ExecuteScalar();
             if (!Convert.IsDBNull( result))
                 minLongitude = Convert.ToInt32(result);
@@ -170,7 +173,7 @@ namespace MyVScan.Util
                 command.CommandText = "select status from tab_selfte order by rtc desc limit 1;";
                 try
                 {
-                    UInt32 status = Convert.ToUInt32(command.ExecuteScalar());
+                    Int64 status = Convert.ToInt64(command.ExecuteScalar());
                     if (status == 0)
                         cal_status = "Pass";
                     else
@@ -455,6 +458,7 @@ namespace MyVScan.Util
             reader = command.ExecuteReader();
             if (!reader.HasRows)
             {
+                reader.Close();
                 command.Dispose();
                 dbConnection.Close();
                 return null;
@@ -812,6 +816,7 @@ namespace MyVScan.Util
                     System.IO.Directory.CreateDirectory(cache);
                 }
                 xeRoot.Save(cache + @"/ModeSummary.xml");
+                reader.Close();
                 command.Dispose();
                 dbConnection.Close();
 
@@ -1110,6 +1115,7 @@ namespace MyVScan.Util
                     System.IO.Directory.CreateDirectory(appCache);
                 }
                 xeRoot.Save(appCache + @"/Datalog.xml");
+                reader.Close();
                 command.Dispose();
                 dbConnection.Close();
             }
@@ -1180,6 +1186,7 @@ namespace MyVScan.Util
             reader = command.ExecuteReader();
             if (!reader.HasRows)
             {
+                reader.Close();
                 command.Dispose();
                 dbConnection.Close();
                 return null;
@@ -1289,6 +1296,7 @@ namespace MyVScan.Util
                 System.IO.Directory.CreateDirectory(appCache);
             }
             xeRoot.Save(appCache + @"/AlarmTimeLine.xml");
+            reader.Close();
             command.Dispose();
             dbConnection.Close();
 
@@ -1377,6 +1385,9 @@ namespace MyVScan.Util
             reader = command.ExecuteReader();
             if (!reader.HasRows)
             {
+                reader.Close();
+                command.Dispose();
+                dbConnection.Close();
                 return null;
             }
 
@@ -1402,6 +1413,7 @@ namespace MyVScan.Util
                 System.IO.Directory.CreateDirectory(appCache);
             }
             xeRoot.Save(appCache + @"/GPSData.xml");
+            reader.Close();
             command.Dispose();
             dbConnection.Close();           
 
@@ -1696,6 +1708,8 @@ namespace MyVScan.Util
             reader = command.ExecuteReader();
             if (!reader.HasRows)
             {
+                reader.Close();
+                command.Dispose();
                 dbConnection.Close();
                 return 0;
             }
@@ -1716,6 +1730,8 @@ namespace MyVScan.Util
             reader = command.ExecuteReader();
             if (!reader.HasRows)
             {
+                reader.Close();
+                command.Dispose();
                 dbConnection.Close();
                 return 0;
             }
@@ -1728,6 +1744,7 @@ namespace MyVScan.Util
             }
 
             reader.Close();
+            command.Dispose();
             dbConnection.Close();
 
             if (data_count < 1 || test_days < 1)
