@@ -193,7 +193,9 @@ namespace MyVScan.Util
             if (s == null)
                 return -1;
             string[] strArray2 = s.Split(',', '*');
-            // The serial number is field 3 of the 1005 reply.
+            // The serial number is field 3 of the 1005 reply; no reply or a shorter one returns -1.
+            if (strArray2.Length < 4)
+                return -1;
             serialno = strArray2[3];
             return endfile;
         }
@@ -301,7 +303,7 @@ namespace MyVScan.Util
             raw_data_bank = raw;
             cal_data_bank = cal;
             tmp_data_bank = tmp;
-            sql_data_bank = raw;
+            sql_data_bank = sql;
             // Reads MainWindow directly, so this constructor must run on the UI thread.
             _main = Application.Current.MainWindow as MainWindow;
             call_back_f = myfunc;
@@ -511,10 +513,12 @@ namespace MyVScan.Util
             reader = command.ExecuteReader();
             if (reader.Read())
             {
+                reader.Close();
                 command.Dispose();
                 command = new SQLiteCommand(s2, m_dbConnection);
                 command.ExecuteNonQuery();
             }
+            reader.Close();
             command.Dispose();
             command = new SQLiteCommand(s3, m_dbConnection);
             command.ExecuteNonQuery();
@@ -621,8 +625,7 @@ namespace MyVScan.Util
                     {
                         // Skips the header so each parser starts at its first payload field.
                         binaryReader.BaseStream.Seek((long)offset1 + 16L, SeekOrigin.Begin);
-                        // Any exception while parsing ends the scan of the rest of the file,
-                        // because the break in the catch block leaves the while loop.
+                        // A record whose parsing throws is skipped by its length, like a bad one.
                         try
                         {
                             switch (size)
@@ -676,7 +679,7 @@ namespace MyVScan.Util
                         catch
                         {
                             offset1 += num1;
-                            break;
+                            continue;
                         }
                         binaryReader.ReadUInt32();
                     }
