@@ -2,7 +2,8 @@
  * ConfigDataVM (004), the view-model the configuration pages edit: a configuration handed to
  * UpdateVM, the bit fields of the hardware word, the active-low action bits of a warning byte, and
  * schedules and periods kept in seconds but shown in days or weeks, with UInt32.MaxValue (unset)
- * shown as empty text, end dates kept as seconds since 1970, and the printed layout text.
+ * shown as empty text, end dates kept as seconds since 1970, and the printed layout and language
+ * texts.
  */
 using System;
 using System.Collections.Generic;
@@ -21,6 +22,7 @@ namespace MyVScan.Tests
             var data = new vScanCfgData();
             data.hardwareConfig.hardwareData = 0x00010000;
             data.maintenanceConfig.selfTestSchedule = 1209600;
+            data.featuresConfig.userSelectable = 0x0008;
             var changed = new List<string>();
             vm.PropertyChanged += (s, e) => changed.Add(e.PropertyName);
 
@@ -30,6 +32,8 @@ namespace MyVScan.Tests
             Assert.Equal("14", vm.DayorWeeksNumForCalCheck);
             Assert.Contains("DisplayStatus", changed);
             Assert.Contains("DayorWeeksNumForCalCheck", changed);
+            Assert.True(vm.Bluetooth);
+            Assert.Contains("Bluetooth", changed);
         }
 
         [Theory]
@@ -149,6 +153,14 @@ namespace MyVScan.Tests
             ProgramStrings.Install();
             vm.DisplayLayout = layout;
             Assert.Equal(text, vm.DisplayLayoutText);
+        }
+
+        [Fact]
+        public void The_printed_language_is_the_one_chosen()
+        {
+            ProgramStrings.Install();
+            vm.Language = 35;
+            Assert.Equal("Traditional Chinese", vm.LanguageText);
         }
     }
 }

@@ -1871,7 +1871,7 @@ namespace MyVScan.Data
                     case 34:
                         return Properties.Resources.KoreanText;                //Korean
                     case 35:
-                        return Properties.Resources.RussianText;                //Traditional Chinese
+                        return Properties.Resources.TraditionalChineseText;                //Traditional Chinese
                     default:
                         return Properties.Resources.EnglishText;                //English
                 }

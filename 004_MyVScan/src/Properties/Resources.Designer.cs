@@ -596,6 +596,12 @@ namespace MyVScan.Properties {
             }
         }
         
+        internal static string TraditionalChineseText {
+            get {
+                return ResourceManager.GetString("TraditionalChineseText", resourceCulture);
+            }
+        }
+        
         internal static string TryLater {
             get {
                 return ResourceManager.GetString("TryLater", resourceCulture);
