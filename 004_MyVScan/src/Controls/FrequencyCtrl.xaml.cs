@@ -41,8 +41,8 @@ namespace MyVScan.Controls
 
         /// <summary>
         /// A Mode of -1 marks an item that is not filled in yet, so a new item is refused while the
-        /// last one is still blank. Otherwise the item is always added, while frequencyNum only
-        /// counts up to 20.
+        /// last one is still blank. Otherwise the item is added while frequencyNum, which counts
+        /// the items, is below 20.
         /// </summary>
         private void addBtn_Click(object sender, RoutedEventArgs e)
         {
@@ -56,9 +56,9 @@ namespace MyVScan.Controls
                 }
             }
 
-            _main.configView.CfgData.frequencyConfig.Add(new FrequencyItem());
             if (_main.configView.CfgData.frequencyNum < 20)
             {
+                _main.configView.CfgData.frequencyConfig.Add(new FrequencyItem());
                 _main.configView.CfgData.frequencyNum++;
             }
         }
@@ -157,14 +157,14 @@ namespace MyVScan.Controls
                 {
                     for (int i = 0; i < datagrid.Items.Count; i++)
                     {
-                        // A row that has not been realized yet returns null; UpdateLayout and
-                        // ScrollIntoView force its container to be generated before its cells are
+                        // A row that has not been realized yet returns null; ScrollIntoView and
+                        // UpdateLayout force its container to be generated before its cells are
                         // read.
                         DataGridRow row = datagrid.ItemContainerGenerator.ContainerFromIndex(i) as DataGridRow;
                         if (row == null)
                         {
-                            datagrid.UpdateLayout();
                             datagrid.ScrollIntoView(datagrid.Items[i]);
+                            datagrid.UpdateLayout();
                             row = datagrid.ItemContainerGenerator.ContainerFromIndex(i) as DataGridRow;
                         }
                         DataGridCellsPresenter pre = FrequencyCtrl.GetVisualChild<DataGridCellsPresenter>(row);

@@ -102,9 +102,9 @@ namespace MyVScan.Controls
 
         private void Textbox_PreviewKeyDown(object sender, KeyEventArgs e)
         {
-            TextBox txt = sender as TextBox;
-            System.Text.RegularExpressions.Regex re = new System.Text.RegularExpressions.Regex("[^1-9]\\d*$");
-            e.Handled = !re.IsMatch(txt.Text);
+            // Space raises no PreviewTextInput, so it is refused here; every other key is left to
+            // the digit filters below.
+            e.Handled = e.Key == Key.Space;
         }
 
         private void Textbox_PreviewTextInput(object sender, TextCompositionEventArgs e)
