@@ -650,11 +650,16 @@ namespace MyVScan.Controls
                 // BackgroundWorker raises RunWorkerCompleted on the thread that called
                 // RunWorkerAsync, here the UI thread, so the indicator can be cleared directly. It
                 // runs whether DoWork finished or threw. An exception from Cookdata reaches only
-                // ea.Error, which is not read here, and the date boxes and Preview button then
-                // keep their previous state.
+                // ea.Error: the user is told and Preview is disabled, while the date boxes keep
+                // their previous text.
                 bgw.RunWorkerCompleted += (o, ea) =>
                 {
                     _main.busyIndicator.IsBusy = false;
+                    if (ea.Error != null)
+                    {
+                        PreviewBtn.IsEnabled = false;
+                        MessageBox.Show(_main, "Read data file failed.");
+                    }
                 };
                 bgw.DoWork += new DoWorkEventHandler((o, ea) =>
                 {
@@ -729,6 +734,7 @@ namespace MyVScan.Controls
         /// </summary>
         public void ResetFilterPageUI()
         {
+            FileStream fs = null;
             try
             {
                 // Index 0 is the fixed 'None' entry and -1 means no selection. Both leave the
@@ -749,7 +755,7 @@ namespace MyVScan.Controls
                     }
                     // FileMode.Open throws if the file cannot be opened. Like every failure in
                     // this block, that lands in the catch below.
-                    FileStream fs = new FileStream(path, FileMode.Open);
+                    fs = new FileStream(path, FileMode.Open);
                     BinaryFormatter bf = new BinaryFormatter();         
                     // The binder must be in place before Deserialize. It is consulted for every
                     // type the stream names, and a rejection aborts the whole read.
@@ -813,6 +819,7 @@ namespace MyVScan.Controls
                         case 0:
                             _main._SetFilterPage.MeasureChk.IsEnabled = false;
                             _main._SetFilterPage.DataCombo.IsEnabled = true;
+                            _main._SetFilterPage.EventCombo.IsEnabled = true;
                             _main._SetFilterPage.DataCombo.SelectedItems.Clear();
                             tempComboBoxData.Items.Add("Frequency Mode", "Frequency Mode");
                             tempComboBoxData.SelectedItems.Add("Frequency Mode", "Frequency Mode");
@@ -973,6 +980,7 @@ namespace MyVScan.Controls
                         // here.
                         case 2:
                             _main._SetFilterPage.DataCombo.IsEnabled = true;
+                            _main._SetFilterPage.EventCombo.IsEnabled = true;
                             _main._SetFilterPage.DataCombo.SelectedItems.Clear();
                             tempComboBoxData.Items.Add("Compass Angle", "Compass Angle");
                             tempComboBoxData.SelectedItems.Add("Compass Angle", "Compass Angle");
@@ -1424,7 +1432,12 @@ namespace MyVScan.Controls
                 // Every exception in the block above ends here with one generic message, whether
                 // it came from opening the file, deserializing, a binder rejection or a control
                 // update. Controls assigned before the failure keep their new values. The flags
-                // and label colors change only if the failure came after they were set.
+                // and label colors change only if the failure came after they were set. A file
+                // already opened is closed here.
+                if (fs != null)
+                {
+                    fs.Close();
+                }
                 MessageBox.Show(_main, "Read user defined template failed.");
             }
         }

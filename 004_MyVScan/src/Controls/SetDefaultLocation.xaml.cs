@@ -122,9 +122,8 @@ namespace MyVScan.Controls
                 }
                 else
                 {
-                    // CreateDirectory throws on an invalid path or denied access; the exception is
-                    // swallowed, so the setting keeps its old value while the box still shows the
-                    // typed text.
+                    // CreateDirectory throws on an invalid path or denied access; the setting then
+                    // keeps its old value and the box shows it again.
                     try
                     {
                         System.IO.Directory.CreateDirectory(RawDataPath.Text);
@@ -133,7 +132,8 @@ namespace MyVScan.Controls
                     }
                     catch (Exception ex)
                     {
-                        // Wrong input, do nothing
+                        // Wrong input, show the stored folder again
+                        RawDataPath.Text = MyVScan.Properties.Settings.Default.RawDataPath;
                     }
                 }
             }
@@ -142,7 +142,8 @@ namespace MyVScan.Controls
 
         /// <summary>
         /// Same rules as the raw-data box, plus a template reload after each successful save; a
-        /// path that fails to be created is neither saved nor reloaded.
+        /// path that fails to be created is neither saved nor reloaded, and the box shows the stored
+        /// folder again.
         /// </summary>
         private void TemplatePath_LostFocus(object sender, RoutedEventArgs e)
         {
@@ -167,7 +168,8 @@ namespace MyVScan.Controls
                     }
                     catch (Exception ex)
                     {
-                        // Wrong input, do nothing
+                        // Wrong input, show the stored folder again
+                        TemplatePath.Text = MyVScan.Properties.Settings.Default.TemplatePath;
                     }
                 }
             }

@@ -102,7 +102,7 @@ namespace MyVScan.Controls
                             this._main._SetDefaultLocation.TemplatePath.Text = Settings.Default.TemplatePath;
                             TemplateData template = this.FillTemplateDatda();
                             FileStream fs1 = new FileStream(dialog.FileName,
-                            FileMode.OpenOrCreate);
+                            FileMode.Create);
                             BinaryFormatter formatter = new BinaryFormatter();
                             formatter.Serialize(fs1, template);
                             fs1.Close();
@@ -122,7 +122,7 @@ namespace MyVScan.Controls
                         // untouched.
                         TemplateData template = this.FillTemplateDatda();
                         FileStream fs1 = new FileStream(dialog.FileName,
-                        FileMode.OpenOrCreate);
+                        FileMode.Create);
                         BinaryFormatter formatter = new BinaryFormatter();
                         formatter.Serialize(fs1, template);
                         fs1.Close();
@@ -168,7 +168,7 @@ namespace MyVScan.Controls
             }
             else
             {
-                templateData.FreqModeChecked = true;
+                templateData.FreqValueChecked = true;
             }
 
             // From here on each data field follows one rule: if the combo offers that key, the
