@@ -229,13 +229,7 @@ namespace MyVScan.Controls
                         map.Zoom = 10;
                     }
 
-                    if (work.IsBusy)
-                    {
-                        pendingList = oGeocodeList;
-                        work.CancelAsync();
-                    }
-                    else
-                        work.RunWorkerAsync(oGeocodeList);
+                    StartMarkers(oGeocodeList);
                 });
             };
 
@@ -311,22 +305,27 @@ namespace MyVScan.Controls
             if (oGeocodeList.Count > 0)
                 map.Position = oGeocodeList[oGeocodeList.Count / 2].pt;
 
-            if (work.IsBusy)
-                pendingList = oGeocodeList;
-            else
-                work.RunWorkerAsync(oGeocodeList);
+            StartMarkers(oGeocodeList);
         }
 
         public void SetMarks(List<PointLatLng> pointLst)
         {
-            List<PointLatLngEx> points = pointLst.ConvertAll(p => new PointLatLngEx { pt = p });
+            StartMarkers(pointLst.ConvertAll(p => new PointLatLngEx { pt = p }));
+        }
+
+        /// <summary>
+        /// Hands the list to the marker worker, or, while it is busy, cancels its run and leaves the
+        /// list in pendingList for the completion handler to start.
+        /// </summary>
+        private void StartMarkers(List<PointLatLngEx> list)
+        {
             if (work.IsBusy)
             {
-                pendingList = points;
+                pendingList = list;
                 work.CancelAsync();
             }
             else
-                work.RunWorkerAsync(points);
+                work.RunWorkerAsync(list);
         }
 
         #region MapControl Function
