@@ -33,7 +33,6 @@ namespace Zennotia.CalApp.Common.Shapefile
 		public override void BinarySerialize(BinaryWriter writer)
 		{
 			int[] contentLength=new int[Shapes.Count];
-			Box shapeBounds = new Box();
 				
 			byte[] pad= new byte[50];
 			int  fileLength=50;

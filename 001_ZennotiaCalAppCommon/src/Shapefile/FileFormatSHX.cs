@@ -33,8 +33,6 @@ namespace Zennotia.CalApp.Common.Shapefile
 
 		public override void BinarySerialize(BinaryWriter writer)
 		{
-			Box shapeBounds = new Box();
-			
 			byte[] pad = new byte[50];
 			int numShapes = Shapes.Count;
 			int indexFileLength = 50 + 4 * numShapes;
