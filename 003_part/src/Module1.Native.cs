@@ -9,10 +9,10 @@ using System.Runtime.CompilerServices;
 using static System.Runtime.CompilerServices.MethodImplOptions;
 
 namespace std {
-	struct ea { internal struct sentry { } } struct eg { internal struct _Bxty { } } struct fv { internal enum _Initfl { _Openfl } }
+	struct basic_ostream { internal struct sentry { } } struct _String_val { internal struct _Bxty { } } struct basic_filebuf { internal enum _Initfl { _Openfl } }
 	struct locale { internal struct id { } internal struct _Locimp { } internal struct facet { } }
-	struct eb { } struct ec { } struct ee { } struct ef { } struct eh { } struct fn { } struct fw { } struct fx { } struct gf { } struct gg { }
-	struct gh { } struct gk { } struct gl { } struct hx { } struct hy { } struct ios_base { } struct codecvt_base { } struct _Lockit { }
+	struct basic_ios { } struct basic_streambuf { } struct basic_string { } struct allocator { } struct _Compressed_pair<_Ty1, _Ty2> { } struct basic_fstream { } struct codecvt { } struct fpos { } struct unique_ptr { }
+	struct default_delete { } struct basic_istream { } struct basic_iostream { } struct hx { } struct hy { } struct ios_base { } struct codecvt_base { } struct _Lockit { }
 	struct _Fake_proxy_ptr_impl { } struct _Fake_allocator { } struct _Container_base0 { } struct _Facet_base { } struct _Zero_then_variadic_args_t { }
 	struct exception_ptr { } struct _Iterator_base12 { } struct _Fac_node { } struct _Fac_tidy_reg_t { }
 }
@@ -83,11 +83,11 @@ internal unsafe partial class Module1 {
 	[MethodImpl(Unmanaged | PreserveSig)] internal static extern int bdx(MeString* self, MeString* other, int fromIndex);
 	[MethodImpl(Unmanaged | PreserveSig)] internal static extern void aoo();
 	[MethodImpl(Unmanaged | PreserveSig)] internal static extern void asw();
-	[MethodImpl(Unmanaged | PreserveSig)] internal static extern std.ee* ata(std.ee* self, uint offset, uint count);
-	[MethodImpl(Unmanaged | PreserveSig)] internal static extern void arn(std.fn* self);
-	[MethodImpl(Unmanaged | PreserveSig)] internal static extern void auk(std.fv* self, _iobuf* file, std.fv._Initfl which);
-	[MethodImpl(Unmanaged | PreserveSig)] internal static extern std.fw* aua(std.locale* locale);
-	[MethodImpl(Unmanaged | PreserveSig)] internal static extern std.ea* anl(std.ea* stream, sbyte* value);
+	[MethodImpl(Unmanaged | PreserveSig)] internal static extern std.basic_string* ata(std.basic_string* self, uint offset, uint count);
+	[MethodImpl(Unmanaged | PreserveSig)] internal static extern void arn(std.basic_fstream* self);
+	[MethodImpl(Unmanaged | PreserveSig)] internal static extern void auk(std.basic_filebuf* self, _iobuf* file, std.basic_filebuf._Initfl which);
+	[MethodImpl(Unmanaged | PreserveSig)] internal static extern std.codecvt* aua(std.locale* locale);
+	[MethodImpl(Unmanaged | PreserveSig)] internal static extern std.basic_ostream* anl(std.basic_ostream* stream, sbyte* value);
 	[MethodImpl(Unmanaged | PreserveSig)] internal static extern void ayb(std.hx* self);
 	[MethodImpl(Unmanaged | PreserveSig)] internal static extern void ayf(std.hy* self);
 	[MethodImpl(Unmanaged | PreserveSig)] internal static extern void bij(std._Fac_node* self);

@@ -97,37 +97,37 @@ internal partial class Module1 {
 	[DllImport("msvcp140", SetLastError = true, CallingConvention = CallingConvention.ThisCall)]
 	[MethodImpl(MethodImplOptions.Unmanaged)]
 	[SuppressUnmanagedCodeSecurity]
-	internal static extern unsafe sbyte iosFill(std.eb* ios);
+	internal static extern unsafe sbyte iosFill(std.basic_ios* ios);
 
 	[DllImport("msvcp140", SetLastError = true, CallingConvention = CallingConvention.ThisCall)]
 	[MethodImpl(MethodImplOptions.Unmanaged)]
 	[SuppressUnmanagedCodeSecurity]
-	internal static extern unsafe std.ec* iosRdbuf(std.eb* ios);
+	internal static extern unsafe std.basic_streambuf* iosRdbuf(std.basic_ios* ios);
 
 	[DllImport("msvcp140", SetLastError = true, CallingConvention = CallingConvention.ThisCall)]
 	[MethodImpl(MethodImplOptions.Unmanaged)]
 	[SuppressUnmanagedCodeSecurity]
-	internal static extern unsafe void iosSetstate(std.eb* ios, int state, [MarshalAs(UnmanagedType.U1)] bool reraise);
+	internal static extern unsafe void iosSetstate(std.basic_ios* ios, int state, [MarshalAs(UnmanagedType.U1)] bool reraise);
 
 	[DllImport("msvcp140", SetLastError = true, CallingConvention = CallingConvention.ThisCall)]
 	[MethodImpl(MethodImplOptions.Unmanaged)]
 	[SuppressUnmanagedCodeSecurity]
-	internal static extern unsafe long streambufSputn(std.ec* buffer, sbyte* data, long count);
+	internal static extern unsafe long streambufSputn(std.basic_streambuf* buffer, sbyte* data, long count);
 
 	[DllImport("msvcp140", SetLastError = true, CallingConvention = CallingConvention.ThisCall)]
 	[MethodImpl(MethodImplOptions.Unmanaged)]
 	[SuppressUnmanagedCodeSecurity]
-	internal static extern unsafe std.ea* ostreamFlush(std.ea* stream);
+	internal static extern unsafe std.basic_ostream* ostreamFlush(std.basic_ostream* stream);
 
 	[DllImport("msvcp140", SetLastError = true, CallingConvention = CallingConvention.ThisCall)]
 	[MethodImpl(MethodImplOptions.Unmanaged)]
 	[SuppressUnmanagedCodeSecurity]
-	internal static extern unsafe void ostreamOsfx(std.ea* stream);
+	internal static extern unsafe void ostreamOsfx(std.basic_ostream* stream);
 
 	[DllImport("msvcp140", SetLastError = true, CallingConvention = CallingConvention.ThisCall)]
 	[MethodImpl(MethodImplOptions.Unmanaged)]
 	[SuppressUnmanagedCodeSecurity]
-	internal static extern unsafe std.ea* iosTie(std.eb* ios);
+	internal static extern unsafe std.basic_ostream* iosTie(std.basic_ios* ios);
 
 	[MethodImpl(MethodImplOptions.Unmanaged | MethodImplOptions.PreserveSig)]
 	[SuppressUnmanagedCodeSecurity]
@@ -198,7 +198,7 @@ internal partial class Module1 {
 	[DllImport("msvcp140", SetLastError = true, CallingConvention = CallingConvention.ThisCall)]
 	[MethodImpl(MethodImplOptions.Unmanaged)]
 	[SuppressUnmanagedCodeSecurity]
-	internal static extern unsafe int streambufSputc(std.ec* buffer, sbyte ch);
+	internal static extern unsafe int streambufSputc(std.basic_streambuf* buffer, sbyte ch);
 
 	[DllImport("msvcp140", SetLastError = true, CallingConvention = CallingConvention.ThisCall)]
 	[MethodImpl(MethodImplOptions.Unmanaged)]
@@ -273,57 +273,57 @@ internal partial class Module1 {
 	[DllImport("msvcp140", SetLastError = true, CallingConvention = CallingConvention.ThisCall)]
 	[MethodImpl(MethodImplOptions.Unmanaged)]
 	[SuppressUnmanagedCodeSecurity]
-	internal static extern unsafe std.fx* istreamTellg(std.gk* stream, std.fx* position);
+	internal static extern unsafe std.fpos* istreamTellg(std.basic_istream* stream, std.fpos* position);
 
 	[DllImport("msvcp140", SetLastError = true, CallingConvention = CallingConvention.ThisCall)]
 	[MethodImpl(MethodImplOptions.Unmanaged)]
 	[SuppressUnmanagedCodeSecurity]
-	internal static extern unsafe std.gk* istreamSeekg(std.gk* stream, long offset, int origin);
+	internal static extern unsafe std.basic_istream* istreamSeekg(std.basic_istream* stream, long offset, int origin);
 
 	[DllImport("msvcp140", SetLastError = true, CallingConvention = CallingConvention.ThisCall)]
 	[MethodImpl(MethodImplOptions.Unmanaged)]
 	[SuppressUnmanagedCodeSecurity]
-	internal static extern unsafe std.gk* istreamRead(std.gk* stream, sbyte* buffer, long count);
+	internal static extern unsafe std.basic_istream* istreamRead(std.basic_istream* stream, sbyte* buffer, long count);
 
 	[DllImport("msvcp140", SetLastError = true, CallingConvention = CallingConvention.ThisCall)]
 	[MethodImpl(MethodImplOptions.Unmanaged)]
 	[SuppressUnmanagedCodeSecurity]
-	internal static extern unsafe std.fx* ostreamTellp(std.ea* stream, std.fx* position);
+	internal static extern unsafe std.fpos* ostreamTellp(std.basic_ostream* stream, std.fpos* position);
 
 	[DllImport("msvcp140", SetLastError = true, CallingConvention = CallingConvention.ThisCall)]
 	[MethodImpl(MethodImplOptions.Unmanaged)]
 	[SuppressUnmanagedCodeSecurity]
-	internal static extern unsafe std.ea* ostreamSeekp(std.ea* stream, long offset, int origin);
+	internal static extern unsafe std.basic_ostream* ostreamSeekp(std.basic_ostream* stream, long offset, int origin);
 
 	[DllImport("msvcp140", SetLastError = true, CallingConvention = CallingConvention.ThisCall)]
 	[MethodImpl(MethodImplOptions.Unmanaged)]
 	[SuppressUnmanagedCodeSecurity]
-	internal static extern unsafe std.ea* ostreamWrite(std.ea* stream, sbyte* data, long count);
+	internal static extern unsafe std.basic_ostream* ostreamWrite(std.basic_ostream* stream, sbyte* data, long count);
 
 	[DllImport("msvcp140", SetLastError = true, CallingConvention = CallingConvention.ThisCall)]
 	[MethodImpl(MethodImplOptions.Unmanaged)]
 	[SuppressUnmanagedCodeSecurity]
-	internal static extern unsafe void iosClear(std.eb* ios, int state, [MarshalAs(UnmanagedType.U1)] bool reraise);
+	internal static extern unsafe void iosClear(std.basic_ios* ios, int state, [MarshalAs(UnmanagedType.U1)] bool reraise);
 
 	[DllImport("msvcp140", SetLastError = true, CallingConvention = CallingConvention.ThisCall)]
 	[MethodImpl(MethodImplOptions.Unmanaged)]
 	[SuppressUnmanagedCodeSecurity]
-	internal static extern unsafe std.gl* iostreamConstruct(std.gl* stream, std.ec* buffer, int mode);
+	internal static extern unsafe std.basic_iostream* iostreamConstruct(std.basic_iostream* stream, std.basic_streambuf* buffer, int mode);
 
 	[DllImport("msvcp140", SetLastError = true, CallingConvention = CallingConvention.ThisCall)]
 	[MethodImpl(MethodImplOptions.Unmanaged)]
 	[SuppressUnmanagedCodeSecurity]
-	internal static extern unsafe std.eb* iosConstruct(std.eb* ios);
+	internal static extern unsafe std.basic_ios* iosConstruct(std.basic_ios* ios);
 
 	[DllImport("msvcp140", SetLastError = true, CallingConvention = CallingConvention.ThisCall)]
 	[MethodImpl(MethodImplOptions.Unmanaged)]
 	[SuppressUnmanagedCodeSecurity]
-	internal static extern unsafe std.locale* streambufGetloc(std.ec* buffer, std.locale* locale);
+	internal static extern unsafe std.locale* streambufGetloc(std.basic_streambuf* buffer, std.locale* locale);
 
 	[DllImport("msvcp140", SetLastError = true, CallingConvention = CallingConvention.ThisCall)]
 	[MethodImpl(MethodImplOptions.Unmanaged)]
 	[SuppressUnmanagedCodeSecurity]
-	internal static extern unsafe std.ec* streambufConstruct(std.ec* buffer);
+	internal static extern unsafe std.basic_streambuf* streambufConstruct(std.basic_streambuf* buffer);
 
 	[DllImport("msvcp140", SetLastError = true, CallingConvention = CallingConvention.Cdecl)]
 	[MethodImpl(MethodImplOptions.Unmanaged)]
@@ -343,12 +343,12 @@ internal partial class Module1 {
 	[DllImport("msvcp140", SetLastError = true, CallingConvention = CallingConvention.ThisCall)]
 	[MethodImpl(MethodImplOptions.Unmanaged)]
 	[SuppressUnmanagedCodeSecurity]
-	internal static extern unsafe sbyte* streambufGndec(std.ec* buffer);
+	internal static extern unsafe sbyte* streambufGndec(std.basic_streambuf* buffer);
 
 	[DllImport("msvcp140", SetLastError = true, CallingConvention = CallingConvention.ThisCall)]
 	[MethodImpl(MethodImplOptions.Unmanaged)]
 	[SuppressUnmanagedCodeSecurity]
-	internal static extern unsafe sbyte* streambufEgptr(std.ec* buffer);
+	internal static extern unsafe sbyte* streambufEgptr(std.basic_streambuf* buffer);
 
 	[DllImport("msvcp140", SetLastError = true, CallingConvention = CallingConvention.Cdecl)]
 	[MethodImpl(MethodImplOptions.Unmanaged)]
@@ -358,7 +358,7 @@ internal partial class Module1 {
 	[DllImport("msvcp140", SetLastError = true, CallingConvention = CallingConvention.ThisCall)]
 	[MethodImpl(MethodImplOptions.Unmanaged)]
 	[SuppressUnmanagedCodeSecurity]
-	internal static extern unsafe int codecvtIn(std.fw* codecvt, _Mbstatet* state, sbyte* first1, sbyte* last1, sbyte** mid1, sbyte* first2, sbyte* last2, sbyte** mid2);
+	internal static extern unsafe int codecvtIn(std.codecvt* codecvt, _Mbstatet* state, sbyte* first1, sbyte* last1, sbyte** mid1, sbyte* first2, sbyte* last2, sbyte** mid2);
 
 	[DllImport("msvcrt", SetLastError = true, CallingConvention = CallingConvention.Cdecl)]
 	[MethodImpl(MethodImplOptions.Unmanaged)]
@@ -378,42 +378,42 @@ internal partial class Module1 {
 	[DllImport("msvcp140", SetLastError = true, CallingConvention = CallingConvention.ThisCall)]
 	[MethodImpl(MethodImplOptions.Unmanaged)]
 	[SuppressUnmanagedCodeSecurity]
-	internal static extern unsafe sbyte* streambufPptr(std.ec* buffer);
+	internal static extern unsafe sbyte* streambufPptr(std.basic_streambuf* buffer);
 
 	[DllImport("msvcp140", SetLastError = true, CallingConvention = CallingConvention.ThisCall)]
 	[MethodImpl(MethodImplOptions.Unmanaged)]
 	[SuppressUnmanagedCodeSecurity]
-	internal static extern unsafe long streambufXsgetn(std.ec* buffer, sbyte* data, long count);
+	internal static extern unsafe long streambufXsgetn(std.basic_streambuf* buffer, sbyte* data, long count);
 
 	[DllImport("msvcp140", SetLastError = true, CallingConvention = CallingConvention.ThisCall)]
 	[MethodImpl(MethodImplOptions.Unmanaged)]
 	[SuppressUnmanagedCodeSecurity]
-	internal static extern unsafe long streambufShowmanyc(std.ec* buffer);
+	internal static extern unsafe long streambufShowmanyc(std.basic_streambuf* buffer);
 
 	[DllImport("msvcp140", SetLastError = true, CallingConvention = CallingConvention.ThisCall)]
 	[MethodImpl(MethodImplOptions.Unmanaged)]
 	[SuppressUnmanagedCodeSecurity]
-	internal static extern unsafe void streambufPbump(std.ec* buffer, int offset);
+	internal static extern unsafe void streambufPbump(std.basic_streambuf* buffer, int offset);
 
 	[DllImport("msvcp140", SetLastError = true, CallingConvention = CallingConvention.ThisCall)]
 	[MethodImpl(MethodImplOptions.Unmanaged)]
 	[SuppressUnmanagedCodeSecurity]
-	internal static extern unsafe long streambufXsputn(std.ec* buffer, sbyte* data, long count);
+	internal static extern unsafe long streambufXsputn(std.basic_streambuf* buffer, sbyte* data, long count);
 
 	[DllImport("msvcp140", SetLastError = true, CallingConvention = CallingConvention.ThisCall)]
 	[MethodImpl(MethodImplOptions.Unmanaged)]
 	[SuppressUnmanagedCodeSecurity]
-	internal static extern unsafe long streambufInAvail(std.ec* buffer);
+	internal static extern unsafe long streambufInAvail(std.basic_streambuf* buffer);
 
 	[DllImport("msvcp140", SetLastError = true, CallingConvention = CallingConvention.ThisCall)]
 	[MethodImpl(MethodImplOptions.Unmanaged)]
 	[SuppressUnmanagedCodeSecurity]
-	internal static extern unsafe void streambufGbump(std.ec* buffer, int offset);
+	internal static extern unsafe void streambufGbump(std.basic_streambuf* buffer, int offset);
 
 	[DllImport("msvcp140", SetLastError = true, CallingConvention = CallingConvention.ThisCall)]
 	[MethodImpl(MethodImplOptions.Unmanaged)]
 	[SuppressUnmanagedCodeSecurity]
-	internal static extern unsafe sbyte* streambufGptr(std.ec* buffer);
+	internal static extern unsafe sbyte* streambufGptr(std.basic_streambuf* buffer);
 
 	[DllImport("msvcrt", SetLastError = true, CallingConvention = CallingConvention.Cdecl)]
 	[MethodImpl(MethodImplOptions.Unmanaged)]
@@ -459,37 +459,37 @@ internal partial class Module1 {
 	[DllImport("msvcp140", SetLastError = true, CallingConvention = CallingConvention.ThisCall)]
 	[MethodImpl(MethodImplOptions.Unmanaged)]
 	[SuppressUnmanagedCodeSecurity]
-	internal static extern unsafe void streambufDestroy(std.ec* buffer);
+	internal static extern unsafe void streambufDestroy(std.basic_streambuf* buffer);
 
 	[DllImport("msvcp140", SetLastError = true, CallingConvention = CallingConvention.ThisCall)]
 	[MethodImpl(MethodImplOptions.Unmanaged)]
 	[SuppressUnmanagedCodeSecurity]
-	internal static extern unsafe void iostreamDestroy(std.gl* stream);
+	internal static extern unsafe void iostreamDestroy(std.basic_iostream* stream);
 
 	[DllImport("msvcp140", SetLastError = true, CallingConvention = CallingConvention.ThisCall)]
 	[MethodImpl(MethodImplOptions.Unmanaged)]
 	[SuppressUnmanagedCodeSecurity]
-	internal static extern unsafe sbyte* streambufPbase(std.ec* buffer);
+	internal static extern unsafe sbyte* streambufPbase(std.basic_streambuf* buffer);
 
 	[DllImport("msvcp140", SetLastError = true, CallingConvention = CallingConvention.ThisCall)]
 	[MethodImpl(MethodImplOptions.Unmanaged)]
 	[SuppressUnmanagedCodeSecurity]
-	internal static extern unsafe sbyte* streambufEpptr(std.ec* buffer);
+	internal static extern unsafe sbyte* streambufEpptr(std.basic_streambuf* buffer);
 
 	[DllImport("msvcp140", SetLastError = true, CallingConvention = CallingConvention.ThisCall)]
 	[MethodImpl(MethodImplOptions.Unmanaged)]
 	[SuppressUnmanagedCodeSecurity]
-	internal static extern unsafe sbyte* streambufBufferStart(std.ec* buffer);
+	internal static extern unsafe sbyte* streambufBufferStart(std.basic_streambuf* buffer);
 
 	[DllImport("msvcp140", SetLastError = true, CallingConvention = CallingConvention.ThisCall)]
 	[MethodImpl(MethodImplOptions.Unmanaged)]
 	[SuppressUnmanagedCodeSecurity]
-	internal static extern unsafe sbyte* streambufEback(std.ec* buffer);
+	internal static extern unsafe sbyte* streambufEback(std.basic_streambuf* buffer);
 
 	[DllImport("msvcp140", SetLastError = true, CallingConvention = CallingConvention.ThisCall)]
 	[MethodImpl(MethodImplOptions.Unmanaged)]
 	[SuppressUnmanagedCodeSecurity]
-	internal static extern unsafe int codecvtOut(std.fw* codecvt, _Mbstatet* state, sbyte* first1, sbyte* last1, sbyte** mid1, sbyte* first2, sbyte* last2, sbyte** mid2);
+	internal static extern unsafe int codecvtOut(std.codecvt* codecvt, _Mbstatet* state, sbyte* first1, sbyte* last1, sbyte** mid1, sbyte* first2, sbyte* last2, sbyte** mid2);
 
 	[DllImport("msvcrt", SetLastError = true, CallingConvention = CallingConvention.Cdecl)]
 	[MethodImpl(MethodImplOptions.Unmanaged)]
@@ -499,17 +499,17 @@ internal partial class Module1 {
 	[DllImport("msvcp140", SetLastError = true, CallingConvention = CallingConvention.ThisCall)]
 	[MethodImpl(MethodImplOptions.Unmanaged)]
 	[SuppressUnmanagedCodeSecurity]
-	internal static extern unsafe int codecvtUnshift(std.fw* codecvt, _Mbstatet* state, sbyte* first, sbyte* last, sbyte** next);
+	internal static extern unsafe int codecvtUnshift(std.codecvt* codecvt, _Mbstatet* state, sbyte* first, sbyte* last, sbyte** next);
 
 	[DllImport("msvcp140", SetLastError = true, CallingConvention = CallingConvention.ThisCall)]
 	[MethodImpl(MethodImplOptions.Unmanaged)]
 	[SuppressUnmanagedCodeSecurity]
-	internal static extern unsafe void streambufSetg(std.ec* buffer, sbyte* first, sbyte* next, sbyte* last);
+	internal static extern unsafe void streambufSetg(std.basic_streambuf* buffer, sbyte* first, sbyte* next, sbyte* last);
 
 	[DllImport("msvcp140", SetLastError = true, CallingConvention = CallingConvention.ThisCall)]
 	[MethodImpl(MethodImplOptions.Unmanaged)]
 	[SuppressUnmanagedCodeSecurity]
-	internal static extern unsafe void streambufInitPointers(std.ec* buffer);
+	internal static extern unsafe void streambufInitPointers(std.basic_streambuf* buffer);
 
 	[DllImport("msvcrt", SetLastError = true, CallingConvention = CallingConvention.Cdecl)]
 	[MethodImpl(MethodImplOptions.Unmanaged)]
@@ -519,7 +519,7 @@ internal partial class Module1 {
 	[DllImport("msvcp140", SetLastError = true, CallingConvention = CallingConvention.ThisCall)]
 	[MethodImpl(MethodImplOptions.Unmanaged)]
 	[SuppressUnmanagedCodeSecurity]
-	internal static extern unsafe void streambufInitPointers(std.ec* buffer, sbyte** getFirst, sbyte** getNext, int* getCount, sbyte** putFirst, sbyte** putNext, int* putCount);
+	internal static extern unsafe void streambufInitPointers(std.basic_streambuf* buffer, sbyte** getFirst, sbyte** getNext, int* getCount, sbyte** putFirst, sbyte** putNext, int* putCount);
 
 	[DllImport("msvcp140", SetLastError = true, CallingConvention = CallingConvention.ThisCall)]
 	[MethodImpl(MethodImplOptions.Unmanaged)]
@@ -535,7 +535,7 @@ internal partial class Module1 {
 	[DllImport("msvcp140", SetLastError = true, CallingConvention = CallingConvention.ThisCall)]
 	[MethodImpl(MethodImplOptions.Unmanaged)]
 	[SuppressUnmanagedCodeSecurity]
-	internal static extern unsafe void iosDestroy(std.eb* ios);
+	internal static extern unsafe void iosDestroy(std.basic_ios* ios);
 
 	[DllImport("msvcrt", SetLastError = true, CallingConvention = CallingConvention.Cdecl)]
 	[MethodImpl(MethodImplOptions.Unmanaged)]
@@ -565,67 +565,67 @@ internal partial class Module1 {
 	[DllImport("msvcp140", SetLastError = true, CallingConvention = CallingConvention.ThisCall)]
 	[MethodImpl(MethodImplOptions.Unmanaged)]
 	[SuppressUnmanagedCodeSecurity]
-	internal static extern unsafe std.ea* ostreamInsert(std.ea* stream, float value);
+	internal static extern unsafe std.basic_ostream* ostreamInsert(std.basic_ostream* stream, float value);
 
 	[DllImport("msvcp140", SetLastError = true, CallingConvention = CallingConvention.ThisCall)]
 	[MethodImpl(MethodImplOptions.Unmanaged)]
 	[SuppressUnmanagedCodeSecurity]
-	internal static extern unsafe std.ea* ostreamInsert(std.ea* stream, uint value);
+	internal static extern unsafe std.basic_ostream* ostreamInsert(std.basic_ostream* stream, uint value);
 
 	[DllImport("msvcp140", SetLastError = true, CallingConvention = CallingConvention.ThisCall)]
 	[MethodImpl(MethodImplOptions.Unmanaged)]
 	[SuppressUnmanagedCodeSecurity]
-	internal static extern unsafe std.ea* ostreamInsert(std.ea* stream, int value);
+	internal static extern unsafe std.basic_ostream* ostreamInsert(std.basic_ostream* stream, int value);
 
 	[DllImport("msvcp140", SetLastError = true, CallingConvention = CallingConvention.ThisCall)]
 	[MethodImpl(MethodImplOptions.Unmanaged)]
 	[SuppressUnmanagedCodeSecurity]
-	internal static extern unsafe std.ea* ostreamInsert(std.ea* stream, ushort value);
+	internal static extern unsafe std.basic_ostream* ostreamInsert(std.basic_ostream* stream, ushort value);
 
 	[DllImport("msvcp140", SetLastError = true, CallingConvention = CallingConvention.ThisCall)]
 	[MethodImpl(MethodImplOptions.Unmanaged)]
 	[SuppressUnmanagedCodeSecurity]
-	internal static extern unsafe std.ea* ostreamInsert(std.ea* stream, short value);
+	internal static extern unsafe std.basic_ostream* ostreamInsert(std.basic_ostream* stream, short value);
 
 	[DllImport("msvcp140", SetLastError = true, CallingConvention = CallingConvention.ThisCall)]
 	[MethodImpl(MethodImplOptions.Unmanaged)]
 	[SuppressUnmanagedCodeSecurity]
-	internal static extern unsafe std.gk* istreamConstruct(std.gk* stream, std.ec* buffer, [MarshalAs(UnmanagedType.U1)] bool isStd, int virtualBase);
+	internal static extern unsafe std.basic_istream* istreamConstruct(std.basic_istream* stream, std.basic_streambuf* buffer, [MarshalAs(UnmanagedType.U1)] bool isStd, int virtualBase);
 
 	[DllImport("msvcp140", SetLastError = true, CallingConvention = CallingConvention.ThisCall)]
 	[MethodImpl(MethodImplOptions.Unmanaged)]
 	[SuppressUnmanagedCodeSecurity]
-	internal static extern unsafe std.ea* ostreamConstruct(std.ea* stream, std.ec* buffer, [MarshalAs(UnmanagedType.U1)] bool isStd, int virtualBase);
+	internal static extern unsafe std.basic_ostream* ostreamConstruct(std.basic_ostream* stream, std.basic_streambuf* buffer, [MarshalAs(UnmanagedType.U1)] bool isStd, int virtualBase);
 
 	[DllImport("msvcp140", SetLastError = true, CallingConvention = CallingConvention.ThisCall)]
 	[MethodImpl(MethodImplOptions.Unmanaged)]
 	[SuppressUnmanagedCodeSecurity]
-	internal static extern unsafe void ostreamDestroy(std.ea* stream);
+	internal static extern unsafe void ostreamDestroy(std.basic_ostream* stream);
 
 	[DllImport("msvcp140", SetLastError = true, CallingConvention = CallingConvention.ThisCall)]
 	[MethodImpl(MethodImplOptions.Unmanaged)]
 	[SuppressUnmanagedCodeSecurity]
-	internal static extern unsafe void istreamDestroy(std.gk* stream);
+	internal static extern unsafe void istreamDestroy(std.basic_istream* stream);
 
 	[DllImport("msvcp140", SetLastError = true, CallingConvention = CallingConvention.ThisCall)]
 	[MethodImpl(MethodImplOptions.Unmanaged)]
 	[SuppressUnmanagedCodeSecurity]
-	internal static extern unsafe int istreamGet(std.gk* stream);
+	internal static extern unsafe int istreamGet(std.basic_istream* stream);
 
 	[DllImport("msvcp140", SetLastError = true, CallingConvention = CallingConvention.ThisCall)]
 	[MethodImpl(MethodImplOptions.Unmanaged)]
 	[SuppressUnmanagedCodeSecurity]
-	internal static extern unsafe std.gk* istreamGetline(std.gk* stream, sbyte* buffer, long count, sbyte delimiter);
+	internal static extern unsafe std.basic_istream* istreamGetline(std.basic_istream* stream, sbyte* buffer, long count, sbyte delimiter);
 
 	[DllImport("msvcp140", SetLastError = true, CallingConvention = CallingConvention.ThisCall)]
 	[MethodImpl(MethodImplOptions.Unmanaged)]
 	[SuppressUnmanagedCodeSecurity]
-	internal static extern unsafe std.gk* istreamGetline(std.gk* stream, sbyte* buffer, long count);
+	internal static extern unsafe std.basic_istream* istreamGetline(std.basic_istream* stream, sbyte* buffer, long count);
 
 	[DllImport("msvcp140", SetLastError = true, CallingConvention = CallingConvention.ThisCall)]
 	[MethodImpl(MethodImplOptions.Unmanaged)]
 	[SuppressUnmanagedCodeSecurity]
-	internal static extern unsafe std.ea* ostreamPut(std.ea* stream, sbyte ch);
+	internal static extern unsafe std.basic_ostream* ostreamPut(std.basic_ostream* stream, sbyte ch);
 
 	[DllImport("msvcrt", SetLastError = true, CallingConvention = CallingConvention.Cdecl)]
 	[MethodImpl(MethodImplOptions.Unmanaged)]
@@ -1208,22 +1208,22 @@ internal partial class Module1 {
 	}
 
 	[return: MarshalAs(UnmanagedType.U1)]
-	internal unsafe static bool SentryOk(std.ea.sentry* self)
+	internal unsafe static bool SentryOk(std.basic_ostream.sentry* self)
 	{
 		return *((byte*)self + 4) != 0;
 	}
 
-	internal unsafe static std.ef* ForwardAllocator(std.ef* _Arg)
+	internal unsafe static std.allocator* ForwardAllocator(std.allocator* _Arg)
 	{
 		return _Arg;
 	}
 
-	internal unsafe static std.ef* AllocatorCopy(std.ef* self, std.ef* _Al)
+	internal unsafe static std.allocator* AllocatorCopy(std.allocator* self, std.allocator* _Al)
 	{
 		return self;
 	}
 
-	internal unsafe static sbyte* StringPtr(std.eg* self)
+	internal unsafe static sbyte* StringPtr(std._String_val* self)
 	{
 		sbyte* ptr = (sbyte*)self;
 		if (*(uint*)((byte*)self + 20) > 15u)
@@ -1233,7 +1233,7 @@ internal partial class Module1 {
 		return ptr;
 	}
 
-	internal unsafe static std.eg._Bxty* BxtyInit(std.eg._Bxty* self)
+	internal unsafe static std._String_val._Bxty* BxtyInit(std._String_val._Bxty* self)
 	{
 		*(int*)self = 0;
 		return self;
@@ -1244,19 +1244,19 @@ internal partial class Module1 {
 		return self;
 	}
 
-	internal unsafe static uint AllocatorMaxSize(std.ef* allocator)
+	internal unsafe static uint AllocatorMaxSize(std.allocator* allocator)
 	{
 		return uint.MaxValue;
 	}
 
-	internal unsafe static std.ef* GetAllocatorFromVal(std.eh* self)
+	internal unsafe static std.allocator* GetAllocatorFromVal(std._Compressed_pair<std.allocator, std._String_val>* self)
 	{
-		return (std.ef*)self;
+		return (std.allocator*)self;
 	}
 
-	internal unsafe static std.ef* GetAllocator(std.ee* self)
+	internal unsafe static std.allocator* GetAllocator(std.basic_string* self)
 	{
-		return (std.ef*)self;
+		return (std.allocator*)self;
 	}
 
 	internal unsafe static uint* MaxOf(uint* _Left, uint* _Right)
@@ -1292,7 +1292,7 @@ internal partial class Module1 {
 		return 2147483647;
 	}
 
-	internal unsafe static uint StringMaxSize(std.ee* self)
+	internal unsafe static uint StringMaxSize(std.basic_string* self)
 	{
 		return 2147483647u;
 	}
@@ -1338,7 +1338,7 @@ internal partial class Module1 {
 		return _Count;
 	}
 
-	internal unsafe static sbyte* AllocatorAllocate(std.ef* self, uint _Count)
+	internal unsafe static sbyte* AllocatorAllocate(std.allocator* self, uint _Count)
 	{
 		void* memory;
 		if (_Count >= 4096u)
@@ -1390,32 +1390,32 @@ internal partial class Module1 {
 	{
 	}
 
-	internal unsafe static void BxtyDestroy(std.eg._Bxty* self)
+	internal unsafe static void BxtyDestroy(std._String_val._Bxty* self)
 	{
 	}
 
-	internal unsafe static void StringValDestroy(std.eg* self)
+	internal unsafe static void StringValDestroy(std._String_val* self)
 	{
 	}
 
-	internal unsafe static void CompressedPairDestroy(std.eh* self)
+	internal unsafe static void CompressedPairDestroy(std._Compressed_pair<std.allocator, std._String_val>* self)
 	{
 	}
 
 	[return: MarshalAs(UnmanagedType.U1)]
-	internal unsafe static bool StringIsLarge(std.eg* self)
+	internal unsafe static bool StringIsLarge(std._String_val* self)
 	{
 		return *(uint*)((byte*)self + 20) > 15u;
 	}
 
-	internal unsafe static std.ef* GetAllocatorFromPair(std.eh* self)
+	internal unsafe static std.allocator* GetAllocatorFromPair(std._Compressed_pair<std.allocator, std._String_val>* self)
 	{
-		return (std.ef*)self;
+		return (std.allocator*)self;
 	}
 
-	internal unsafe static std.ef* GetAllocatorAlt(std.ee* self)
+	internal unsafe static std.allocator* GetAllocatorAlt(std.basic_string* self)
 	{
-		return (std.ef*)self;
+		return (std.allocator*)self;
 	}
 
 	internal static int EofValue()
@@ -1628,23 +1628,23 @@ internal partial class Module1 {
 		return buffer;
 	}
 
-	internal unsafe static void FstreamDestroy(std.fn* self)
+	internal unsafe static void FstreamDestroy(std.basic_fstream* self)
 	{
-		std.fn* ios = (std.fn*)((byte*)self + 120);
+		std.basic_fstream* ios = (std.basic_fstream*)((byte*)self + 120);
 		arn(ios);
-		iosDestroy((std.eb*)ios);
+		iosDestroy((std.basic_ios*)ios);
 	}
 
 	internal unsafe static int MMSZModemSeek(NorveTia.MMSZModem* self, zmodem_meminfo* pmem, int method, int offset)
 	{
 		long position = offset;
-		istreamSeekg((std.gk*)((byte*)self + 1688), position, 0);
-		ostreamSeekp((std.ea*)((byte*)self + 1704), position, 0);
+		istreamSeekg((std.basic_istream*)((byte*)self + 1688), position, 0);
+		ostreamSeekp((std.basic_ostream*)((byte*)self + 1704), position, 0);
 		return offset;
 	}
 
 	[return: MarshalAs(UnmanagedType.U1)]
-	internal unsafe static bool FstreamIsOpen(std.fn* self)
+	internal unsafe static bool FstreamIsOpen(std.basic_fstream* self)
 	{
 		bool result;
 		if (*(int*)((byte*)self + 100) != 0)
@@ -1659,7 +1659,7 @@ internal partial class Module1 {
 	}
 
 	[return: MarshalAs(UnmanagedType.U1)]
-	internal unsafe static bool FilebufIsOpen(std.fv* self)
+	internal unsafe static bool FilebufIsOpen(std.basic_filebuf* self)
 	{
 		bool result;
 		if (*(int*)((byte*)self + 76) != 0)
@@ -1673,12 +1673,12 @@ internal partial class Module1 {
 		return result;
 	}
 
-	internal unsafe static std.fv* ForwardFilebuf(std.fv* _Val)
+	internal unsafe static std.basic_filebuf* ForwardFilebuf(std.basic_filebuf* _Val)
 	{
 		return _Val;
 	}
 
-	internal unsafe static void FilebufLock(std.fv* self)
+	internal unsafe static void FilebufLock(std.basic_filebuf* self)
 	{
 		uint file = (uint)(*(int*)((byte*)self + 76));
 		if (file != 0u)
@@ -1687,7 +1687,7 @@ internal partial class Module1 {
 		}
 	}
 
-	internal unsafe static void FilebufUnlock(std.fv* self)
+	internal unsafe static void FilebufUnlock(std.basic_filebuf* self)
 	{
 		uint file = (uint)(*(int*)((byte*)self + 76));
 		if (file != 0u)
@@ -1702,24 +1702,24 @@ internal partial class Module1 {
 		return ungetc((byte)(*_Byte), _File) != -1;
 	}
 
-	internal unsafe static void FilebufSetBackBuffer(std.fv* self)
+	internal unsafe static void FilebufSetBackBuffer(std.basic_filebuf* self)
 	{
-		std.fv* backBuffer = (std.fv*)((byte*)self + 60);
-		if (streambufEback((std.ec*)self) != (sbyte*)backBuffer)
+		std.basic_filebuf* backBuffer = (std.basic_filebuf*)((byte*)self + 60);
+		if (streambufEback((std.basic_streambuf*)self) != (sbyte*)backBuffer)
 		{
-			*(int*)((byte*)self + 80) = (int)streambufEback((std.ec*)self);
-			*(int*)((byte*)self + 84) = (int)streambufEgptr((std.ec*)self);
+			*(int*)((byte*)self + 80) = (int)streambufEback((std.basic_streambuf*)self);
+			*(int*)((byte*)self + 84) = (int)streambufEgptr((std.basic_streambuf*)self);
 		}
-		streambufSetg((std.ec*)self, (sbyte*)backBuffer, (sbyte*)backBuffer, (sbyte*)((byte*)self + 61));
+		streambufSetg((std.basic_streambuf*)self, (sbyte*)backBuffer, (sbyte*)backBuffer, (sbyte*)((byte*)self + 61));
 	}
 
-	internal unsafe static int FilebufPbackfail(std.fv* self, int _Meta)
+	internal unsafe static int FilebufPbackfail(std.basic_filebuf* self, int _Meta)
 	{
-		if (streambufGptr((std.ec*)self) != null && streambufEback((std.ec*)self) < streambufGptr((std.ec*)self))
+		if (streambufGptr((std.basic_streambuf*)self) != null && streambufEback((std.basic_streambuf*)self) < streambufGptr((std.basic_streambuf*)self))
 		{
-			if (-1 == _Meta || (byte)*(streambufGptr((std.ec*)self) - 1) == _Meta)
+			if (-1 == _Meta || (byte)*(streambufGptr((std.basic_streambuf*)self) - 1) == _Meta)
 			{
-				streambufGndec((std.ec*)self);
+				streambufGndec((std.basic_streambuf*)self);
 				return (_Meta != -1) ? _Meta : 0;
 			}
 		}
@@ -1735,8 +1735,8 @@ internal partial class Module1 {
 					return _Meta;
 				}
 			}
-			std.fv* backBuffer = (std.fv*)((byte*)self + 60);
-			if (streambufGptr((std.ec*)self) != (sbyte*)backBuffer)
+			std.basic_filebuf* backBuffer = (std.basic_filebuf*)((byte*)self + 60);
+			if (streambufGptr((std.basic_streambuf*)self) != (sbyte*)backBuffer)
 			{
 				*(sbyte*)backBuffer = (sbyte)_Meta;
 				FilebufSetBackBuffer(self);
@@ -1758,7 +1758,7 @@ internal partial class Module1 {
 		return true;
 	}
 
-	internal unsafe static std.ef* AllocatorSelf(std.ef* self)
+	internal unsafe static std.allocator* AllocatorSelf(std.allocator* self)
 	{
 		return self;
 	}
@@ -1767,7 +1767,7 @@ internal partial class Module1 {
 	{
 	}
 
-	internal unsafe static void StringTidyInit(std.ee* self)
+	internal unsafe static void StringTidyInit(std.basic_string* self)
 	{
 		*(int*)((byte*)self + 16) = 0;
 		*(int*)((byte*)self + 20) = 15;
@@ -1787,12 +1787,12 @@ internal partial class Module1 {
 		*_Left = *_Right;
 	}
 
-	internal unsafe static uint StringSize(std.ee* self)
+	internal unsafe static uint StringSize(std.basic_string* self)
 	{
 		return (uint)(*(int*)((byte*)self + 16));
 	}
 
-	internal unsafe static void StringCheckOffset(std.eg* self, uint _Off)
+	internal unsafe static void StringCheckOffset(std._String_val* self, uint _Off)
 	{
 		if ((uint)(*(int*)((byte*)self + 16)) < _Off)
 		{
@@ -1806,7 +1806,7 @@ internal partial class Module1 {
 		return _First1;
 	}
 
-	internal unsafe static std.ee* StringErase(std.ee* self, uint _Off, uint _Count)
+	internal unsafe static std.basic_string* StringErase(std.basic_string* self, uint _Off, uint _Count)
 	{
 		if ((uint)(*(int*)((byte*)self + 16)) < _Off)
 		{
@@ -1815,7 +1815,7 @@ internal partial class Module1 {
 		return ata(self, _Off, _Count);
 	}
 
-	internal unsafe static sbyte* StringConstPtr(std.ee* self)
+	internal unsafe static sbyte* StringConstPtr(std.basic_string* self)
 	{
 		sbyte* ptr = (sbyte*)self;
 		if (*(uint*)((byte*)self + 20) > 15u)
@@ -1825,7 +1825,7 @@ internal partial class Module1 {
 		return ptr;
 	}
 
-	internal unsafe static sbyte* StringValPtr(std.eg* self)
+	internal unsafe static sbyte* StringValPtr(std._String_val* self)
 	{
 		sbyte* ptr = (sbyte*)self;
 		if (*(uint*)((byte*)self + 20) > 15u)
@@ -1835,7 +1835,7 @@ internal partial class Module1 {
 		return ptr;
 	}
 
-	internal unsafe static sbyte* StringMutablePtr(std.ee* self)
+	internal unsafe static sbyte* StringMutablePtr(std.basic_string* self)
 	{
 		sbyte* ptr = (sbyte*)self;
 		if (*(uint*)((byte*)self + 20) > 15u)
@@ -1850,7 +1850,7 @@ internal partial class Module1 {
 		return (byte)(*_Ch);
 	}
 
-	internal unsafe static std.ec* FilebufSetbuf(std.fv* self, sbyte* _Buffer, long _Count)
+	internal unsafe static std.basic_streambuf* FilebufSetbuf(std.basic_filebuf* self, sbyte* _Buffer, long _Count)
 	{
 		int mode;
 		if (_Buffer == null && _Count == 0L)
@@ -1864,18 +1864,18 @@ internal partial class Module1 {
 		uint file = (uint)(*(int*)((byte*)self + 76));
 		if (file != 0u && setvbuf((_iobuf*)file, _Buffer, mode, (uint)_Count) == 0)
 		{
-			auk(self, (_iobuf*)*(int*)((byte*)self + 76), std.fv._Initfl._Openfl);
-			return (std.ec*)self;
+			auk(self, (_iobuf*)*(int*)((byte*)self + 76), std.basic_filebuf._Initfl._Openfl);
+			return (std.basic_streambuf*)self;
 		}
 		return null;
 	}
 
-	internal unsafe static std.fw* ForwardCodecvt(std.fw* _Val)
+	internal unsafe static std.codecvt* ForwardCodecvt(std.codecvt* _Val)
 	{
 		return _Val;
 	}
 
-	internal unsafe static void FilebufInitCvt(std.fv* self, std.fw* _Newcvt)
+	internal unsafe static void FilebufInitCvt(std.basic_filebuf* self, std.codecvt* _Newcvt)
 	{
 		if (codecvtAlwaysNoconv((std.codecvt_base*)_Newcvt))
 		{
@@ -1883,7 +1883,7 @@ internal partial class Module1 {
 			return;
 		}
 		*(int*)((byte*)self + 56) = (int)_Newcvt;
-		streambufInitPointers((std.ec*)self);
+		streambufInitPointers((std.basic_streambuf*)self);
 	}
 
 	internal unsafe static std._Facet_base** ForwardFacet(std._Facet_base** _Arg)
@@ -1891,21 +1891,21 @@ internal partial class Module1 {
 		return _Arg;
 	}
 
-	internal unsafe static std.gf* UniquePtrInit(std.gf* self, std._Zero_then_variadic_args_t __unnamed000, std._Facet_base** p)
+	internal unsafe static std._Compressed_pair<std.default_delete, std._Facet_base>* UniquePtrInit(std._Compressed_pair<std.default_delete, std._Facet_base>* self, std._Zero_then_variadic_args_t __unnamed000, std._Facet_base** p)
 	{
 		*(int*)self = *(int*)p;
 		return self;
 	}
 
-	internal unsafe static std.gg* FacetGuardInit(std.gg* self, std._Facet_base* _Ptr)
+	internal unsafe static std.unique_ptr* FacetGuardInit(std.unique_ptr* self, std._Facet_base* _Ptr)
 	{
 		*(int*)self = (int)_Ptr;
 		return self;
 	}
 
-	internal unsafe static std.gh* UniquePtrBase(std.gf* self)
+	internal unsafe static std.default_delete* UniquePtrBase(std._Compressed_pair<std.default_delete, std._Facet_base>* self)
 	{
-		return (std.gh*)self;
+		return (std.default_delete*)self;
 	}
 
 	internal unsafe static std._Facet_base* Exchange(std._Facet_base** _Val, void** _New_val)
@@ -1915,23 +1915,23 @@ internal partial class Module1 {
 		return (std._Facet_base*)result;
 	}
 
-	internal unsafe static std._Facet_base* FacetGuardRelease(std.gg* self)
+	internal unsafe static std._Facet_base* FacetGuardRelease(std.unique_ptr* self)
 	{
 		int result = *(int*)self;
 		*(int*)self = 0;
 		return (std._Facet_base*)result;
 	}
 
-	internal unsafe static void FilebufImbue(std.fv* self, std.locale* _Loc)
+	internal unsafe static void FilebufImbue(std.basic_filebuf* self, std.locale* _Loc)
 	{
-		std.fw* codecvt = aua(_Loc);
+		std.codecvt* codecvt = aua(_Loc);
 		if (codecvtAlwaysNoconv((std.codecvt_base*)codecvt))
 		{
 			*(int*)((byte*)self + 56) = 0;
 			return;
 		}
 		*(int*)((byte*)self + 56) = (int)codecvt;
-		streambufInitPointers((std.ec*)self);
+		streambufInitPointers((std.basic_streambuf*)self);
 	}
 
 	internal unsafe static int NotEof(int* _Meta)
@@ -1949,12 +1949,12 @@ internal partial class Module1 {
 		return result;
 	}
 
-	internal unsafe static void FilebufReset(std.fv* self)
+	internal unsafe static void FilebufReset(std.basic_filebuf* self)
 	{
-		if (streambufEback((std.ec*)self) == (sbyte*)((byte*)self + 60))
+		if (streambufEback((std.basic_streambuf*)self) == (sbyte*)((byte*)self + 60))
 		{
 			int savedEback = *(int*)((byte*)self + 80);
-			streambufSetg((std.ec*)self, (sbyte*)savedEback, (sbyte*)savedEback, (sbyte*)*(int*)((byte*)self + 84));
+			streambufSetg((std.basic_streambuf*)self, (sbyte*)savedEback, (sbyte*)savedEback, (sbyte*)*(int*)((byte*)self + 84));
 		}
 	}
 
@@ -1974,7 +1974,7 @@ internal partial class Module1 {
 		return (sbyte*)*(int*)((byte*)self + 4);
 	}
 
-	internal unsafe static long FposToLong(std.fx* self)
+	internal unsafe static long FposToLong(std.fpos* self)
 	{
 		return *(long*)((byte*)self + 8) + *(long*)self;
 	}
@@ -2295,7 +2295,7 @@ internal partial class Module1 {
 		return sum;
 	}
 
-	internal unsafe static std.ea* InsertUnsignedString(std.ea* _Ostr, byte* _Val)
+	internal unsafe static std.basic_ostream* InsertUnsignedString(std.basic_ostream* _Ostr, byte* _Val)
 	{
 		return anl(_Ostr, (sbyte*)_Val);
 	}
@@ -2309,14 +2309,14 @@ internal partial class Module1 {
 	{
 		std.hx* ios = (std.hx*)((byte*)self + 104);
 		ayb(ios);
-		iosDestroy((std.eb*)ios);
+		iosDestroy((std.basic_ios*)ios);
 	}
 
 	internal unsafe static void StringstreamDestroy(std.hy* self)
 	{
 		std.hy* ios = (std.hy*)((byte*)self + 112);
 		ayf(ios);
-		iosDestroy((std.eb*)ios);
+		iosDestroy((std.basic_ios*)ios);
 	}
 
 	internal static float atan2f(float _Y, float _X)
@@ -2341,9 +2341,9 @@ internal partial class Module1 {
 		uint remaining = 172u;
 		do
 		{
-			ostreamPut((std.ea*)stream, *source);
+			ostreamPut((std.basic_ostream*)stream, *source);
 			source += 1;
-			ostreamFlush((std.ea*)stream);
+			ostreamFlush((std.basic_ostream*)stream);
 			remaining -= 1u;
 		}
 		while (remaining > 0u);
@@ -2357,9 +2357,9 @@ internal partial class Module1 {
 		uint remaining = 36u;
 		do
 		{
-			ostreamPut((std.ea*)stream, *source);
+			ostreamPut((std.basic_ostream*)stream, *source);
 			source += 1;
-			ostreamFlush((std.ea*)stream);
+			ostreamFlush((std.basic_ostream*)stream);
 			remaining -= 1u;
 		}
 		while (remaining > 0u);
@@ -2373,9 +2373,9 @@ internal partial class Module1 {
 		uint remaining = 436u;
 		do
 		{
-			ostreamPut((std.ea*)stream, *source);
+			ostreamPut((std.basic_ostream*)stream, *source);
 			source += 1;
-			ostreamFlush((std.ea*)stream);
+			ostreamFlush((std.basic_ostream*)stream);
 			remaining -= 1u;
 		}
 		while (remaining > 0u);
@@ -2727,11 +2727,11 @@ internal partial class Module1 {
 		}
 	}
 
-	internal unsafe static void StringSwapProxy(std.ee* self, std.ee* _Right)
+	internal unsafe static void StringSwapProxy(std.basic_string* self, std.basic_string* _Right)
 	{
 	}
 
-	internal unsafe static std.ef* ForwardAllocatorRef(std.ef* _Arg)
+	internal unsafe static std.allocator* ForwardAllocatorRef(std.allocator* _Arg)
 	{
 		return _Arg;
 	}
@@ -2741,12 +2741,12 @@ internal partial class Module1 {
 		*_Obj = *_Val;
 	}
 
-	internal unsafe static std.eg* ForwardString(std.eg* _Val)
+	internal unsafe static std._String_val* ForwardString(std._String_val* _Val)
 	{
 		return _Val;
 	}
 
-	internal unsafe static std.eg* MoveString(std.eg* _Val)
+	internal unsafe static std._String_val* MoveString(std._String_val* _Val)
 	{
 		return ForwardString(_Val);
 	}
