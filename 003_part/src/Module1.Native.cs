@@ -28,7 +28,7 @@ struct MeZModem { } struct MeString { } struct MtFile { } struct MeFile { } stru
 struct MtYModem { } struct MtBinXfer { } struct MeThread { } struct MeCharQ { } struct MTCommander { } struct MtMem { } struct MeStringTokenizer { }
 struct MeSemaphore { } struct MeQ { } struct MeQElement { } struct MeMutex { } struct MTRSP { } struct MeOutSerial { } struct MeInSerial { }
 struct MeModem { } struct MTTicket { } struct MTLog { } struct MRKEntry { } struct HDREntry { } struct TCKEntry { } struct RSPEntry { }
-struct _DistoMeasurementData { } struct _DSP_HEADER { } struct LanguageSupport { } struct mj { }
+struct _DistoMeasurementData { } struct _DSP_HEADER { } struct LanguageSupport { } struct gcroot { }
 struct _iobuf { } struct _SECURITY_ATTRIBUTES { } struct _OVERLAPPED { } struct _Mbstatet { } struct _COMMTIMEOUTS { } struct tm { }
 struct __std_exception_data { } struct _DCB { } struct _COMSTAT { } struct _EXCEPTION_POINTERS { } struct _GUID { } struct zmodem_meminfo { }
 struct zmodem_ftcs { } struct stat { } struct _stat64i32 { } struct _s__ThrowInfo { } struct EHExceptionRecord { }

@@ -3218,7 +3218,7 @@ internal partial class Module1 {
 	[SecuritySafeCritical]
 	internal unsafe static void InitializeDefaultAppDomain(LanguageSupport* self)
 	{
-		SetHandleString((mj*)self, "The C++ module failed to load while attempting to initialize the default appdomain.\n");
+		SetHandleString((gcroot*)self, "The C++ module failed to load while attempting to initialize the default appdomain.\n");
 		bhg();
 	}
 
@@ -3226,7 +3226,7 @@ internal partial class Module1 {
 	[DebuggerStepThrough]
 	internal unsafe static void InitializeUninitializer(LanguageSupport* self)
 	{
-		SetHandleString((mj*)self, "The C++ module failed to load during registration for the unload events.\n");
+		SetHandleString((gcroot*)self, "The C++ module failed to load during registration for the unload events.\n");
 		RegisterModuleUninitializer(new EventHandler(DomainUnload));
 	}
 
@@ -3294,14 +3294,14 @@ internal partial class Module1 {
 	[SecurityCritical]
 	internal unsafe static LanguageSupport* LanguageSupportConstruct(LanguageSupport* self)
 	{
-		AllocHandle((mj*)self);
+		AllocHandle((gcroot*)self);
 		return self;
 	}
 
 	[SecurityCritical]
 	internal unsafe static void LanguageSupportDestroy(LanguageSupport* self)
 	{
-		FreeHandle((mj*)self);
+		FreeHandle((gcroot*)self);
 	}
 
 	[SecurityCritical]
@@ -3313,7 +3313,7 @@ internal partial class Module1 {
 		RuntimeHelpers.PrepareConstrainedRegions();
 		try
 		{
-			SetHandleString((mj*)self, "The C++ module failed to load.\n");
+			SetHandleString((gcroot*)self, "The C++ module failed to load.\n");
 			RuntimeHelpers.PrepareConstrainedRegions();
 			try
 			{
@@ -3331,7 +3331,7 @@ internal partial class Module1 {
 			{
 				Cleanup(self, ex);
 			}
-			ThrowModuleLoadException(GetHandleString((mj*)self), ex);
+			ThrowModuleLoadException(GetHandleString((gcroot*)self), ex);
 		}
 		catch
 		{
@@ -3339,12 +3339,12 @@ internal partial class Module1 {
 			{
 				Cleanup(self, null);
 			}
-			ThrowModuleLoadException(GetHandleString((mj*)self), null);
+			ThrowModuleLoadException(GetHandleString((gcroot*)self), null);
 		}
 	}
 
 	[SecuritySafeCritical]
-	internal unsafe static string GetHandleString(mj* self)
+	internal unsafe static string GetHandleString(gcroot* self)
 	{
 		IntPtr value = new IntPtr(*(int*)self);
 		GCHandle gcHandle = (GCHandle)value;
@@ -3353,7 +3353,7 @@ internal partial class Module1 {
 
 	[SecurityCritical]
 	[DebuggerStepThrough]
-	internal unsafe static mj* SetHandleString(mj* self, string t)
+	internal unsafe static gcroot* SetHandleString(gcroot* self, string t)
 	{
 		IntPtr value = new IntPtr(*(int*)self);
 		GCHandle gcHandle = (GCHandle)value;
@@ -3363,7 +3363,7 @@ internal partial class Module1 {
 
 	[SecurityCritical]
 	[DebuggerStepThrough]
-	internal unsafe static void FreeHandle(mj* self)
+	internal unsafe static void FreeHandle(gcroot* self)
 	{
 		IntPtr value = new IntPtr(*(int*)self);
 		GCHandle gcHandle = (GCHandle)value;
@@ -3373,7 +3373,7 @@ internal partial class Module1 {
 
 	[SecuritySafeCritical]
 	[DebuggerStepThrough]
-	internal unsafe static mj* AllocHandle(mj* self)
+	internal unsafe static gcroot* AllocHandle(gcroot* self)
 	{
 		IntPtr handle = (IntPtr)GCHandle.Alloc(null);
 		*(int*)self = (int)handle.ToPointer();
