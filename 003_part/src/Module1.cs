@@ -1891,7 +1891,7 @@ internal partial class Module1 {
 		return _Arg;
 	}
 
-	internal unsafe static std._Compressed_pair<std.default_delete, std._Facet_base>* UniquePtrInit(std._Compressed_pair<std.default_delete, std._Facet_base>* self, std._Zero_then_variadic_args_t __unnamed000, std._Facet_base** p)
+	internal unsafe static std._Compressed_pair<std.default_delete, std._Facet_base>* CompressedPairInit(std._Compressed_pair<std.default_delete, std._Facet_base>* self, std._Zero_then_variadic_args_t __unnamed000, std._Facet_base** p)
 	{
 		*(int*)self = *(int*)p;
 		return self;
@@ -1903,7 +1903,7 @@ internal partial class Module1 {
 		return self;
 	}
 
-	internal unsafe static std.default_delete* UniquePtrBase(std._Compressed_pair<std.default_delete, std._Facet_base>* self)
+	internal unsafe static std.default_delete* GetDeleterFromPair(std._Compressed_pair<std.default_delete, std._Facet_base>* self)
 	{
 		return (std.default_delete*)self;
 	}
