@@ -51,9 +51,9 @@ internal unsafe partial class Module1 {
 	internal static int ajh, cdrvxfer_rcvretrycnt, cdrvxfer_rcvrcvtimeout, cdrvxfer_rcvxmttimeout, cdrvxfer_rcvrcvmaxretry,
 		cdrvxfer_xmtretrycnt, cdrvxfer_xmtrcvtimeout, cdrvxfer_xmtxmttimeout, cdrvxfer_xmtrcvmaxretry,
 		cdrvxfer_trcvretrycnt, cdrvxfer_trcvrcvtimeout, cdrvxfer_trcvxmttimeout, cdrvxfer_trcvrcvmaxretry;
-	internal static uint akb, __scrt_native_dllmain_reason, cdrvxfer_rcvflag, cdrvxfer_xmtflag;
-	internal static std._Fac_node* ajz;
-	internal static delegate*<void>* aka, ake;
+	internal static uint __exit_list_size, __scrt_native_dllmain_reason, cdrvxfer_rcvflag, cdrvxfer_xmtflag;
+	internal static std._Fac_node* _Fac_head;
+	internal static delegate*<void>* __onexitbegin_m, __onexitend_m;
 	internal static __scrt_native_startup_state __scrt_current_native_startup_state;
 
 	[MethodImpl(Unmanaged | PreserveSig)] internal static extern int azy(MeSerial* self, char* device, uint inQueue, uint outQueue, bool overlapped);

@@ -3413,16 +3413,16 @@ internal partial class Module1 {
 
 	internal unsafe static void FacTidyRegDestroy(std._Fac_tidy_reg_t* _Fac_tidy_reg)
 	{
-		if (ajz != null)
+		if (_Fac_head != null)
 		{
 			do
 			{
-				std._Fac_node* node = ajz;
-				ajz = (std._Fac_node*)*(int*)ajz;
+				std._Fac_node* node = _Fac_head;
+				_Fac_head = (std._Fac_node*)*(int*)_Fac_head;
 				bij(node);
 				delete(node, 8u);
 			}
-			while (ajz != null);
+			while (_Fac_head != null);
 		}
 	}
 
@@ -3450,7 +3450,7 @@ internal partial class Module1 {
 		{
 			if (node != null)
 			{
-				*(int*)node = (int)ajz;
+				*(int*)node = (int)_Fac_head;
 				*(int*)((byte*)node + 4) = (int)_This;
 				head = node;
 			}
@@ -3467,7 +3467,7 @@ internal partial class Module1 {
 				delete(node, 8u);
 			}
 		}
-		ajz = head;
+		_Fac_head = head;
 	}
 
 	[DebuggerStepThrough]
@@ -3665,9 +3665,9 @@ internal partial class Module1 {
 		if (InitializeLock() == flag)
 		{
 			IntPtr block = Marshal.AllocHGlobal(128);
-			aka = (delegate*<void>*)EncodePointer(block.ToPointer());
-			ake = aka;
-			akb = 32u;
+			__onexitbegin_m = (delegate*<void>*)EncodePointer(block.ToPointer());
+			__onexitend_m = __onexitbegin_m;
+			__exit_list_size = 32u;
 			result = 1;
 		}
 		return result;
