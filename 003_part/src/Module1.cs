@@ -851,7 +851,7 @@ internal partial class Module1 {
 
 	internal unsafe static void* MtFileScalarDelete(MtFile* self, uint flags)
 	{
-		awm(self);
+		MtFileDestroy(self);
 		if ((flags & 1u) != 0u)
 		{
 			delete(self, 20u);
@@ -1057,22 +1057,22 @@ internal partial class Module1 {
 
 	internal unsafe static int MeDistoOpen(MeDisto* self)
 	{
-		int result = azy((MeSerial*)self, (char*)((byte*)self + 28), 0u, 0u, false);
+		int result = MeSerialOpen((MeSerial*)self, (char*)((byte*)self + 28), 0u, 0u, false);
 		if (result != 0)
 		{
 			return result;
 		}
-		result = baa((MeSerial*)self, (MeSerial.EBaudrate)(*(int*)((byte*)self + 100)), (MeSerial.EDataBits)(*(int*)((byte*)self + 104)), (MeSerial.EParity)(*(int*)((byte*)self + 108)), (MeSerial.EStopBits)(*(int*)((byte*)self + 112)));
+		result = MeSerialSetParams((MeSerial*)self, (MeSerial.EBaudrate)(*(int*)((byte*)self + 100)), (MeSerial.EDataBits)(*(int*)((byte*)self + 104)), (MeSerial.EParity)(*(int*)((byte*)self + 108)), (MeSerial.EStopBits)(*(int*)((byte*)self + 112)));
 		if (result != 0)
 		{
 			return result;
 		}
-		result = bag((MeSerial*)self, 25u, 250u, 5000u);
+		result = MeSerialSetReadTimeouts((MeSerial*)self, 25u, 250u, 5000u);
 		if (result != 0)
 		{
 			return result;
 		}
-		result = baf((MeSerial*)self, 25u, 2500u);
+		result = MeSerialSetWriteTimeouts((MeSerial*)self, 25u, 2500u);
 		if (result != 0)
 		{
 			return result;
@@ -1100,7 +1100,7 @@ internal partial class Module1 {
 		{
 			return result;
 		}
-		result = amg(self, pData);
+		result = MeDistoReadMeasurement(self, pData);
 		if (result != 0)
 		{
 			return result;
@@ -1128,11 +1128,11 @@ internal partial class Module1 {
 		int result;
 		if (on != 0)
 		{
-			result = amd(self);
+			result = MeDistoLaserOn(self);
 		}
 		else
 		{
-			result = ame(self);
+			result = MeDistoLaserOff(self);
 		}
 		if (result != 0)
 		{
@@ -1149,8 +1149,8 @@ internal partial class Module1 {
 
 	internal unsafe static int MeDspSend(MeDSP* self, _DSP_HEADER* pHeader, byte* pData, uint suspend)
 	{
-		int result = amt(self, pHeader, suspend);
-		if (result != 0 || (result = amu(self, pData, *(ushort*)((byte*)pHeader + 4), suspend)) != 0)
+		int result = MeDspSendHeader(self, pHeader, suspend);
+		if (result != 0 || (result = MeDspSendData(self, pData, *(ushort*)((byte*)pHeader + 4), suspend)) != 0)
 		{
 			return result;
 		}
@@ -1181,15 +1181,15 @@ internal partial class Module1 {
 		int result;
 		do
 		{
-			int error = amt(self, pReqHeader, suspend);
+			int error = MeDspSendHeader(self, pReqHeader, suspend);
 			if (error == 0)
 			{
-				error = amu(self, pData, *(ushort*)((byte*)pReqHeader + 4), suspend);
+				error = MeDspSendData(self, pData, *(ushort*)((byte*)pReqHeader + 4), suspend);
 			}
 			result = error;
 			if (error == 0)
 			{
-				result = amz(self, pReqHeader, pConfData, wCnfLength, pwRead, suspend);
+				result = MeDspReceive(self, pReqHeader, pConfData, wCnfLength, pwRead, suspend);
 				if (result == 0)
 				{
 					break;
@@ -1812,7 +1812,7 @@ internal partial class Module1 {
 		{
 			asw();
 		}
-		return ata(self, _Off, _Count);
+		return StringEraseUnchecked(self, _Off, _Count);
 	}
 
 	internal unsafe static sbyte* StringConstPtr(std.basic_string* self)
@@ -2039,7 +2039,7 @@ internal partial class Module1 {
 
 	internal unsafe static void* MtDosFileScalarDelete(MtDosFile* self, uint flags)
 	{
-		awc(self);
+		MtDosFileDestroy(self);
 		if ((flags & 1u) != 0u)
 		{
 			delete(self, 40u);
@@ -2049,7 +2049,7 @@ internal partial class Module1 {
 
 	internal unsafe static void* MtYModemScalarDelete(MtYModem* self, uint flags)
 	{
-		bew(self);
+		MtYModemDestroy(self);
 		if ((flags & 1u) != 0u)
 		{
 			delete(self, 60u);
@@ -2297,7 +2297,7 @@ internal partial class Module1 {
 
 	internal unsafe static std.basic_ostream* InsertUnsignedString(std.basic_ostream* _Ostr, byte* _Val)
 	{
-		return anl(_Ostr, (sbyte*)_Val);
+		return InsertString(_Ostr, (sbyte*)_Val);
 	}
 
 	internal static float atan2(float _Yx, float _Xx)
@@ -2847,12 +2847,12 @@ internal partial class Module1 {
 
 	internal unsafe static int MeStringLastIndexOf(MeString* self, sbyte ch)
 	{
-		return bdx(self, ch, *(int*)((byte*)self + 12) - 1);
+		return MeStringLastIndexOf(self, ch, *(int*)((byte*)self + 12) - 1);
 	}
 
 	internal unsafe static int MeStringLastIndexOf(MeString* self, MeString* mestr)
 	{
-		return bdx(self, mestr, *(int*)((byte*)self + 12) - *(int*)((byte*)mestr + 12));
+		return MeStringLastIndexOf(self, mestr, *(int*)((byte*)self + 12) - *(int*)((byte*)mestr + 12));
 	}
 
 	internal unsafe static int MeStringStartsWith(MeString* self, MeString* mestr)
@@ -2961,7 +2961,7 @@ internal partial class Module1 {
 
 	internal unsafe static uint MeThreadProc(void* pv)
 	{
-		return (uint)beu((MeThread*)pv);
+		return (uint)MeThreadRun((MeThread*)pv);
 	}
 
 	internal unsafe static uint MtYModemGetTotal(MtYModem* self)
@@ -3054,7 +3054,7 @@ internal partial class Module1 {
 
 	internal unsafe static int MeZModemReceive(MeZModem* self)
 	{
-		bgt(self, (zmodem_ftcs*)((byte*)self + 16));
+		ZModemReceive(self, (zmodem_ftcs*)((byte*)self + 16));
 		return *(int*)((byte*)self + 560);
 	}
 
@@ -3070,7 +3070,7 @@ internal partial class Module1 {
 
 	internal unsafe static int MeZModemSend(MeZModem* self)
 	{
-		bgs(self, (zmodem_ftcs*)((byte*)self + 852));
+		ZModemSend(self, (zmodem_ftcs*)((byte*)self + 852));
 		return *(int*)((byte*)self + 1396);
 	}
 
@@ -3096,7 +3096,7 @@ internal partial class Module1 {
 
 	internal unsafe static int MeZModemReceiveFiles(MeZModem* self)
 	{
-		bgu(self, (zmodem_ftcs*)((byte*)self + 16));
+		ZModemReceiveFiles(self, (zmodem_ftcs*)((byte*)self + 16));
 		return *(int*)((byte*)self + 560);
 	}
 
@@ -3419,7 +3419,7 @@ internal partial class Module1 {
 			{
 				std._Fac_node* node = _Fac_head;
 				_Fac_head = (std._Fac_node*)*(int*)_Fac_head;
-				bij(node);
+				FacNodeDestroy(node);
 				delete(node, 8u);
 			}
 			while (_Fac_head != null);
@@ -3428,7 +3428,7 @@ internal partial class Module1 {
 
 	internal unsafe static void* FacNodeScalarDelete(std._Fac_node* self, uint flags)
 	{
-		bij(self);
+		FacNodeDestroy(self);
 		if ((flags & 1u) != 0u)
 		{
 			delete(self, 8u);
