@@ -874,13 +874,13 @@ internal partial class Module1 {
 
 	internal unsafe static void MeCharQClear(MeCharQ* self)
 	{
-		MeCharQ* mutex = (MeCharQ*)((byte*)self + 4);
-		MeMutexLock((MeMutex*)mutex, uint.MaxValue);
+		MeMutex* mutex = (MeMutex*)((byte*)self + 4);
+		MeMutexLock(mutex, uint.MaxValue);
 		*(int*)((byte*)self + 32) = 0;
 		*(int*)((byte*)self + 36) = 0;
 		*(int*)((byte*)self + 44) = 0;
 		MeSemaphoreRelease((MeSemaphore*)((byte*)self + 12), 1);
-		MeMutexUnlock((MeMutex*)mutex);
+		MeMutexUnlock(mutex);
 	}
 
 	internal unsafe static ushort Crc16(byte* ch, short len, ushort poly, ushort init, byte* pad, short pad_len)
@@ -1704,13 +1704,13 @@ internal partial class Module1 {
 
 	internal unsafe static void FilebufSetBackBuffer(std.basic_filebuf* self)
 	{
-		std.basic_filebuf* backBuffer = (std.basic_filebuf*)((byte*)self + 60);
-		if (streambufEback((std.basic_streambuf*)self) != (sbyte*)backBuffer)
+		sbyte* backBuffer = (sbyte*)((byte*)self + 60);
+		if (streambufEback((std.basic_streambuf*)self) != backBuffer)
 		{
 			*(int*)((byte*)self + 80) = (int)streambufEback((std.basic_streambuf*)self);
 			*(int*)((byte*)self + 84) = (int)streambufEgptr((std.basic_streambuf*)self);
 		}
-		streambufSetg((std.basic_streambuf*)self, (sbyte*)backBuffer, (sbyte*)backBuffer, (sbyte*)((byte*)self + 61));
+		streambufSetg((std.basic_streambuf*)self, backBuffer, backBuffer, (sbyte*)((byte*)self + 61));
 	}
 
 	internal unsafe static int FilebufPbackfail(std.basic_filebuf* self, int _Meta)
@@ -1735,10 +1735,10 @@ internal partial class Module1 {
 					return _Meta;
 				}
 			}
-			std.basic_filebuf* backBuffer = (std.basic_filebuf*)((byte*)self + 60);
-			if (streambufGptr((std.basic_streambuf*)self) != (sbyte*)backBuffer)
+			sbyte* backBuffer = (sbyte*)((byte*)self + 60);
+			if (streambufGptr((std.basic_streambuf*)self) != backBuffer)
 			{
-				*(sbyte*)backBuffer = (sbyte)_Meta;
+				*backBuffer = (sbyte)_Meta;
 				FilebufSetBackBuffer(self);
 				return _Meta;
 			}
@@ -1966,7 +1966,7 @@ internal partial class Module1 {
 	[return: MarshalAs(UnmanagedType.U1)]
 	internal unsafe static bool Fputc(sbyte _Byte, _iobuf* _File)
 	{
-		return fputc((int)_Byte, _File) != -1;
+		return fputc(_Byte, _File) != -1;
 	}
 
 	internal unsafe static sbyte* MeStringGetChars(MeString* self)
@@ -2337,13 +2337,13 @@ internal partial class Module1 {
 	internal unsafe static int MTRSPWriteEntry(MTRSP* self, RSPEntry* pEntry)
 	{
 		sbyte* source = (sbyte*)pEntry;
-		MTRSP* stream = (MTRSP*)((byte*)self + 8);
+		std.basic_ostream* stream = (std.basic_ostream*)((byte*)self + 8);
 		uint remaining = 172u;
 		do
 		{
-			ostreamPut((std.basic_ostream*)stream, *source);
+			ostreamPut(stream, *source);
 			source += 1;
-			ostreamFlush((std.basic_ostream*)stream);
+			ostreamFlush(stream);
 			remaining -= 1u;
 		}
 		while (remaining > 0u);
@@ -2353,13 +2353,13 @@ internal partial class Module1 {
 	internal unsafe static int MTRSPWriteMark(MTRSP* self, MRKEntry* pEntry)
 	{
 		sbyte* source = (sbyte*)pEntry;
-		MTRSP* stream = (MTRSP*)((byte*)self + 8);
+		std.basic_ostream* stream = (std.basic_ostream*)((byte*)self + 8);
 		uint remaining = 36u;
 		do
 		{
-			ostreamPut((std.basic_ostream*)stream, *source);
+			ostreamPut(stream, *source);
 			source += 1;
-			ostreamFlush((std.basic_ostream*)stream);
+			ostreamFlush(stream);
 			remaining -= 1u;
 		}
 		while (remaining > 0u);
@@ -2369,13 +2369,13 @@ internal partial class Module1 {
 	internal unsafe static int MTTicketWriteEntry(MTTicket* self, TCKEntry* pEntry)
 	{
 		sbyte* source = (sbyte*)pEntry;
-		MTTicket* stream = (MTTicket*)((byte*)self + 8);
+		std.basic_ostream* stream = (std.basic_ostream*)((byte*)self + 8);
 		uint remaining = 436u;
 		do
 		{
-			ostreamPut((std.basic_ostream*)stream, *source);
+			ostreamPut(stream, *source);
 			source += 1;
-			ostreamFlush((std.basic_ostream*)stream);
+			ostreamFlush(stream);
 			remaining -= 1u;
 		}
 		while (remaining > 0u);
@@ -2780,7 +2780,7 @@ internal partial class Module1 {
 		}
 		else
 		{
-			sbyte* found = strchrNative((sbyte*)*(int*)((byte*)self + 4), (int)ch);
+			sbyte* found = strchrNative((sbyte*)*(int*)((byte*)self + 4), ch);
 			if (found == null)
 			{
 				result = -1;
@@ -2799,7 +2799,7 @@ internal partial class Module1 {
 		{
 			return -1;
 		}
-		sbyte* found = strchrNative((sbyte*)*(int*)((byte*)self + 4) + fromIndex, (int)ch);
+		sbyte* found = strchrNative((sbyte*)*(int*)((byte*)self + 4) + fromIndex, ch);
 		if (found == null)
 		{
 			return -1;
