@@ -1196,7 +1196,7 @@ internal partial class Module1 {
 				}
 			}
 			previous = retries;
-			retries = (byte)(retries + 255);
+			retries--;
 		}
 		while (previous > 0);
 		return result;
@@ -1646,31 +1646,13 @@ internal partial class Module1 {
 	[return: MarshalAs(UnmanagedType.U1)]
 	internal unsafe static bool FstreamIsOpen(std.basic_fstream* self)
 	{
-		bool result;
-		if (*(int*)((byte*)self + 100) != 0)
-		{
-			result = true;
-		}
-		else
-		{
-			result = false;
-		}
-		return result;
+		return *(int*)((byte*)self + 100) != 0;
 	}
 
 	[return: MarshalAs(UnmanagedType.U1)]
 	internal unsafe static bool FilebufIsOpen(std.basic_filebuf* self)
 	{
-		bool result;
-		if (*(int*)((byte*)self + 76) != 0)
-		{
-			result = true;
-		}
-		else
-		{
-			result = false;
-		}
-		return result;
+		return *(int*)((byte*)self + 76) != 0;
 	}
 
 	internal unsafe static std.basic_filebuf* ForwardFilebuf(std.basic_filebuf* _Val)
@@ -2569,17 +2551,15 @@ internal partial class Module1 {
 			*(int*)((byte*)self + 4) = 6;
 			return 6;
 		}
-		uint flags = 0u;
-		uint txFlags;
+		uint flags;
 		if (bTX == 0)
 		{
-			txFlags = flags;
+			flags = 0u;
 		}
 		else
 		{
-			txFlags = 5u;
+			flags = 5u;
 		}
-		flags = txFlags;
 		if (bRX != 0)
 		{
 			flags |= 10u;
@@ -3582,13 +3562,12 @@ internal partial class Module1 {
 	[SecurityCritical]
 	internal unsafe static int _atexit_helper(delegate*<void> func, uint* __pexit_list_size, delegate*<void>** __ponexitend_e, delegate*<void>** __ponexitbegin_e)
 	{
-		bool flag = true;
 		delegate*<void> registered = null;
 		if (func == null)
 		{
 			return -1;
 		}
-		if (TryEnterLock() == flag)
+		if (TryEnterLock())
 		{
 			try
 			{
@@ -3660,9 +3639,8 @@ internal partial class Module1 {
 	[DebuggerStepThrough]
 	internal unsafe static int _initatexit_m()
 	{
-		bool flag = true;
 		int result = 0;
-		if (InitializeLock() == flag)
+		if (InitializeLock())
 		{
 			IntPtr block = Marshal.AllocHGlobal(128);
 			__onexitbegin_m = (delegate*<void>*)EncodePointer(block.ToPointer());
@@ -3677,8 +3655,7 @@ internal partial class Module1 {
 	[DebuggerStepThrough]
 	internal unsafe static int _initatexit_app_domain()
 	{
-		bool flag = true;
-		if (InitializeLock() == flag)
+		if (InitializeLock())
 		{
 			IntPtr block = Marshal.AllocHGlobal(128);
 			__onexitbegin_app_domain = (delegate*<void>*)EncodePointer(block.ToPointer());
