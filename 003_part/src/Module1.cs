@@ -1289,7 +1289,7 @@ internal partial class Module1 {
 
 	internal static int IntMax()
 	{
-		return 2147483647;
+		return int.MaxValue;
 	}
 
 	internal unsafe static uint StringMaxSize(std.basic_string* self)
