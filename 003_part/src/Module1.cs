@@ -1873,7 +1873,7 @@ internal partial class Module1 {
 		return _Arg;
 	}
 
-	internal unsafe static std._Compressed_pair<std.default_delete, std._Facet_base>* CompressedPairInit(std._Compressed_pair<std.default_delete, std._Facet_base>* self, std._Zero_then_variadic_args_t __unnamed000, std._Facet_base** p)
+	internal unsafe static std._Compressed_pair<std.default_delete, std._Facet_base>* CompressedPairInit(std._Compressed_pair<std.default_delete, std._Facet_base>* self, std._Zero_then_variadic_args_t _Tag, std._Facet_base** p)
 	{
 		*(int*)self = *(int*)p;
 		return self;
@@ -2631,7 +2631,7 @@ internal partial class Module1 {
 		MeCharQClear(self);
 	}
 
-	internal unsafe static void* @new(uint __unnamed000, void* _Where, ad.__clr_placement_new_t __unnamed002)
+	internal unsafe static void* @new(uint _Size, void* _Where, ad.__clr_placement_new_t _Tag)
 	{
 		return _Where;
 	}
