@@ -1302,7 +1302,7 @@ internal partial class Module1 {
 		uint blockSize = _Bytes + 35u;
 		if (blockSize <= _Bytes)
 		{
-			aoo();
+			ThrowBadArrayNewLength();
 		}
 		uint block = (uint)@new(blockSize);
 		if (block != 0u)
@@ -1778,7 +1778,7 @@ internal partial class Module1 {
 	{
 		if ((uint)(*(int*)((byte*)self + 16)) < _Off)
 		{
-			asw();
+			ThrowStringOutOfRange();
 		}
 	}
 
@@ -1792,7 +1792,7 @@ internal partial class Module1 {
 	{
 		if ((uint)(*(int*)((byte*)self + 16)) < _Off)
 		{
-			asw();
+			ThrowStringOutOfRange();
 		}
 		return StringEraseUnchecked(self, _Off, _Count);
 	}
@@ -1846,7 +1846,7 @@ internal partial class Module1 {
 		uint file = (uint)(*(int*)((byte*)self + 76));
 		if (file != 0u && setvbuf((_iobuf*)file, _Buffer, mode, (uint)_Count) == 0)
 		{
-			auk(self, (_iobuf*)*(int*)((byte*)self + 76), std.basic_filebuf._Initfl._Openfl);
+			FilebufInit(self, (_iobuf*)*(int*)((byte*)self + 76), std.basic_filebuf._Initfl._Openfl);
 			return (std.basic_streambuf*)self;
 		}
 		return null;
@@ -1906,7 +1906,7 @@ internal partial class Module1 {
 
 	internal unsafe static void FilebufImbue(std.basic_filebuf* self, std.locale* _Loc)
 	{
-		std.codecvt* codecvt = aua(_Loc);
+		std.codecvt* codecvt = UseCodecvtFacet(_Loc);
 		if (codecvtAlwaysNoconv((std.codecvt_base*)codecvt))
 		{
 			*(int*)((byte*)self + 56) = 0;
@@ -3418,7 +3418,7 @@ internal partial class Module1 {
 
 	internal unsafe static void RegisterFacTidy()
 	{
-		_atexit_m(&bin);
+		_atexit_m(&FacTidy);
 	}
 
 	internal unsafe static void FacetRegister(std._Facet_base* _This)
