@@ -97,37 +97,37 @@ internal partial class Module1 {
 	[DllImport("msvcp140", SetLastError = true, CallingConvention = CallingConvention.ThisCall)]
 	[MethodImpl(MethodImplOptions.Unmanaged)]
 	[SuppressUnmanagedCodeSecurity]
-	internal static extern unsafe sbyte iosFill(std.eb* ios);
+	internal static extern unsafe sbyte iosFill(std.basic_ios* ios);
 
 	[DllImport("msvcp140", SetLastError = true, CallingConvention = CallingConvention.ThisCall)]
 	[MethodImpl(MethodImplOptions.Unmanaged)]
 	[SuppressUnmanagedCodeSecurity]
-	internal static extern unsafe std.ec* iosRdbuf(std.eb* ios);
+	internal static extern unsafe std.basic_streambuf* iosRdbuf(std.basic_ios* ios);
 
 	[DllImport("msvcp140", SetLastError = true, CallingConvention = CallingConvention.ThisCall)]
 	[MethodImpl(MethodImplOptions.Unmanaged)]
 	[SuppressUnmanagedCodeSecurity]
-	internal static extern unsafe void iosSetstate(std.eb* ios, int state, [MarshalAs(UnmanagedType.U1)] bool reraise);
+	internal static extern unsafe void iosSetstate(std.basic_ios* ios, int state, [MarshalAs(UnmanagedType.U1)] bool reraise);
 
 	[DllImport("msvcp140", SetLastError = true, CallingConvention = CallingConvention.ThisCall)]
 	[MethodImpl(MethodImplOptions.Unmanaged)]
 	[SuppressUnmanagedCodeSecurity]
-	internal static extern unsafe long streambufSputn(std.ec* buffer, sbyte* data, long count);
+	internal static extern unsafe long streambufSputn(std.basic_streambuf* buffer, sbyte* data, long count);
 
 	[DllImport("msvcp140", SetLastError = true, CallingConvention = CallingConvention.ThisCall)]
 	[MethodImpl(MethodImplOptions.Unmanaged)]
 	[SuppressUnmanagedCodeSecurity]
-	internal static extern unsafe std.ea* ostreamFlush(std.ea* stream);
+	internal static extern unsafe std.basic_ostream* ostreamFlush(std.basic_ostream* stream);
 
 	[DllImport("msvcp140", SetLastError = true, CallingConvention = CallingConvention.ThisCall)]
 	[MethodImpl(MethodImplOptions.Unmanaged)]
 	[SuppressUnmanagedCodeSecurity]
-	internal static extern unsafe void ostreamOsfx(std.ea* stream);
+	internal static extern unsafe void ostreamOsfx(std.basic_ostream* stream);
 
 	[DllImport("msvcp140", SetLastError = true, CallingConvention = CallingConvention.ThisCall)]
 	[MethodImpl(MethodImplOptions.Unmanaged)]
 	[SuppressUnmanagedCodeSecurity]
-	internal static extern unsafe std.ea* iosTie(std.eb* ios);
+	internal static extern unsafe std.basic_ostream* iosTie(std.basic_ios* ios);
 
 	[MethodImpl(MethodImplOptions.Unmanaged | MethodImplOptions.PreserveSig)]
 	[SuppressUnmanagedCodeSecurity]
@@ -198,7 +198,7 @@ internal partial class Module1 {
 	[DllImport("msvcp140", SetLastError = true, CallingConvention = CallingConvention.ThisCall)]
 	[MethodImpl(MethodImplOptions.Unmanaged)]
 	[SuppressUnmanagedCodeSecurity]
-	internal static extern unsafe int streambufSputc(std.ec* buffer, sbyte ch);
+	internal static extern unsafe int streambufSputc(std.basic_streambuf* buffer, sbyte ch);
 
 	[DllImport("msvcp140", SetLastError = true, CallingConvention = CallingConvention.ThisCall)]
 	[MethodImpl(MethodImplOptions.Unmanaged)]
@@ -273,57 +273,57 @@ internal partial class Module1 {
 	[DllImport("msvcp140", SetLastError = true, CallingConvention = CallingConvention.ThisCall)]
 	[MethodImpl(MethodImplOptions.Unmanaged)]
 	[SuppressUnmanagedCodeSecurity]
-	internal static extern unsafe std.fx* istreamTellg(std.gk* stream, std.fx* position);
+	internal static extern unsafe std.fpos* istreamTellg(std.basic_istream* stream, std.fpos* position);
 
 	[DllImport("msvcp140", SetLastError = true, CallingConvention = CallingConvention.ThisCall)]
 	[MethodImpl(MethodImplOptions.Unmanaged)]
 	[SuppressUnmanagedCodeSecurity]
-	internal static extern unsafe std.gk* istreamSeekg(std.gk* stream, long offset, int origin);
+	internal static extern unsafe std.basic_istream* istreamSeekg(std.basic_istream* stream, long offset, int origin);
 
 	[DllImport("msvcp140", SetLastError = true, CallingConvention = CallingConvention.ThisCall)]
 	[MethodImpl(MethodImplOptions.Unmanaged)]
 	[SuppressUnmanagedCodeSecurity]
-	internal static extern unsafe std.gk* istreamRead(std.gk* stream, sbyte* buffer, long count);
+	internal static extern unsafe std.basic_istream* istreamRead(std.basic_istream* stream, sbyte* buffer, long count);
 
 	[DllImport("msvcp140", SetLastError = true, CallingConvention = CallingConvention.ThisCall)]
 	[MethodImpl(MethodImplOptions.Unmanaged)]
 	[SuppressUnmanagedCodeSecurity]
-	internal static extern unsafe std.fx* ostreamTellp(std.ea* stream, std.fx* position);
+	internal static extern unsafe std.fpos* ostreamTellp(std.basic_ostream* stream, std.fpos* position);
 
 	[DllImport("msvcp140", SetLastError = true, CallingConvention = CallingConvention.ThisCall)]
 	[MethodImpl(MethodImplOptions.Unmanaged)]
 	[SuppressUnmanagedCodeSecurity]
-	internal static extern unsafe std.ea* ostreamSeekp(std.ea* stream, long offset, int origin);
+	internal static extern unsafe std.basic_ostream* ostreamSeekp(std.basic_ostream* stream, long offset, int origin);
 
 	[DllImport("msvcp140", SetLastError = true, CallingConvention = CallingConvention.ThisCall)]
 	[MethodImpl(MethodImplOptions.Unmanaged)]
 	[SuppressUnmanagedCodeSecurity]
-	internal static extern unsafe std.ea* ostreamWrite(std.ea* stream, sbyte* data, long count);
+	internal static extern unsafe std.basic_ostream* ostreamWrite(std.basic_ostream* stream, sbyte* data, long count);
 
 	[DllImport("msvcp140", SetLastError = true, CallingConvention = CallingConvention.ThisCall)]
 	[MethodImpl(MethodImplOptions.Unmanaged)]
 	[SuppressUnmanagedCodeSecurity]
-	internal static extern unsafe void iosClear(std.eb* ios, int state, [MarshalAs(UnmanagedType.U1)] bool reraise);
+	internal static extern unsafe void iosClear(std.basic_ios* ios, int state, [MarshalAs(UnmanagedType.U1)] bool reraise);
 
 	[DllImport("msvcp140", SetLastError = true, CallingConvention = CallingConvention.ThisCall)]
 	[MethodImpl(MethodImplOptions.Unmanaged)]
 	[SuppressUnmanagedCodeSecurity]
-	internal static extern unsafe std.gl* iostreamConstruct(std.gl* stream, std.ec* buffer, int mode);
+	internal static extern unsafe std.basic_iostream* iostreamConstruct(std.basic_iostream* stream, std.basic_streambuf* buffer, int mode);
 
 	[DllImport("msvcp140", SetLastError = true, CallingConvention = CallingConvention.ThisCall)]
 	[MethodImpl(MethodImplOptions.Unmanaged)]
 	[SuppressUnmanagedCodeSecurity]
-	internal static extern unsafe std.eb* iosConstruct(std.eb* ios);
+	internal static extern unsafe std.basic_ios* iosConstruct(std.basic_ios* ios);
 
 	[DllImport("msvcp140", SetLastError = true, CallingConvention = CallingConvention.ThisCall)]
 	[MethodImpl(MethodImplOptions.Unmanaged)]
 	[SuppressUnmanagedCodeSecurity]
-	internal static extern unsafe std.locale* streambufGetloc(std.ec* buffer, std.locale* locale);
+	internal static extern unsafe std.locale* streambufGetloc(std.basic_streambuf* buffer, std.locale* locale);
 
 	[DllImport("msvcp140", SetLastError = true, CallingConvention = CallingConvention.ThisCall)]
 	[MethodImpl(MethodImplOptions.Unmanaged)]
 	[SuppressUnmanagedCodeSecurity]
-	internal static extern unsafe std.ec* streambufConstruct(std.ec* buffer);
+	internal static extern unsafe std.basic_streambuf* streambufConstruct(std.basic_streambuf* buffer);
 
 	[DllImport("msvcp140", SetLastError = true, CallingConvention = CallingConvention.Cdecl)]
 	[MethodImpl(MethodImplOptions.Unmanaged)]
@@ -343,12 +343,12 @@ internal partial class Module1 {
 	[DllImport("msvcp140", SetLastError = true, CallingConvention = CallingConvention.ThisCall)]
 	[MethodImpl(MethodImplOptions.Unmanaged)]
 	[SuppressUnmanagedCodeSecurity]
-	internal static extern unsafe sbyte* streambufGndec(std.ec* buffer);
+	internal static extern unsafe sbyte* streambufGndec(std.basic_streambuf* buffer);
 
 	[DllImport("msvcp140", SetLastError = true, CallingConvention = CallingConvention.ThisCall)]
 	[MethodImpl(MethodImplOptions.Unmanaged)]
 	[SuppressUnmanagedCodeSecurity]
-	internal static extern unsafe sbyte* streambufEgptr(std.ec* buffer);
+	internal static extern unsafe sbyte* streambufEgptr(std.basic_streambuf* buffer);
 
 	[DllImport("msvcp140", SetLastError = true, CallingConvention = CallingConvention.Cdecl)]
 	[MethodImpl(MethodImplOptions.Unmanaged)]
@@ -358,7 +358,7 @@ internal partial class Module1 {
 	[DllImport("msvcp140", SetLastError = true, CallingConvention = CallingConvention.ThisCall)]
 	[MethodImpl(MethodImplOptions.Unmanaged)]
 	[SuppressUnmanagedCodeSecurity]
-	internal static extern unsafe int codecvtIn(std.fw* codecvt, _Mbstatet* state, sbyte* first1, sbyte* last1, sbyte** mid1, sbyte* first2, sbyte* last2, sbyte** mid2);
+	internal static extern unsafe int codecvtIn(std.codecvt* codecvt, _Mbstatet* state, sbyte* first1, sbyte* last1, sbyte** mid1, sbyte* first2, sbyte* last2, sbyte** mid2);
 
 	[DllImport("msvcrt", SetLastError = true, CallingConvention = CallingConvention.Cdecl)]
 	[MethodImpl(MethodImplOptions.Unmanaged)]
@@ -378,42 +378,42 @@ internal partial class Module1 {
 	[DllImport("msvcp140", SetLastError = true, CallingConvention = CallingConvention.ThisCall)]
 	[MethodImpl(MethodImplOptions.Unmanaged)]
 	[SuppressUnmanagedCodeSecurity]
-	internal static extern unsafe sbyte* streambufPptr(std.ec* buffer);
+	internal static extern unsafe sbyte* streambufPptr(std.basic_streambuf* buffer);
 
 	[DllImport("msvcp140", SetLastError = true, CallingConvention = CallingConvention.ThisCall)]
 	[MethodImpl(MethodImplOptions.Unmanaged)]
 	[SuppressUnmanagedCodeSecurity]
-	internal static extern unsafe long streambufXsgetn(std.ec* buffer, sbyte* data, long count);
+	internal static extern unsafe long streambufXsgetn(std.basic_streambuf* buffer, sbyte* data, long count);
 
 	[DllImport("msvcp140", SetLastError = true, CallingConvention = CallingConvention.ThisCall)]
 	[MethodImpl(MethodImplOptions.Unmanaged)]
 	[SuppressUnmanagedCodeSecurity]
-	internal static extern unsafe long streambufShowmanyc(std.ec* buffer);
+	internal static extern unsafe long streambufShowmanyc(std.basic_streambuf* buffer);
 
 	[DllImport("msvcp140", SetLastError = true, CallingConvention = CallingConvention.ThisCall)]
 	[MethodImpl(MethodImplOptions.Unmanaged)]
 	[SuppressUnmanagedCodeSecurity]
-	internal static extern unsafe void streambufPbump(std.ec* buffer, int offset);
+	internal static extern unsafe void streambufPbump(std.basic_streambuf* buffer, int offset);
 
 	[DllImport("msvcp140", SetLastError = true, CallingConvention = CallingConvention.ThisCall)]
 	[MethodImpl(MethodImplOptions.Unmanaged)]
 	[SuppressUnmanagedCodeSecurity]
-	internal static extern unsafe long streambufXsputn(std.ec* buffer, sbyte* data, long count);
+	internal static extern unsafe long streambufXsputn(std.basic_streambuf* buffer, sbyte* data, long count);
 
 	[DllImport("msvcp140", SetLastError = true, CallingConvention = CallingConvention.ThisCall)]
 	[MethodImpl(MethodImplOptions.Unmanaged)]
 	[SuppressUnmanagedCodeSecurity]
-	internal static extern unsafe long streambufInAvail(std.ec* buffer);
+	internal static extern unsafe long streambufInAvail(std.basic_streambuf* buffer);
 
 	[DllImport("msvcp140", SetLastError = true, CallingConvention = CallingConvention.ThisCall)]
 	[MethodImpl(MethodImplOptions.Unmanaged)]
 	[SuppressUnmanagedCodeSecurity]
-	internal static extern unsafe void streambufGbump(std.ec* buffer, int offset);
+	internal static extern unsafe void streambufGbump(std.basic_streambuf* buffer, int offset);
 
 	[DllImport("msvcp140", SetLastError = true, CallingConvention = CallingConvention.ThisCall)]
 	[MethodImpl(MethodImplOptions.Unmanaged)]
 	[SuppressUnmanagedCodeSecurity]
-	internal static extern unsafe sbyte* streambufGptr(std.ec* buffer);
+	internal static extern unsafe sbyte* streambufGptr(std.basic_streambuf* buffer);
 
 	[DllImport("msvcrt", SetLastError = true, CallingConvention = CallingConvention.Cdecl)]
 	[MethodImpl(MethodImplOptions.Unmanaged)]
@@ -459,37 +459,37 @@ internal partial class Module1 {
 	[DllImport("msvcp140", SetLastError = true, CallingConvention = CallingConvention.ThisCall)]
 	[MethodImpl(MethodImplOptions.Unmanaged)]
 	[SuppressUnmanagedCodeSecurity]
-	internal static extern unsafe void streambufDestroy(std.ec* buffer);
+	internal static extern unsafe void streambufDestroy(std.basic_streambuf* buffer);
 
 	[DllImport("msvcp140", SetLastError = true, CallingConvention = CallingConvention.ThisCall)]
 	[MethodImpl(MethodImplOptions.Unmanaged)]
 	[SuppressUnmanagedCodeSecurity]
-	internal static extern unsafe void iostreamDestroy(std.gl* stream);
+	internal static extern unsafe void iostreamDestroy(std.basic_iostream* stream);
 
 	[DllImport("msvcp140", SetLastError = true, CallingConvention = CallingConvention.ThisCall)]
 	[MethodImpl(MethodImplOptions.Unmanaged)]
 	[SuppressUnmanagedCodeSecurity]
-	internal static extern unsafe sbyte* streambufPbase(std.ec* buffer);
+	internal static extern unsafe sbyte* streambufPbase(std.basic_streambuf* buffer);
 
 	[DllImport("msvcp140", SetLastError = true, CallingConvention = CallingConvention.ThisCall)]
 	[MethodImpl(MethodImplOptions.Unmanaged)]
 	[SuppressUnmanagedCodeSecurity]
-	internal static extern unsafe sbyte* streambufEpptr(std.ec* buffer);
+	internal static extern unsafe sbyte* streambufEpptr(std.basic_streambuf* buffer);
 
 	[DllImport("msvcp140", SetLastError = true, CallingConvention = CallingConvention.ThisCall)]
 	[MethodImpl(MethodImplOptions.Unmanaged)]
 	[SuppressUnmanagedCodeSecurity]
-	internal static extern unsafe sbyte* streambufBufferStart(std.ec* buffer);
+	internal static extern unsafe sbyte* streambufBufferStart(std.basic_streambuf* buffer);
 
 	[DllImport("msvcp140", SetLastError = true, CallingConvention = CallingConvention.ThisCall)]
 	[MethodImpl(MethodImplOptions.Unmanaged)]
 	[SuppressUnmanagedCodeSecurity]
-	internal static extern unsafe sbyte* streambufEback(std.ec* buffer);
+	internal static extern unsafe sbyte* streambufEback(std.basic_streambuf* buffer);
 
 	[DllImport("msvcp140", SetLastError = true, CallingConvention = CallingConvention.ThisCall)]
 	[MethodImpl(MethodImplOptions.Unmanaged)]
 	[SuppressUnmanagedCodeSecurity]
-	internal static extern unsafe int codecvtOut(std.fw* codecvt, _Mbstatet* state, sbyte* first1, sbyte* last1, sbyte** mid1, sbyte* first2, sbyte* last2, sbyte** mid2);
+	internal static extern unsafe int codecvtOut(std.codecvt* codecvt, _Mbstatet* state, sbyte* first1, sbyte* last1, sbyte** mid1, sbyte* first2, sbyte* last2, sbyte** mid2);
 
 	[DllImport("msvcrt", SetLastError = true, CallingConvention = CallingConvention.Cdecl)]
 	[MethodImpl(MethodImplOptions.Unmanaged)]
@@ -499,17 +499,17 @@ internal partial class Module1 {
 	[DllImport("msvcp140", SetLastError = true, CallingConvention = CallingConvention.ThisCall)]
 	[MethodImpl(MethodImplOptions.Unmanaged)]
 	[SuppressUnmanagedCodeSecurity]
-	internal static extern unsafe int codecvtUnshift(std.fw* codecvt, _Mbstatet* state, sbyte* first, sbyte* last, sbyte** next);
+	internal static extern unsafe int codecvtUnshift(std.codecvt* codecvt, _Mbstatet* state, sbyte* first, sbyte* last, sbyte** next);
 
 	[DllImport("msvcp140", SetLastError = true, CallingConvention = CallingConvention.ThisCall)]
 	[MethodImpl(MethodImplOptions.Unmanaged)]
 	[SuppressUnmanagedCodeSecurity]
-	internal static extern unsafe void streambufSetg(std.ec* buffer, sbyte* first, sbyte* next, sbyte* last);
+	internal static extern unsafe void streambufSetg(std.basic_streambuf* buffer, sbyte* first, sbyte* next, sbyte* last);
 
 	[DllImport("msvcp140", SetLastError = true, CallingConvention = CallingConvention.ThisCall)]
 	[MethodImpl(MethodImplOptions.Unmanaged)]
 	[SuppressUnmanagedCodeSecurity]
-	internal static extern unsafe void streambufInitPointers(std.ec* buffer);
+	internal static extern unsafe void streambufInitPointers(std.basic_streambuf* buffer);
 
 	[DllImport("msvcrt", SetLastError = true, CallingConvention = CallingConvention.Cdecl)]
 	[MethodImpl(MethodImplOptions.Unmanaged)]
@@ -519,7 +519,7 @@ internal partial class Module1 {
 	[DllImport("msvcp140", SetLastError = true, CallingConvention = CallingConvention.ThisCall)]
 	[MethodImpl(MethodImplOptions.Unmanaged)]
 	[SuppressUnmanagedCodeSecurity]
-	internal static extern unsafe void streambufInitPointers(std.ec* buffer, sbyte** getFirst, sbyte** getNext, int* getCount, sbyte** putFirst, sbyte** putNext, int* putCount);
+	internal static extern unsafe void streambufInitPointers(std.basic_streambuf* buffer, sbyte** getFirst, sbyte** getNext, int* getCount, sbyte** putFirst, sbyte** putNext, int* putCount);
 
 	[DllImport("msvcp140", SetLastError = true, CallingConvention = CallingConvention.ThisCall)]
 	[MethodImpl(MethodImplOptions.Unmanaged)]
@@ -535,7 +535,7 @@ internal partial class Module1 {
 	[DllImport("msvcp140", SetLastError = true, CallingConvention = CallingConvention.ThisCall)]
 	[MethodImpl(MethodImplOptions.Unmanaged)]
 	[SuppressUnmanagedCodeSecurity]
-	internal static extern unsafe void iosDestroy(std.eb* ios);
+	internal static extern unsafe void iosDestroy(std.basic_ios* ios);
 
 	[DllImport("msvcrt", SetLastError = true, CallingConvention = CallingConvention.Cdecl)]
 	[MethodImpl(MethodImplOptions.Unmanaged)]
@@ -565,67 +565,67 @@ internal partial class Module1 {
 	[DllImport("msvcp140", SetLastError = true, CallingConvention = CallingConvention.ThisCall)]
 	[MethodImpl(MethodImplOptions.Unmanaged)]
 	[SuppressUnmanagedCodeSecurity]
-	internal static extern unsafe std.ea* ostreamInsert(std.ea* stream, float value);
+	internal static extern unsafe std.basic_ostream* ostreamInsert(std.basic_ostream* stream, float value);
 
 	[DllImport("msvcp140", SetLastError = true, CallingConvention = CallingConvention.ThisCall)]
 	[MethodImpl(MethodImplOptions.Unmanaged)]
 	[SuppressUnmanagedCodeSecurity]
-	internal static extern unsafe std.ea* ostreamInsert(std.ea* stream, uint value);
+	internal static extern unsafe std.basic_ostream* ostreamInsert(std.basic_ostream* stream, uint value);
 
 	[DllImport("msvcp140", SetLastError = true, CallingConvention = CallingConvention.ThisCall)]
 	[MethodImpl(MethodImplOptions.Unmanaged)]
 	[SuppressUnmanagedCodeSecurity]
-	internal static extern unsafe std.ea* ostreamInsert(std.ea* stream, int value);
+	internal static extern unsafe std.basic_ostream* ostreamInsert(std.basic_ostream* stream, int value);
 
 	[DllImport("msvcp140", SetLastError = true, CallingConvention = CallingConvention.ThisCall)]
 	[MethodImpl(MethodImplOptions.Unmanaged)]
 	[SuppressUnmanagedCodeSecurity]
-	internal static extern unsafe std.ea* ostreamInsert(std.ea* stream, ushort value);
+	internal static extern unsafe std.basic_ostream* ostreamInsert(std.basic_ostream* stream, ushort value);
 
 	[DllImport("msvcp140", SetLastError = true, CallingConvention = CallingConvention.ThisCall)]
 	[MethodImpl(MethodImplOptions.Unmanaged)]
 	[SuppressUnmanagedCodeSecurity]
-	internal static extern unsafe std.ea* ostreamInsert(std.ea* stream, short value);
+	internal static extern unsafe std.basic_ostream* ostreamInsert(std.basic_ostream* stream, short value);
 
 	[DllImport("msvcp140", SetLastError = true, CallingConvention = CallingConvention.ThisCall)]
 	[MethodImpl(MethodImplOptions.Unmanaged)]
 	[SuppressUnmanagedCodeSecurity]
-	internal static extern unsafe std.gk* istreamConstruct(std.gk* stream, std.ec* buffer, [MarshalAs(UnmanagedType.U1)] bool isStd, int virtualBase);
+	internal static extern unsafe std.basic_istream* istreamConstruct(std.basic_istream* stream, std.basic_streambuf* buffer, [MarshalAs(UnmanagedType.U1)] bool isStd, int virtualBase);
 
 	[DllImport("msvcp140", SetLastError = true, CallingConvention = CallingConvention.ThisCall)]
 	[MethodImpl(MethodImplOptions.Unmanaged)]
 	[SuppressUnmanagedCodeSecurity]
-	internal static extern unsafe std.ea* ostreamConstruct(std.ea* stream, std.ec* buffer, [MarshalAs(UnmanagedType.U1)] bool isStd, int virtualBase);
+	internal static extern unsafe std.basic_ostream* ostreamConstruct(std.basic_ostream* stream, std.basic_streambuf* buffer, [MarshalAs(UnmanagedType.U1)] bool isStd, int virtualBase);
 
 	[DllImport("msvcp140", SetLastError = true, CallingConvention = CallingConvention.ThisCall)]
 	[MethodImpl(MethodImplOptions.Unmanaged)]
 	[SuppressUnmanagedCodeSecurity]
-	internal static extern unsafe void ostreamDestroy(std.ea* stream);
+	internal static extern unsafe void ostreamDestroy(std.basic_ostream* stream);
 
 	[DllImport("msvcp140", SetLastError = true, CallingConvention = CallingConvention.ThisCall)]
 	[MethodImpl(MethodImplOptions.Unmanaged)]
 	[SuppressUnmanagedCodeSecurity]
-	internal static extern unsafe void istreamDestroy(std.gk* stream);
+	internal static extern unsafe void istreamDestroy(std.basic_istream* stream);
 
 	[DllImport("msvcp140", SetLastError = true, CallingConvention = CallingConvention.ThisCall)]
 	[MethodImpl(MethodImplOptions.Unmanaged)]
 	[SuppressUnmanagedCodeSecurity]
-	internal static extern unsafe int istreamGet(std.gk* stream);
+	internal static extern unsafe int istreamGet(std.basic_istream* stream);
 
 	[DllImport("msvcp140", SetLastError = true, CallingConvention = CallingConvention.ThisCall)]
 	[MethodImpl(MethodImplOptions.Unmanaged)]
 	[SuppressUnmanagedCodeSecurity]
-	internal static extern unsafe std.gk* istreamGetline(std.gk* stream, sbyte* buffer, long count, sbyte delimiter);
+	internal static extern unsafe std.basic_istream* istreamGetline(std.basic_istream* stream, sbyte* buffer, long count, sbyte delimiter);
 
 	[DllImport("msvcp140", SetLastError = true, CallingConvention = CallingConvention.ThisCall)]
 	[MethodImpl(MethodImplOptions.Unmanaged)]
 	[SuppressUnmanagedCodeSecurity]
-	internal static extern unsafe std.gk* istreamGetline(std.gk* stream, sbyte* buffer, long count);
+	internal static extern unsafe std.basic_istream* istreamGetline(std.basic_istream* stream, sbyte* buffer, long count);
 
 	[DllImport("msvcp140", SetLastError = true, CallingConvention = CallingConvention.ThisCall)]
 	[MethodImpl(MethodImplOptions.Unmanaged)]
 	[SuppressUnmanagedCodeSecurity]
-	internal static extern unsafe std.ea* ostreamPut(std.ea* stream, sbyte ch);
+	internal static extern unsafe std.basic_ostream* ostreamPut(std.basic_ostream* stream, sbyte ch);
 
 	[DllImport("msvcrt", SetLastError = true, CallingConvention = CallingConvention.Cdecl)]
 	[MethodImpl(MethodImplOptions.Unmanaged)]
@@ -851,7 +851,7 @@ internal partial class Module1 {
 
 	internal unsafe static void* MtFileScalarDelete(MtFile* self, uint flags)
 	{
-		awm(self);
+		MtFileDestroy(self);
 		if ((flags & 1u) != 0u)
 		{
 			delete(self, 20u);
@@ -874,13 +874,13 @@ internal partial class Module1 {
 
 	internal unsafe static void MeCharQClear(MeCharQ* self)
 	{
-		MeCharQ* mutex = (MeCharQ*)((byte*)self + 4);
-		MeMutexLock((MeMutex*)mutex, uint.MaxValue);
+		MeMutex* mutex = (MeMutex*)((byte*)self + 4);
+		MeMutexLock(mutex, uint.MaxValue);
 		*(int*)((byte*)self + 32) = 0;
 		*(int*)((byte*)self + 36) = 0;
 		*(int*)((byte*)self + 44) = 0;
 		MeSemaphoreRelease((MeSemaphore*)((byte*)self + 12), 1);
-		MeMutexUnlock((MeMutex*)mutex);
+		MeMutexUnlock(mutex);
 	}
 
 	internal unsafe static ushort Crc16(byte* ch, short len, ushort poly, ushort init, byte* pad, short pad_len)
@@ -1057,22 +1057,22 @@ internal partial class Module1 {
 
 	internal unsafe static int MeDistoOpen(MeDisto* self)
 	{
-		int result = azy((MeSerial*)self, (char*)((byte*)self + 28), 0u, 0u, false);
+		int result = MeSerialOpen((MeSerial*)self, (char*)((byte*)self + 28), 0u, 0u, false);
 		if (result != 0)
 		{
 			return result;
 		}
-		result = baa((MeSerial*)self, (MeSerial.EBaudrate)(*(int*)((byte*)self + 100)), (MeSerial.EDataBits)(*(int*)((byte*)self + 104)), (MeSerial.EParity)(*(int*)((byte*)self + 108)), (MeSerial.EStopBits)(*(int*)((byte*)self + 112)));
+		result = MeSerialSetParams((MeSerial*)self, (MeSerial.EBaudrate)(*(int*)((byte*)self + 100)), (MeSerial.EDataBits)(*(int*)((byte*)self + 104)), (MeSerial.EParity)(*(int*)((byte*)self + 108)), (MeSerial.EStopBits)(*(int*)((byte*)self + 112)));
 		if (result != 0)
 		{
 			return result;
 		}
-		result = bag((MeSerial*)self, 25u, 250u, 5000u);
+		result = MeSerialSetReadTimeouts((MeSerial*)self, 25u, 250u, 5000u);
 		if (result != 0)
 		{
 			return result;
 		}
-		result = baf((MeSerial*)self, 25u, 2500u);
+		result = MeSerialSetWriteTimeouts((MeSerial*)self, 25u, 2500u);
 		if (result != 0)
 		{
 			return result;
@@ -1100,7 +1100,7 @@ internal partial class Module1 {
 		{
 			return result;
 		}
-		result = amg(self, pData);
+		result = MeDistoReadMeasurement(self, pData);
 		if (result != 0)
 		{
 			return result;
@@ -1128,11 +1128,11 @@ internal partial class Module1 {
 		int result;
 		if (on != 0)
 		{
-			result = amd(self);
+			result = MeDistoLaserOn(self);
 		}
 		else
 		{
-			result = ame(self);
+			result = MeDistoLaserOff(self);
 		}
 		if (result != 0)
 		{
@@ -1149,8 +1149,8 @@ internal partial class Module1 {
 
 	internal unsafe static int MeDspSend(MeDSP* self, _DSP_HEADER* pHeader, byte* pData, uint suspend)
 	{
-		int result = amt(self, pHeader, suspend);
-		if (result != 0 || (result = amu(self, pData, *(ushort*)((byte*)pHeader + 4), suspend)) != 0)
+		int result = MeDspSendHeader(self, pHeader, suspend);
+		if (result != 0 || (result = MeDspSendData(self, pData, *(ushort*)((byte*)pHeader + 4), suspend)) != 0)
 		{
 			return result;
 		}
@@ -1181,22 +1181,22 @@ internal partial class Module1 {
 		int result;
 		do
 		{
-			int error = amt(self, pReqHeader, suspend);
+			int error = MeDspSendHeader(self, pReqHeader, suspend);
 			if (error == 0)
 			{
-				error = amu(self, pData, *(ushort*)((byte*)pReqHeader + 4), suspend);
+				error = MeDspSendData(self, pData, *(ushort*)((byte*)pReqHeader + 4), suspend);
 			}
 			result = error;
 			if (error == 0)
 			{
-				result = amz(self, pReqHeader, pConfData, wCnfLength, pwRead, suspend);
+				result = MeDspReceive(self, pReqHeader, pConfData, wCnfLength, pwRead, suspend);
 				if (result == 0)
 				{
 					break;
 				}
 			}
 			previous = retries;
-			retries = (byte)(retries + 255);
+			retries--;
 		}
 		while (previous > 0);
 		return result;
@@ -1208,22 +1208,22 @@ internal partial class Module1 {
 	}
 
 	[return: MarshalAs(UnmanagedType.U1)]
-	internal unsafe static bool SentryOk(std.ea.sentry* self)
+	internal unsafe static bool SentryOk(std.basic_ostream.sentry* self)
 	{
 		return *((byte*)self + 4) != 0;
 	}
 
-	internal unsafe static std.ef* ForwardAllocator(std.ef* _Arg)
+	internal unsafe static std.allocator* ForwardAllocator(std.allocator* _Arg)
 	{
 		return _Arg;
 	}
 
-	internal unsafe static std.ef* AllocatorCopy(std.ef* self, std.ef* _Al)
+	internal unsafe static std.allocator* AllocatorCopy(std.allocator* self, std.allocator* _Al)
 	{
 		return self;
 	}
 
-	internal unsafe static sbyte* StringPtr(std.eg* self)
+	internal unsafe static sbyte* StringPtr(std._String_val* self)
 	{
 		sbyte* ptr = (sbyte*)self;
 		if (*(uint*)((byte*)self + 20) > 15u)
@@ -1233,7 +1233,7 @@ internal partial class Module1 {
 		return ptr;
 	}
 
-	internal unsafe static std.eg._Bxty* BxtyInit(std.eg._Bxty* self)
+	internal unsafe static std._String_val._Bxty* BxtyInit(std._String_val._Bxty* self)
 	{
 		*(int*)self = 0;
 		return self;
@@ -1244,19 +1244,19 @@ internal partial class Module1 {
 		return self;
 	}
 
-	internal unsafe static uint AllocatorMaxSize(std.ef* allocator)
+	internal unsafe static uint AllocatorMaxSize(std.allocator* allocator)
 	{
 		return uint.MaxValue;
 	}
 
-	internal unsafe static std.ef* GetAllocatorFromVal(std.eh* self)
+	internal unsafe static std.allocator* GetAllocatorFromVal(std._Compressed_pair<std.allocator, std._String_val>* self)
 	{
-		return (std.ef*)self;
+		return (std.allocator*)self;
 	}
 
-	internal unsafe static std.ef* GetAllocator(std.ee* self)
+	internal unsafe static std.allocator* GetAllocator(std.basic_string* self)
 	{
-		return (std.ef*)self;
+		return (std.allocator*)self;
 	}
 
 	internal unsafe static uint* MaxOf(uint* _Left, uint* _Right)
@@ -1289,10 +1289,10 @@ internal partial class Module1 {
 
 	internal static int IntMax()
 	{
-		return 2147483647;
+		return int.MaxValue;
 	}
 
-	internal unsafe static uint StringMaxSize(std.ee* self)
+	internal unsafe static uint StringMaxSize(std.basic_string* self)
 	{
 		return 2147483647u;
 	}
@@ -1302,7 +1302,7 @@ internal partial class Module1 {
 		uint blockSize = _Bytes + 35u;
 		if (blockSize <= _Bytes)
 		{
-			aoo();
+			ThrowBadArrayNewLength();
 		}
 		uint block = (uint)@new(blockSize);
 		if (block != 0u)
@@ -1338,7 +1338,7 @@ internal partial class Module1 {
 		return _Count;
 	}
 
-	internal unsafe static sbyte* AllocatorAllocate(std.ef* self, uint _Count)
+	internal unsafe static sbyte* AllocatorAllocate(std.allocator* self, uint _Count)
 	{
 		void* memory;
 		if (_Count >= 4096u)
@@ -1390,32 +1390,32 @@ internal partial class Module1 {
 	{
 	}
 
-	internal unsafe static void BxtyDestroy(std.eg._Bxty* self)
+	internal unsafe static void BxtyDestroy(std._String_val._Bxty* self)
 	{
 	}
 
-	internal unsafe static void StringValDestroy(std.eg* self)
+	internal unsafe static void StringValDestroy(std._String_val* self)
 	{
 	}
 
-	internal unsafe static void CompressedPairDestroy(std.eh* self)
+	internal unsafe static void CompressedPairDestroy(std._Compressed_pair<std.allocator, std._String_val>* self)
 	{
 	}
 
 	[return: MarshalAs(UnmanagedType.U1)]
-	internal unsafe static bool StringIsLarge(std.eg* self)
+	internal unsafe static bool StringIsLarge(std._String_val* self)
 	{
 		return *(uint*)((byte*)self + 20) > 15u;
 	}
 
-	internal unsafe static std.ef* GetAllocatorFromPair(std.eh* self)
+	internal unsafe static std.allocator* GetAllocatorFromPair(std._Compressed_pair<std.allocator, std._String_val>* self)
 	{
-		return (std.ef*)self;
+		return (std.allocator*)self;
 	}
 
-	internal unsafe static std.ef* GetAllocatorAlt(std.ee* self)
+	internal unsafe static std.allocator* GetAllocatorAlt(std.basic_string* self)
 	{
-		return (std.ef*)self;
+		return (std.allocator*)self;
 	}
 
 	internal static int EofValue()
@@ -1628,57 +1628,39 @@ internal partial class Module1 {
 		return buffer;
 	}
 
-	internal unsafe static void FstreamDestroy(std.fn* self)
+	internal unsafe static void FstreamDestroy(std.basic_fstream* self)
 	{
-		std.fn* ios = (std.fn*)((byte*)self + 120);
+		std.basic_fstream* ios = (std.basic_fstream*)((byte*)self + 120);
 		arn(ios);
-		iosDestroy((std.eb*)ios);
+		iosDestroy((std.basic_ios*)ios);
 	}
 
 	internal unsafe static int MMSZModemSeek(NorveTia.MMSZModem* self, zmodem_meminfo* pmem, int method, int offset)
 	{
 		long position = offset;
-		istreamSeekg((std.gk*)((byte*)self + 1688), position, 0);
-		ostreamSeekp((std.ea*)((byte*)self + 1704), position, 0);
+		istreamSeekg((std.basic_istream*)((byte*)self + 1688), position, 0);
+		ostreamSeekp((std.basic_ostream*)((byte*)self + 1704), position, 0);
 		return offset;
 	}
 
 	[return: MarshalAs(UnmanagedType.U1)]
-	internal unsafe static bool FstreamIsOpen(std.fn* self)
+	internal unsafe static bool FstreamIsOpen(std.basic_fstream* self)
 	{
-		bool result;
-		if (*(int*)((byte*)self + 100) != 0)
-		{
-			result = true;
-		}
-		else
-		{
-			result = false;
-		}
-		return result;
+		return *(int*)((byte*)self + 100) != 0;
 	}
 
 	[return: MarshalAs(UnmanagedType.U1)]
-	internal unsafe static bool FilebufIsOpen(std.fv* self)
+	internal unsafe static bool FilebufIsOpen(std.basic_filebuf* self)
 	{
-		bool result;
-		if (*(int*)((byte*)self + 76) != 0)
-		{
-			result = true;
-		}
-		else
-		{
-			result = false;
-		}
-		return result;
+		return *(int*)((byte*)self + 76) != 0;
 	}
 
-	internal unsafe static std.fv* ForwardFilebuf(std.fv* _Val)
+	internal unsafe static std.basic_filebuf* ForwardFilebuf(std.basic_filebuf* _Val)
 	{
 		return _Val;
 	}
 
-	internal unsafe static void FilebufLock(std.fv* self)
+	internal unsafe static void FilebufLock(std.basic_filebuf* self)
 	{
 		uint file = (uint)(*(int*)((byte*)self + 76));
 		if (file != 0u)
@@ -1687,7 +1669,7 @@ internal partial class Module1 {
 		}
 	}
 
-	internal unsafe static void FilebufUnlock(std.fv* self)
+	internal unsafe static void FilebufUnlock(std.basic_filebuf* self)
 	{
 		uint file = (uint)(*(int*)((byte*)self + 76));
 		if (file != 0u)
@@ -1702,24 +1684,24 @@ internal partial class Module1 {
 		return ungetc((byte)(*_Byte), _File) != -1;
 	}
 
-	internal unsafe static void FilebufSetBackBuffer(std.fv* self)
+	internal unsafe static void FilebufSetBackBuffer(std.basic_filebuf* self)
 	{
-		std.fv* backBuffer = (std.fv*)((byte*)self + 60);
-		if (streambufEback((std.ec*)self) != (sbyte*)backBuffer)
+		sbyte* backBuffer = (sbyte*)((byte*)self + 60);
+		if (streambufEback((std.basic_streambuf*)self) != backBuffer)
 		{
-			*(int*)((byte*)self + 80) = (int)streambufEback((std.ec*)self);
-			*(int*)((byte*)self + 84) = (int)streambufEgptr((std.ec*)self);
+			*(int*)((byte*)self + 80) = (int)streambufEback((std.basic_streambuf*)self);
+			*(int*)((byte*)self + 84) = (int)streambufEgptr((std.basic_streambuf*)self);
 		}
-		streambufSetg((std.ec*)self, (sbyte*)backBuffer, (sbyte*)backBuffer, (sbyte*)((byte*)self + 61));
+		streambufSetg((std.basic_streambuf*)self, backBuffer, backBuffer, (sbyte*)((byte*)self + 61));
 	}
 
-	internal unsafe static int FilebufPbackfail(std.fv* self, int _Meta)
+	internal unsafe static int FilebufPbackfail(std.basic_filebuf* self, int _Meta)
 	{
-		if (streambufGptr((std.ec*)self) != null && streambufEback((std.ec*)self) < streambufGptr((std.ec*)self))
+		if (streambufGptr((std.basic_streambuf*)self) != null && streambufEback((std.basic_streambuf*)self) < streambufGptr((std.basic_streambuf*)self))
 		{
-			if (-1 == _Meta || (byte)*(streambufGptr((std.ec*)self) - 1) == _Meta)
+			if (-1 == _Meta || (byte)*(streambufGptr((std.basic_streambuf*)self) - 1) == _Meta)
 			{
-				streambufGndec((std.ec*)self);
+				streambufGndec((std.basic_streambuf*)self);
 				return (_Meta != -1) ? _Meta : 0;
 			}
 		}
@@ -1735,10 +1717,10 @@ internal partial class Module1 {
 					return _Meta;
 				}
 			}
-			std.fv* backBuffer = (std.fv*)((byte*)self + 60);
-			if (streambufGptr((std.ec*)self) != (sbyte*)backBuffer)
+			sbyte* backBuffer = (sbyte*)((byte*)self + 60);
+			if (streambufGptr((std.basic_streambuf*)self) != backBuffer)
 			{
-				*(sbyte*)backBuffer = (sbyte)_Meta;
+				*backBuffer = (sbyte)_Meta;
 				FilebufSetBackBuffer(self);
 				return _Meta;
 			}
@@ -1758,7 +1740,7 @@ internal partial class Module1 {
 		return true;
 	}
 
-	internal unsafe static std.ef* AllocatorSelf(std.ef* self)
+	internal unsafe static std.allocator* AllocatorSelf(std.allocator* self)
 	{
 		return self;
 	}
@@ -1767,7 +1749,7 @@ internal partial class Module1 {
 	{
 	}
 
-	internal unsafe static void StringTidyInit(std.ee* self)
+	internal unsafe static void StringTidyInit(std.basic_string* self)
 	{
 		*(int*)((byte*)self + 16) = 0;
 		*(int*)((byte*)self + 20) = 15;
@@ -1787,16 +1769,16 @@ internal partial class Module1 {
 		*_Left = *_Right;
 	}
 
-	internal unsafe static uint StringSize(std.ee* self)
+	internal unsafe static uint StringSize(std.basic_string* self)
 	{
 		return (uint)(*(int*)((byte*)self + 16));
 	}
 
-	internal unsafe static void StringCheckOffset(std.eg* self, uint _Off)
+	internal unsafe static void StringCheckOffset(std._String_val* self, uint _Off)
 	{
 		if ((uint)(*(int*)((byte*)self + 16)) < _Off)
 		{
-			asw();
+			ThrowStringOutOfRange();
 		}
 	}
 
@@ -1806,16 +1788,16 @@ internal partial class Module1 {
 		return _First1;
 	}
 
-	internal unsafe static std.ee* StringErase(std.ee* self, uint _Off, uint _Count)
+	internal unsafe static std.basic_string* StringErase(std.basic_string* self, uint _Off, uint _Count)
 	{
 		if ((uint)(*(int*)((byte*)self + 16)) < _Off)
 		{
-			asw();
+			ThrowStringOutOfRange();
 		}
-		return ata(self, _Off, _Count);
+		return StringEraseUnchecked(self, _Off, _Count);
 	}
 
-	internal unsafe static sbyte* StringConstPtr(std.ee* self)
+	internal unsafe static sbyte* StringConstPtr(std.basic_string* self)
 	{
 		sbyte* ptr = (sbyte*)self;
 		if (*(uint*)((byte*)self + 20) > 15u)
@@ -1825,7 +1807,7 @@ internal partial class Module1 {
 		return ptr;
 	}
 
-	internal unsafe static sbyte* StringValPtr(std.eg* self)
+	internal unsafe static sbyte* StringValPtr(std._String_val* self)
 	{
 		sbyte* ptr = (sbyte*)self;
 		if (*(uint*)((byte*)self + 20) > 15u)
@@ -1835,7 +1817,7 @@ internal partial class Module1 {
 		return ptr;
 	}
 
-	internal unsafe static sbyte* StringMutablePtr(std.ee* self)
+	internal unsafe static sbyte* StringMutablePtr(std.basic_string* self)
 	{
 		sbyte* ptr = (sbyte*)self;
 		if (*(uint*)((byte*)self + 20) > 15u)
@@ -1850,7 +1832,7 @@ internal partial class Module1 {
 		return (byte)(*_Ch);
 	}
 
-	internal unsafe static std.ec* FilebufSetbuf(std.fv* self, sbyte* _Buffer, long _Count)
+	internal unsafe static std.basic_streambuf* FilebufSetbuf(std.basic_filebuf* self, sbyte* _Buffer, long _Count)
 	{
 		int mode;
 		if (_Buffer == null && _Count == 0L)
@@ -1864,18 +1846,18 @@ internal partial class Module1 {
 		uint file = (uint)(*(int*)((byte*)self + 76));
 		if (file != 0u && setvbuf((_iobuf*)file, _Buffer, mode, (uint)_Count) == 0)
 		{
-			auk(self, (_iobuf*)*(int*)((byte*)self + 76), std.fv._Initfl._Openfl);
-			return (std.ec*)self;
+			FilebufInit(self, (_iobuf*)*(int*)((byte*)self + 76), std.basic_filebuf._Initfl._Openfl);
+			return (std.basic_streambuf*)self;
 		}
 		return null;
 	}
 
-	internal unsafe static std.fw* ForwardCodecvt(std.fw* _Val)
+	internal unsafe static std.codecvt* ForwardCodecvt(std.codecvt* _Val)
 	{
 		return _Val;
 	}
 
-	internal unsafe static void FilebufInitCvt(std.fv* self, std.fw* _Newcvt)
+	internal unsafe static void FilebufInitCvt(std.basic_filebuf* self, std.codecvt* _Newcvt)
 	{
 		if (codecvtAlwaysNoconv((std.codecvt_base*)_Newcvt))
 		{
@@ -1883,7 +1865,7 @@ internal partial class Module1 {
 			return;
 		}
 		*(int*)((byte*)self + 56) = (int)_Newcvt;
-		streambufInitPointers((std.ec*)self);
+		streambufInitPointers((std.basic_streambuf*)self);
 	}
 
 	internal unsafe static std._Facet_base** ForwardFacet(std._Facet_base** _Arg)
@@ -1891,21 +1873,21 @@ internal partial class Module1 {
 		return _Arg;
 	}
 
-	internal unsafe static std.gf* UniquePtrInit(std.gf* self, std._Zero_then_variadic_args_t __unnamed000, std._Facet_base** p)
+	internal unsafe static std._Compressed_pair<std.default_delete, std._Facet_base>* CompressedPairInit(std._Compressed_pair<std.default_delete, std._Facet_base>* self, std._Zero_then_variadic_args_t _Tag, std._Facet_base** p)
 	{
 		*(int*)self = *(int*)p;
 		return self;
 	}
 
-	internal unsafe static std.gg* FacetGuardInit(std.gg* self, std._Facet_base* _Ptr)
+	internal unsafe static std.unique_ptr* FacetGuardInit(std.unique_ptr* self, std._Facet_base* _Ptr)
 	{
 		*(int*)self = (int)_Ptr;
 		return self;
 	}
 
-	internal unsafe static std.gh* UniquePtrBase(std.gf* self)
+	internal unsafe static std.default_delete* GetDeleterFromPair(std._Compressed_pair<std.default_delete, std._Facet_base>* self)
 	{
-		return (std.gh*)self;
+		return (std.default_delete*)self;
 	}
 
 	internal unsafe static std._Facet_base* Exchange(std._Facet_base** _Val, void** _New_val)
@@ -1915,23 +1897,23 @@ internal partial class Module1 {
 		return (std._Facet_base*)result;
 	}
 
-	internal unsafe static std._Facet_base* FacetGuardRelease(std.gg* self)
+	internal unsafe static std._Facet_base* FacetGuardRelease(std.unique_ptr* self)
 	{
 		int result = *(int*)self;
 		*(int*)self = 0;
 		return (std._Facet_base*)result;
 	}
 
-	internal unsafe static void FilebufImbue(std.fv* self, std.locale* _Loc)
+	internal unsafe static void FilebufImbue(std.basic_filebuf* self, std.locale* _Loc)
 	{
-		std.fw* codecvt = aua(_Loc);
+		std.codecvt* codecvt = UseCodecvtFacet(_Loc);
 		if (codecvtAlwaysNoconv((std.codecvt_base*)codecvt))
 		{
 			*(int*)((byte*)self + 56) = 0;
 			return;
 		}
 		*(int*)((byte*)self + 56) = (int)codecvt;
-		streambufInitPointers((std.ec*)self);
+		streambufInitPointers((std.basic_streambuf*)self);
 	}
 
 	internal unsafe static int NotEof(int* _Meta)
@@ -1949,12 +1931,12 @@ internal partial class Module1 {
 		return result;
 	}
 
-	internal unsafe static void FilebufReset(std.fv* self)
+	internal unsafe static void FilebufReset(std.basic_filebuf* self)
 	{
-		if (streambufEback((std.ec*)self) == (sbyte*)((byte*)self + 60))
+		if (streambufEback((std.basic_streambuf*)self) == (sbyte*)((byte*)self + 60))
 		{
 			int savedEback = *(int*)((byte*)self + 80);
-			streambufSetg((std.ec*)self, (sbyte*)savedEback, (sbyte*)savedEback, (sbyte*)*(int*)((byte*)self + 84));
+			streambufSetg((std.basic_streambuf*)self, (sbyte*)savedEback, (sbyte*)savedEback, (sbyte*)*(int*)((byte*)self + 84));
 		}
 	}
 
@@ -1966,7 +1948,7 @@ internal partial class Module1 {
 	[return: MarshalAs(UnmanagedType.U1)]
 	internal unsafe static bool Fputc(sbyte _Byte, _iobuf* _File)
 	{
-		return fputc((int)_Byte, _File) != -1;
+		return fputc(_Byte, _File) != -1;
 	}
 
 	internal unsafe static sbyte* MeStringGetChars(MeString* self)
@@ -1974,7 +1956,7 @@ internal partial class Module1 {
 		return (sbyte*)*(int*)((byte*)self + 4);
 	}
 
-	internal unsafe static long FposToLong(std.fx* self)
+	internal unsafe static long FposToLong(std.fpos* self)
 	{
 		return *(long*)((byte*)self + 8) + *(long*)self;
 	}
@@ -2039,7 +2021,7 @@ internal partial class Module1 {
 
 	internal unsafe static void* MtDosFileScalarDelete(MtDosFile* self, uint flags)
 	{
-		awc(self);
+		MtDosFileDestroy(self);
 		if ((flags & 1u) != 0u)
 		{
 			delete(self, 40u);
@@ -2049,7 +2031,7 @@ internal partial class Module1 {
 
 	internal unsafe static void* MtYModemScalarDelete(MtYModem* self, uint flags)
 	{
-		bew(self);
+		MtYModemDestroy(self);
 		if ((flags & 1u) != 0u)
 		{
 			delete(self, 60u);
@@ -2295,9 +2277,9 @@ internal partial class Module1 {
 		return sum;
 	}
 
-	internal unsafe static std.ea* InsertUnsignedString(std.ea* _Ostr, byte* _Val)
+	internal unsafe static std.basic_ostream* InsertUnsignedString(std.basic_ostream* _Ostr, byte* _Val)
 	{
-		return anl(_Ostr, (sbyte*)_Val);
+		return InsertString(_Ostr, (sbyte*)_Val);
 	}
 
 	internal static float atan2(float _Yx, float _Xx)
@@ -2309,14 +2291,14 @@ internal partial class Module1 {
 	{
 		std.hx* ios = (std.hx*)((byte*)self + 104);
 		ayb(ios);
-		iosDestroy((std.eb*)ios);
+		iosDestroy((std.basic_ios*)ios);
 	}
 
 	internal unsafe static void StringstreamDestroy(std.hy* self)
 	{
 		std.hy* ios = (std.hy*)((byte*)self + 112);
 		ayf(ios);
-		iosDestroy((std.eb*)ios);
+		iosDestroy((std.basic_ios*)ios);
 	}
 
 	internal static float atan2f(float _Y, float _X)
@@ -2337,13 +2319,13 @@ internal partial class Module1 {
 	internal unsafe static int MTRSPWriteEntry(MTRSP* self, RSPEntry* pEntry)
 	{
 		sbyte* source = (sbyte*)pEntry;
-		MTRSP* stream = (MTRSP*)((byte*)self + 8);
+		std.basic_ostream* stream = (std.basic_ostream*)((byte*)self + 8);
 		uint remaining = 172u;
 		do
 		{
-			ostreamPut((std.ea*)stream, *source);
+			ostreamPut(stream, *source);
 			source += 1;
-			ostreamFlush((std.ea*)stream);
+			ostreamFlush(stream);
 			remaining -= 1u;
 		}
 		while (remaining > 0u);
@@ -2353,13 +2335,13 @@ internal partial class Module1 {
 	internal unsafe static int MTRSPWriteMark(MTRSP* self, MRKEntry* pEntry)
 	{
 		sbyte* source = (sbyte*)pEntry;
-		MTRSP* stream = (MTRSP*)((byte*)self + 8);
+		std.basic_ostream* stream = (std.basic_ostream*)((byte*)self + 8);
 		uint remaining = 36u;
 		do
 		{
-			ostreamPut((std.ea*)stream, *source);
+			ostreamPut(stream, *source);
 			source += 1;
-			ostreamFlush((std.ea*)stream);
+			ostreamFlush(stream);
 			remaining -= 1u;
 		}
 		while (remaining > 0u);
@@ -2369,13 +2351,13 @@ internal partial class Module1 {
 	internal unsafe static int MTTicketWriteEntry(MTTicket* self, TCKEntry* pEntry)
 	{
 		sbyte* source = (sbyte*)pEntry;
-		MTTicket* stream = (MTTicket*)((byte*)self + 8);
+		std.basic_ostream* stream = (std.basic_ostream*)((byte*)self + 8);
 		uint remaining = 436u;
 		do
 		{
-			ostreamPut((std.ea*)stream, *source);
+			ostreamPut(stream, *source);
 			source += 1;
-			ostreamFlush((std.ea*)stream);
+			ostreamFlush(stream);
 			remaining -= 1u;
 		}
 		while (remaining > 0u);
@@ -2569,17 +2551,15 @@ internal partial class Module1 {
 			*(int*)((byte*)self + 4) = 6;
 			return 6;
 		}
-		uint flags = 0u;
-		uint txFlags;
+		uint flags;
 		if (bTX == 0)
 		{
-			txFlags = flags;
+			flags = 0u;
 		}
 		else
 		{
-			txFlags = 5u;
+			flags = 5u;
 		}
-		flags = txFlags;
 		if (bRX != 0)
 		{
 			flags |= 10u;
@@ -2651,7 +2631,7 @@ internal partial class Module1 {
 		MeCharQClear(self);
 	}
 
-	internal unsafe static void* @new(uint __unnamed000, void* _Where, ad.__clr_placement_new_t __unnamed002)
+	internal unsafe static void* @new(uint _Size, void* _Where, ad.__clr_placement_new_t _Tag)
 	{
 		return _Where;
 	}
@@ -2727,11 +2707,11 @@ internal partial class Module1 {
 		}
 	}
 
-	internal unsafe static void StringSwapProxy(std.ee* self, std.ee* _Right)
+	internal unsafe static void StringSwapProxy(std.basic_string* self, std.basic_string* _Right)
 	{
 	}
 
-	internal unsafe static std.ef* ForwardAllocatorRef(std.ef* _Arg)
+	internal unsafe static std.allocator* ForwardAllocatorRef(std.allocator* _Arg)
 	{
 		return _Arg;
 	}
@@ -2741,12 +2721,12 @@ internal partial class Module1 {
 		*_Obj = *_Val;
 	}
 
-	internal unsafe static std.eg* ForwardString(std.eg* _Val)
+	internal unsafe static std._String_val* ForwardString(std._String_val* _Val)
 	{
 		return _Val;
 	}
 
-	internal unsafe static std.eg* MoveString(std.eg* _Val)
+	internal unsafe static std._String_val* MoveString(std._String_val* _Val)
 	{
 		return ForwardString(_Val);
 	}
@@ -2780,7 +2760,7 @@ internal partial class Module1 {
 		}
 		else
 		{
-			sbyte* found = strchrNative((sbyte*)*(int*)((byte*)self + 4), (int)ch);
+			sbyte* found = strchrNative((sbyte*)*(int*)((byte*)self + 4), ch);
 			if (found == null)
 			{
 				result = -1;
@@ -2799,7 +2779,7 @@ internal partial class Module1 {
 		{
 			return -1;
 		}
-		sbyte* found = strchrNative((sbyte*)*(int*)((byte*)self + 4) + fromIndex, (int)ch);
+		sbyte* found = strchrNative((sbyte*)*(int*)((byte*)self + 4) + fromIndex, ch);
 		if (found == null)
 		{
 			return -1;
@@ -2847,12 +2827,12 @@ internal partial class Module1 {
 
 	internal unsafe static int MeStringLastIndexOf(MeString* self, sbyte ch)
 	{
-		return bdx(self, ch, *(int*)((byte*)self + 12) - 1);
+		return MeStringLastIndexOf(self, ch, *(int*)((byte*)self + 12) - 1);
 	}
 
 	internal unsafe static int MeStringLastIndexOf(MeString* self, MeString* mestr)
 	{
-		return bdx(self, mestr, *(int*)((byte*)self + 12) - *(int*)((byte*)mestr + 12));
+		return MeStringLastIndexOf(self, mestr, *(int*)((byte*)self + 12) - *(int*)((byte*)mestr + 12));
 	}
 
 	internal unsafe static int MeStringStartsWith(MeString* self, MeString* mestr)
@@ -2961,7 +2941,7 @@ internal partial class Module1 {
 
 	internal unsafe static uint MeThreadProc(void* pv)
 	{
-		return (uint)beu((MeThread*)pv);
+		return (uint)MeThreadRun((MeThread*)pv);
 	}
 
 	internal unsafe static uint MtYModemGetTotal(MtYModem* self)
@@ -3054,7 +3034,7 @@ internal partial class Module1 {
 
 	internal unsafe static int MeZModemReceive(MeZModem* self)
 	{
-		bgt(self, (zmodem_ftcs*)((byte*)self + 16));
+		ZModemReceive(self, (zmodem_ftcs*)((byte*)self + 16));
 		return *(int*)((byte*)self + 560);
 	}
 
@@ -3070,7 +3050,7 @@ internal partial class Module1 {
 
 	internal unsafe static int MeZModemSend(MeZModem* self)
 	{
-		bgs(self, (zmodem_ftcs*)((byte*)self + 852));
+		ZModemSend(self, (zmodem_ftcs*)((byte*)self + 852));
 		return *(int*)((byte*)self + 1396);
 	}
 
@@ -3096,7 +3076,7 @@ internal partial class Module1 {
 
 	internal unsafe static int MeZModemReceiveFiles(MeZModem* self)
 	{
-		bgu(self, (zmodem_ftcs*)((byte*)self + 16));
+		ZModemReceiveFiles(self, (zmodem_ftcs*)((byte*)self + 16));
 		return *(int*)((byte*)self + 560);
 	}
 
@@ -3218,7 +3198,7 @@ internal partial class Module1 {
 	[SecuritySafeCritical]
 	internal unsafe static void InitializeDefaultAppDomain(LanguageSupport* self)
 	{
-		SetHandleString((mj*)self, "The C++ module failed to load while attempting to initialize the default appdomain.\n");
+		SetHandleString((gcroot*)self, "The C++ module failed to load while attempting to initialize the default appdomain.\n");
 		bhg();
 	}
 
@@ -3226,7 +3206,7 @@ internal partial class Module1 {
 	[DebuggerStepThrough]
 	internal unsafe static void InitializeUninitializer(LanguageSupport* self)
 	{
-		SetHandleString((mj*)self, "The C++ module failed to load during registration for the unload events.\n");
+		SetHandleString((gcroot*)self, "The C++ module failed to load during registration for the unload events.\n");
 		RegisterModuleUninitializer(new EventHandler(DomainUnload));
 	}
 
@@ -3294,14 +3274,14 @@ internal partial class Module1 {
 	[SecurityCritical]
 	internal unsafe static LanguageSupport* LanguageSupportConstruct(LanguageSupport* self)
 	{
-		AllocHandle((mj*)self);
+		AllocHandle((gcroot*)self);
 		return self;
 	}
 
 	[SecurityCritical]
 	internal unsafe static void LanguageSupportDestroy(LanguageSupport* self)
 	{
-		FreeHandle((mj*)self);
+		FreeHandle((gcroot*)self);
 	}
 
 	[SecurityCritical]
@@ -3313,7 +3293,7 @@ internal partial class Module1 {
 		RuntimeHelpers.PrepareConstrainedRegions();
 		try
 		{
-			SetHandleString((mj*)self, "The C++ module failed to load.\n");
+			SetHandleString((gcroot*)self, "The C++ module failed to load.\n");
 			RuntimeHelpers.PrepareConstrainedRegions();
 			try
 			{
@@ -3331,7 +3311,7 @@ internal partial class Module1 {
 			{
 				Cleanup(self, ex);
 			}
-			ThrowModuleLoadException(GetHandleString((mj*)self), ex);
+			ThrowModuleLoadException(GetHandleString((gcroot*)self), ex);
 		}
 		catch
 		{
@@ -3339,12 +3319,12 @@ internal partial class Module1 {
 			{
 				Cleanup(self, null);
 			}
-			ThrowModuleLoadException(GetHandleString((mj*)self), null);
+			ThrowModuleLoadException(GetHandleString((gcroot*)self), null);
 		}
 	}
 
 	[SecuritySafeCritical]
-	internal unsafe static string GetHandleString(mj* self)
+	internal unsafe static string GetHandleString(gcroot* self)
 	{
 		IntPtr value = new IntPtr(*(int*)self);
 		GCHandle gcHandle = (GCHandle)value;
@@ -3353,7 +3333,7 @@ internal partial class Module1 {
 
 	[SecurityCritical]
 	[DebuggerStepThrough]
-	internal unsafe static mj* SetHandleString(mj* self, string t)
+	internal unsafe static gcroot* SetHandleString(gcroot* self, string t)
 	{
 		IntPtr value = new IntPtr(*(int*)self);
 		GCHandle gcHandle = (GCHandle)value;
@@ -3363,7 +3343,7 @@ internal partial class Module1 {
 
 	[SecurityCritical]
 	[DebuggerStepThrough]
-	internal unsafe static void FreeHandle(mj* self)
+	internal unsafe static void FreeHandle(gcroot* self)
 	{
 		IntPtr value = new IntPtr(*(int*)self);
 		GCHandle gcHandle = (GCHandle)value;
@@ -3373,7 +3353,7 @@ internal partial class Module1 {
 
 	[SecuritySafeCritical]
 	[DebuggerStepThrough]
-	internal unsafe static mj* AllocHandle(mj* self)
+	internal unsafe static gcroot* AllocHandle(gcroot* self)
 	{
 		IntPtr handle = (IntPtr)GCHandle.Alloc(null);
 		*(int*)self = (int)handle.ToPointer();
@@ -3413,22 +3393,22 @@ internal partial class Module1 {
 
 	internal unsafe static void FacTidyRegDestroy(std._Fac_tidy_reg_t* _Fac_tidy_reg)
 	{
-		if (ajz != null)
+		if (_Fac_head != null)
 		{
 			do
 			{
-				std._Fac_node* node = ajz;
-				ajz = (std._Fac_node*)*(int*)ajz;
-				bij(node);
+				std._Fac_node* node = _Fac_head;
+				_Fac_head = (std._Fac_node*)*(int*)_Fac_head;
+				FacNodeDestroy(node);
 				delete(node, 8u);
 			}
-			while (ajz != null);
+			while (_Fac_head != null);
 		}
 	}
 
 	internal unsafe static void* FacNodeScalarDelete(std._Fac_node* self, uint flags)
 	{
-		bij(self);
+		FacNodeDestroy(self);
 		if ((flags & 1u) != 0u)
 		{
 			delete(self, 8u);
@@ -3438,7 +3418,7 @@ internal partial class Module1 {
 
 	internal unsafe static void RegisterFacTidy()
 	{
-		_atexit_m(&bin);
+		_atexit_m(&FacTidy);
 	}
 
 	internal unsafe static void FacetRegister(std._Facet_base* _This)
@@ -3450,7 +3430,7 @@ internal partial class Module1 {
 		{
 			if (node != null)
 			{
-				*(int*)node = (int)ajz;
+				*(int*)node = (int)_Fac_head;
 				*(int*)((byte*)node + 4) = (int)_This;
 				head = node;
 			}
@@ -3467,7 +3447,7 @@ internal partial class Module1 {
 				delete(node, 8u);
 			}
 		}
-		ajz = head;
+		_Fac_head = head;
 	}
 
 	[DebuggerStepThrough]
@@ -3582,13 +3562,12 @@ internal partial class Module1 {
 	[SecurityCritical]
 	internal unsafe static int _atexit_helper(delegate*<void> func, uint* __pexit_list_size, delegate*<void>** __ponexitend_e, delegate*<void>** __ponexitbegin_e)
 	{
-		bool flag = true;
 		delegate*<void> registered = null;
 		if (func == null)
 		{
 			return -1;
 		}
-		if (TryEnterLock() == flag)
+		if (TryEnterLock())
 		{
 			try
 			{
@@ -3660,14 +3639,13 @@ internal partial class Module1 {
 	[DebuggerStepThrough]
 	internal unsafe static int _initatexit_m()
 	{
-		bool flag = true;
 		int result = 0;
-		if (InitializeLock() == flag)
+		if (InitializeLock())
 		{
 			IntPtr block = Marshal.AllocHGlobal(128);
-			aka = (delegate*<void>*)EncodePointer(block.ToPointer());
-			ake = aka;
-			akb = 32u;
+			__onexitbegin_m = (delegate*<void>*)EncodePointer(block.ToPointer());
+			__onexitend_m = __onexitbegin_m;
+			__exit_list_size = 32u;
 			result = 1;
 		}
 		return result;
@@ -3677,8 +3655,7 @@ internal partial class Module1 {
 	[DebuggerStepThrough]
 	internal unsafe static int _initatexit_app_domain()
 	{
-		bool flag = true;
-		if (InitializeLock() == flag)
+		if (InitializeLock())
 		{
 			IntPtr block = Marshal.AllocHGlobal(128);
 			__onexitbegin_app_domain = (delegate*<void>*)EncodePointer(block.ToPointer());
