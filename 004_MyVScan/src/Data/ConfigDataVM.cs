@@ -276,8 +276,7 @@ namespace MyVScan.Data
         {
             // Stores what data.Clone() returns instead of data itself, so the caller's reference
             // and this view's record are separate objects whenever Clone returns a new one.
-            vScanCfgData cloneData = data.Clone();
-            CfgData = cloneData;
+            CfgData = data.Clone();
         }
 
         #region hardwareConfig
