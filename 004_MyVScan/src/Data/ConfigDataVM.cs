@@ -1049,13 +1049,13 @@ namespace MyVScan.Data
 
                 // Integer division drops any remainder, so the multiply-back test on the next line
                 // is what detects a partial day.
-                UInt32 conver = cfgData.maintenanceConfig.rentalExpiredDays / 86400;         // 86400 = 60*60*24
+                UInt32 days = cfgData.maintenanceConfig.rentalExpiredDays / 86400;         // 86400 = 60*60*24
                 // Example: 604800 seconds gives 7 and 7 times 86400 equals 604800, so the text is
                 // "7"; 90000 gives 1 but 86400 differs from 90000, so the text is empty.
                 // UInt32.MaxValue also fails this test and shows empty.
-                if (conver > 0 && conver * 86400 == cfgData.maintenanceConfig.rentalExpiredDays)
+                if (days > 0 && days * 86400 == cfgData.maintenanceConfig.rentalExpiredDays)
                 {
-                    dayStr = conver.ToString();
+                    dayStr = days.ToString();
                 }
 
                 return dayStr;
@@ -1067,14 +1067,14 @@ namespace MyVScan.Data
             {
                 if (!string.IsNullOrEmpty(value))
                 {
-                    UInt32 conver = 0;
-                    if (UInt32.TryParse(value, out conver))
+                    UInt32 days = 0;
+                    if (UInt32.TryParse(value, out days))
                     {
-                        if (conver != 0)
+                        if (days != 0)
                         {
                             // Example: "30" becomes 2592000 seconds. The product fits in UInt32
                             // only up to 49710 days.
-                            cfgData.maintenanceConfig.rentalExpiredDays = conver * 24 * 60 * 60; // 86400 = 60*60*24
+                            cfgData.maintenanceConfig.rentalExpiredDays = days * 24 * 60 * 60; // 86400 = 60*60*24
                         }
                     }
                 }
@@ -1093,12 +1093,12 @@ namespace MyVScan.Data
             get
             {
                 String dayStr = String.Empty;
-                UInt32 conver = cfgData.maintenanceConfig.serviceExpiredDays / 86400;         // 86400 = 60*60*24
+                UInt32 days = cfgData.maintenanceConfig.serviceExpiredDays / 86400;         // 86400 = 60*60*24
                 // Example: 2592000 seconds is exactly 30 days and shows "30"; 2600000 is 30 days
                 // plus 8000 seconds and shows empty.
-                if (conver > 0 && conver * 86400 == cfgData.maintenanceConfig.serviceExpiredDays)
+                if (days > 0 && days * 86400 == cfgData.maintenanceConfig.serviceExpiredDays)
                 {
-                    dayStr = conver.ToString();
+                    dayStr = days.ToString();
                 }
 
                 return dayStr;
@@ -1110,14 +1110,14 @@ namespace MyVScan.Data
             {
                 if (!string.IsNullOrEmpty(value))
                 {
-                    UInt32 conver = 0;
-                    if (UInt32.TryParse(value, out conver))
+                    UInt32 days = 0;
+                    if (UInt32.TryParse(value, out days))
                     {
-                        if (conver != 0)
+                        if (days != 0)
                         {
                             // Example: "14" stores 1209600 seconds; as with the rental length, the
                             // product fits UInt32 up to 49710 days.
-                            cfgData.maintenanceConfig.serviceExpiredDays = conver * 24 * 60 * 60;       // 86400 = 60*60*24
+                            cfgData.maintenanceConfig.serviceExpiredDays = days * 24 * 60 * 60;       // 86400 = 60*60*24
                         }
                     }
 
@@ -1229,27 +1229,27 @@ namespace MyVScan.Data
             {
                 if (cfgData.maintenanceConfig.selfTestSchedule != UInt32.MaxValue)
                 {
-                    Double temp = 0.0;
+                    Double days = 0.0;
                     UInt32 u32Value = 0;
 
                     // Both operands are UInt32, so the division happens in integers before the
-                    // result reaches the Double; temp always holds whole days.
-                    temp = cfgData.maintenanceConfig.selfTestSchedule / 86400;
+                    // result reaches the Double; days always holds whole days.
+                    days = cfgData.maintenanceConfig.selfTestSchedule / 86400;
 
                     // Week mode divides the whole days by 7 with truncation. Example: 1209600
                     // seconds is 14 days, shown as "2"; 1296000 seconds is 15 days, also shown as
                     // "2".
                     if (cfgData.maintenanceConfig.calCheckIndex == 1)
                     {
-                        u32Value = (UInt32)temp / 7;
+                        u32Value = (UInt32)days / 7;
                         return u32Value.ToString();
                     }
                     else
                     {
                         // In day mode a schedule under one whole day, including 0, shows as empty
                         // text instead of "0".
-                        if (temp < 1) return string.Empty;
-                        (u32Value) = (UInt32)temp;
+                        if (days < 1) return string.Empty;
+                        (u32Value) = (UInt32)days;
                         return u32Value.ToString();
                     }
                 }
@@ -1297,26 +1297,26 @@ namespace MyVScan.Data
                 // old unit. Example: 1209600 seconds in day mode reads "14"; switching to weeks
                 // then stores 14 weeks, 8467200 seconds. Reading after the change would give "2"
                 // and leave the interval at 14 days.
-                String u32PervalString = DayorWeeksNumForCalCheck;
+                String countText = DayorWeeksNumForCalCheck;
                 int CalCheckId = value;
                 cfgData.maintenanceConfig.calCheckIndex = CalCheckId;
 
                 // When the count is empty (an unset schedule, or under one day in day mode), only
                 // the index is stored and selfTestSchedule stays as it was.
-                if (!string.IsNullOrEmpty(u32PervalString))
+                if (!string.IsNullOrEmpty(countText))
                 {
-                    UInt32 timeInday = 0;
-                    if (UInt32.TryParse(u32PervalString, out timeInday))
+                    UInt32 count = 0;
+                    if (UInt32.TryParse(countText, out count))
                     {
                         if (CalCheckId == 1)
                         {
                             // Week mode stores the count times 604800 seconds, so "4" becomes
                             // 2419200.
-                            cfgData.maintenanceConfig.selfTestSchedule = timeInday * 7 * 24 * 60 * 60;
+                            cfgData.maintenanceConfig.selfTestSchedule = count * 7 * 24 * 60 * 60;
                         }
                         else
                         {
-                            cfgData.maintenanceConfig.selfTestSchedule = timeInday * 24 * 60 * 60;
+                            cfgData.maintenanceConfig.selfTestSchedule = count * 24 * 60 * 60;
                         }
 
                         NotifyChanged("SelfTestSchedule");
@@ -1458,27 +1458,27 @@ namespace MyVScan.Data
             {
                 if (cfgData.maintenanceConfig.dataUploadSchedule != UInt32.MaxValue)
                 {
-                    Double temp = 0.0;
+                    Double days = 0.0;
                     UInt32 u32Value = 0;
 
-                    // Integer division comes first, as with the self-test schedule, so temp holds
+                    // Integer division comes first, as with the self-test schedule, so days holds
                     // whole days.
-                    temp = cfgData.maintenanceConfig.dataUploadSchedule / 86400;
+                    days = cfgData.maintenanceConfig.dataUploadSchedule / 86400;
 
                     // This sub-day check runs before the unit choice, so it applies in both modes.
                     // Example: 43200 seconds gives 0 days and empty text.
-                    if (temp < 1) return string.Empty;
+                    if (days < 1) return string.Empty;
 
                     ////1: week     0: day
                     if (cfgData.maintenanceConfig.dataUploadIndex == 1)
                     {
-                        (u32Value) = (UInt32)temp / 7;
+                        (u32Value) = (UInt32)days / 7;
                         // Example: 2419200 seconds is 28 days, shown as "4" weeks.
                         return u32Value.ToString();
                     }
                     else
                     {
-                        (u32Value) = (UInt32)temp;
+                        (u32Value) = (UInt32)days;
                         // Example: 259200 seconds is shown as "3" days.
                         return u32Value.ToString();
                     }
@@ -1535,24 +1535,24 @@ namespace MyVScan.Data
             {
                 // As in CalCheckIndex, the count is taken in the old unit before the index is
                 // stored, so switching from 3 days to weeks stores 3 weeks (1814400 seconds).
-                String u32PervalString = DayorWeeksNumForDataUpload;
+                String countText = DayorWeeksNumForDataUpload;
                 cfgData.maintenanceConfig.dataUploadIndex = value;
 
-                if (!string.IsNullOrEmpty(u32PervalString))
+                if (!string.IsNullOrEmpty(countText))
                 {
-                    UInt32 timeInday = 0;
+                    UInt32 count = 0;
                     // An empty or zero count leaves the schedule untouched and skips the notice;
                     // only the index changes.
-                    if (UInt32.TryParse(u32PervalString, out timeInday) && timeInday > 0)
+                    if (UInt32.TryParse(countText, out count) && count > 0)
                     {
                         ////1: week     0: day
                         if (cfgData.maintenanceConfig.dataUploadIndex == 1)
                         {
-                            cfgData.maintenanceConfig.dataUploadSchedule = timeInday * 7 * 24 * 60 * 60;
+                            cfgData.maintenanceConfig.dataUploadSchedule = count * 7 * 24 * 60 * 60;
                         }
                         else
                         {
-                            cfgData.maintenanceConfig.dataUploadSchedule = timeInday * 24 * 60 * 60;
+                            cfgData.maintenanceConfig.dataUploadSchedule = count * 24 * 60 * 60;
                         }
 
                         NotifyChanged("DataUploadSchedule");
