@@ -364,14 +364,14 @@ namespace MyVScan.Util
             }
 
             // Warning Alerts
-            for (i = idTILT; i <= 24; i++ )
+            for (i = 16; i <= 24; i++ )
             {
                 if ((selector & (1 << i)) != 0)
                 {
                     if (n == 0)
-                        sql_cmdline += wrn_name_table[i - idTILT];
+                        sql_cmdline += wrn_name_table[i - 16];
                     else
-                        sql_cmdline += ", " + wrn_name_table[i - idTILT];
+                        sql_cmdline += ", " + wrn_name_table[i - 16];
                     n++;
                 }
             }
@@ -537,7 +537,7 @@ namespace MyVScan.Util
                                 {
                                     if ((order & noneSONDE) == 0)
                                     {
-                                        if (feqValue == Cookdata.wnTILT)
+                                        if (feqValue == 131072)
                                         {
                                             mode = "Sonde-131k";
                                             time_s131 += 5;
@@ -547,7 +547,7 @@ namespace MyVScan.Util
                                             mode = "Sonde-33k";
                                             time_s33 += 5;
                                         }
-                                        else if (feqValue == Cookdata.idLONG)
+                                        else if (feqValue == 512)
                                         {
                                             mode = "Sonde-512";
                                             time_s512 +=5;
@@ -561,7 +561,7 @@ namespace MyVScan.Util
                                     }
                                     else
                                     {
-                                        if (feqValue == Cookdata.wnTILT)
+                                        if (feqValue == 131072)
                                         {
                                             mode = "Active-131k";
                                             time_132k += 5;
@@ -865,11 +865,11 @@ namespace MyVScan.Util
                                 {
                                     if ((order & noneSONDE) == 0)
                                     {
-                                        if (i == Cookdata.wnTILT)
+                                        if (i == 131072)
                                             mode = "Sonde-131k";
                                         else if (i == 32768)
                                             mode = "Sonde-33k";
-                                        else if (i == Cookdata.idLONG)
+                                        else if (i == 512)
                                             mode = "Sonde-512";
                                         else if (i == 640)
                                             mode = "Sonde-640";
@@ -877,7 +877,7 @@ namespace MyVScan.Util
                                     }
                                     else
                                     {
-                                        if (i == Cookdata.wnTILT)
+                                        if (i == 131072)
                                             mode = "Active-131k";
                                         else if (i == 32768)
                                             mode = "Active-33k";
@@ -1146,14 +1146,14 @@ namespace MyVScan.Util
             sql_cmdline = "select ";
 
             // Alerts
-            for (i = idTILT; i <= 24; i++)
+            for (i = 16; i <= 24; i++)
             {
                 if ((selector & (1 << i)) != 0)
                 {
                     if (n == 0)
-                        sql_cmdline += wrn_name_table[i - idTILT];
+                        sql_cmdline += wrn_name_table[i - 16];
                     else
-                        sql_cmdline += ", " + wrn_name_table[i - idTILT];
+                        sql_cmdline += ", " + wrn_name_table[i - 16];
                     n++;
                 }
             }
