@@ -2115,13 +2115,13 @@ namespace MyVScan.Util
                         switch (temp_freqVal)
                         {
                             case "32768":
-                                if (((temp_freqSta >> 24) & 0x7f) != 9 && (temp_freqSta & 16384) != 0)
+                                if (((temp_freqSta >> 24) & 0x7f) != 9 && (temp_freqSta & noneSONDE) != 0)
                                     time_33k += time_length;
                                 else
                                     time_s33 += time_length;
                                 break;
                             case "131072":
-                                if (((temp_freqSta >> 24) & 0x7f) != 9 && (temp_freqSta & 16384) != 0)
+                                if (((temp_freqSta >> 24) & 0x7f) != 9 && (temp_freqSta & noneSONDE) != 0)
                                     time_132k += time_length;
                                 else
                                     time_s131 += time_length;
