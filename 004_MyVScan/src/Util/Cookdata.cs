@@ -314,7 +314,7 @@ namespace MyVScan.Util
             string cond_depth, string fieldText, bool isModeData=false)
         {
             int n = 0, i=0;
-            int order=0;
+            int freqStatus=0;
             
             reset_moving_average();
 
@@ -505,37 +505,37 @@ namespace MyVScan.Util
                         if (fieldText.Contains("Frequency Mode"))
                         {
                             string mode = "Error";
-                            if (Int32.TryParse(reader[n].ToString(), out order))
+                            if (Int32.TryParse(reader[n].ToString(), out freqStatus))
                             {
-                                int j2 = (order >> 24) & 0x7F;
+                                int modeId = (freqStatus >> 24) & 0x7F;
 
-                                if (j2 == 1)
+                                if (modeId == 1)
                                 {
                                     mode = "Power50";
                                     time_50 += 5;
                                 }
-                                if (j2 == 2)
+                                if (modeId == 2)
                                 {
                                     mode = "Power60";
                                     time_60 += 5;
                                 }
-                                if (j2 == 3)
+                                if (modeId == 3)
                                 {
                                     mode = "Radio";
                                     time_radio += 5;
                                 }
-                                if (j2 == 4)
+                                if (modeId == 4)
                                 {
                                     mode = "Metal";
                                     time_met += 5;
                                 }
-                                if (j2 == 9) {
+                                if (modeId == 9) {
                                     mode = "Dual Active";
                                     time_dual += 5;
                                 }
-                                if (j2 == 5)
+                                if (modeId == 5)
                                 {
-                                    if ((order & noneSONDE) == 0)
+                                    if ((freqStatus & noneSONDE) == 0)
                                     {
                                         if (feqValue == 131072)
                                         {
@@ -828,7 +828,7 @@ namespace MyVScan.Util
                 xeRoot = new XElement("LogData");
                 while (reader.Read() )
                 {
-                    XElement et = new XElement("Record");
+                    XElement xeRecord = new XElement("Record");
                     n = 0;  // n: used to indicated the cloumn. 
                     i = 0;
 
@@ -836,7 +836,7 @@ namespace MyVScan.Util
                     {
                         Int32.TryParse(reader[n].ToString(), out i); 
                         XElement xeData = new XElement("FrequencyValue", i);
-                        et.Add(xeData);
+                        xeRecord.Add(xeData);
                         
                         n++;
                     }
@@ -845,25 +845,25 @@ namespace MyVScan.Util
                         if (fieldText.Contains("Frequency Mode"))
                         {
                             string mode = "Error";
-                            if (Int32.TryParse(reader[n].ToString(), out order))
+                            if (Int32.TryParse(reader[n].ToString(), out freqStatus))
                             {
-                                int j2 = (order >> 24) & 0x7F;
+                                int modeId = (freqStatus >> 24) & 0x7F;
 
-                                if (j2 == 1)
+                                if (modeId == 1)
                                   mode = "Power50";
-                                if (j2 == 2)
+                                if (modeId == 2)
                                     mode = "Power60";
-                                if (j2 == 3)
+                                if (modeId == 3)
                                     mode = "Radio";
-                                if (j2 == 4)
+                                if (modeId == 4)
                                     mode = "Metal";
 
-                                if (j2 == 9)
+                                if (modeId == 9)
                                     mode = "Dual Active";
 
-                                if (j2 == 5)
+                                if (modeId == 5)
                                 {
-                                    if ((order & noneSONDE) == 0)
+                                    if ((freqStatus & noneSONDE) == 0)
                                     {
                                         if (i == 131072)
                                             mode = "Sonde-131k";
@@ -891,7 +891,7 @@ namespace MyVScan.Util
                             }
 
                             XElement xeData = new XElement("FrequencyMode", mode);
-                            et.Add(xeData);
+                            xeRecord.Add(xeData);
                         }
 
                         n++;
@@ -904,12 +904,12 @@ namespace MyVScan.Util
                             if (float.TryParse(reader[n].ToString(), out tempFloat))
                             {
                                 XElement xeData = new XElement("Depth", tempFloat.ToString("F2"));
-                                et.Add(xeData);
+                                xeRecord.Add(xeData);
                             }
                             else
                             {
                                 XElement xeData = new XElement("Depth", tempFloat);
-                                et.Add(xeData);
+                                xeRecord.Add(xeData);
                             }
 
                         }
@@ -923,12 +923,12 @@ namespace MyVScan.Util
                             if (float.TryParse( reader[n].ToString(), out tempFloat))
                             {
                                 XElement xeData = new XElement("Current", tempFloat.ToString("F2"));
-                                et.Add(xeData);
+                                xeRecord.Add(xeData);
                             }
                             else
                             {
                                 XElement xeData = new XElement("Current", tempFloat);
-                                et.Add(xeData);
+                                xeRecord.Add(xeData);
                             }
 
                         }
@@ -942,7 +942,7 @@ namespace MyVScan.Util
                             double.TryParse(reader[n].ToString(), out tempDouble);
                             tempDouble = tempDouble / (Math.Pow(2, 30) / 90);
                             XElement xeData = new XElement("Swing", tempDouble.ToString("F3"));
-                            et.Add(xeData);
+                            xeRecord.Add(xeData);
                         }
                         n++;
                     }
@@ -954,7 +954,7 @@ namespace MyVScan.Util
                             double.TryParse(reader[n].ToString(), out tempDouble);
                             tempDouble = tempDouble / (Math.Pow(2, 30) / 90);
                             XElement xeData = new XElement("Compass", tempDouble.ToString("F3"));
-                            et.Add(xeData);
+                            xeRecord.Add(xeData);
                         }
                         n++;
                     }
@@ -963,7 +963,7 @@ namespace MyVScan.Util
                         if (fieldText.Contains("Sensitivity Setting"))
                         {
                             XElement xeData = new XElement("Sensitivity", reader[n]);
-                            et.Add(xeData);
+                            xeRecord.Add(xeData);
                         }
                         n++;
                     }
@@ -973,7 +973,7 @@ namespace MyVScan.Util
                         if (fieldText.Contains("Strength"))
                         {
                             XElement xeData = new XElement("Strength", reader[n]);
-                            et.Add(xeData);
+                            xeRecord.Add(xeData);
                         }
                         n++;
                     }
@@ -993,7 +993,7 @@ namespace MyVScan.Util
                             add_moving_average(r);
                             r = get_moving_average();
                             XElement xeData = new XElement("Battery", r.ToString("F0"));
-                            et.Add(xeData);
+                            xeRecord.Add(xeData);
                         }
                         n++;
                     }
@@ -1002,7 +1002,7 @@ namespace MyVScan.Util
                         if (fieldText.Contains("Overload Warning"))
                         {
                             XElement xeData = new XElement("OverloadWarning", reader[n]);
-                            et.Add(xeData);
+                            xeRecord.Add(xeData);
                         }
                         n++;
                     }
@@ -1011,7 +1011,7 @@ namespace MyVScan.Util
                         if (fieldText.Contains("Swing Warning"))
                         {
                             XElement xeData = new XElement("SwingWarning", reader[n]);
-                            et.Add(xeData);
+                            xeRecord.Add(xeData);
                         }
                         n++;
                     }
@@ -1020,7 +1020,7 @@ namespace MyVScan.Util
                         if (fieldText.Contains("Overhead Warning"))
                         {
                             XElement xeData = new XElement("OverheadWarning", reader[n]);
-                            et.Add(xeData);
+                            xeRecord.Add(xeData);
                         }
                         n++;
                     }
@@ -1029,7 +1029,7 @@ namespace MyVScan.Util
                         if (fieldText.Contains("SelfTest Failed"))
                         {
                             XElement xeData = new XElement("Selftestfail", reader[n]);
-                            et.Add(xeData);
+                            xeRecord.Add(xeData);
                         }
                         n++;
                     }
@@ -1038,7 +1038,7 @@ namespace MyVScan.Util
                         if (fieldText.Contains("Service Due"))
                         {
                             XElement xeData = new XElement("Servicedue", reader[n]);
-                            et.Add(xeData);
+                            xeRecord.Add(xeData);
                         }
                         n++;
                     }
@@ -1047,7 +1047,7 @@ namespace MyVScan.Util
                         if (fieldText.Contains("Proximity Warning"))
                         {
                             XElement xeData = new XElement("ProximityWarning", reader[n]);
-                            et.Add(xeData);
+                            xeRecord.Add(xeData);
                         }
                         n++;
                     }
@@ -1056,7 +1056,7 @@ namespace MyVScan.Util
                         if (fieldText.Contains("Low Battery"))
                         {
                             XElement xeData = new XElement("LowBattery", reader[n]);
-                            et.Add(xeData);
+                            xeRecord.Add(xeData);
                         }
                         n++;
                     }
@@ -1065,7 +1065,7 @@ namespace MyVScan.Util
                         if (fieldText.Contains("Upload Overdue"))
                         {
                             XElement xeData = new XElement("UploadOverdue", reader[n]);
-                            et.Add(xeData);
+                            xeRecord.Add(xeData);
                         }
                         n++;
                     }    
@@ -1074,39 +1074,39 @@ namespace MyVScan.Util
                         if (fieldText.Contains("All Warning"))
                         {
                             XElement xeData = new XElement("AllWarning", reader[n]);
-                            et.Add(xeData);
+                            xeRecord.Add(xeData);
                         }
                         n++;
                     }                    
                     if ((selector & Cookdata.idRTC) != 0)
                     {
                         XElement xeData = new XElement("RTC", reader[n++]);
-                        et.Add(xeData);
+                        xeRecord.Add(xeData);
                     }
 
                     if (valid_GPS() && (selector & Cookdata.idLONG) != 0)
                     {
                         XElement xeData = new XElement("LongitudeValue", reader[n++]);
-                        et.Add(xeData);
+                        xeRecord.Add(xeData);
                     }
                     else
                     {
                         XElement xeData = new XElement("LongitudeValue", "");
-                        et.Add(xeData);
+                        xeRecord.Add(xeData);
                     }
 
                     if (valid_GPS() && (selector & Cookdata.idLAT) != 0)
                     {
                         XElement xeData = new XElement("LatitudeValue", reader[n]);
-                        et.Add(xeData);
+                        xeRecord.Add(xeData);
                     }
                     else
                     {
                         XElement xeData = new XElement("LatitudeValue", "");
-                        et.Add(xeData);
+                        xeRecord.Add(xeData);
                     }
 
-                    xeRoot.Add(et);
+                    xeRoot.Add(xeRecord);
                 }
 
                 String appCache = System.IO.Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData) + @"\PELRAVAN\MyvScan");
@@ -1546,10 +1546,10 @@ namespace MyVScan.Util
                 xeData = new XElement("activebe", reader_selfte[3]);
                 xeRecord.Add(xeData);
 
-                int tempv = 0;
-                if (Int32.TryParse(reader_selfte[4].ToString(), out tempv))
+                int status = 0;
+                if (Int32.TryParse(reader_selfte[4].ToString(), out status))
                 {
-                    if (tempv == 0)
+                    if (status == 0)
                         xeData = new XElement("Status", "Pass");
                     else
                         xeData = new XElement("Status", "Fail");
@@ -2027,13 +2027,13 @@ namespace MyVScan.Util
                 xeRoot.Add(xeData);
             }
 
-            XElement xeData2 = new XElement("Record");
-            XElement xeName2 = new XElement("name", "total-time");
-            XElement xeValue2 = new XElement("value", (total).ToString());
+            XElement xeTotal = new XElement("Record");
+            XElement xeTotalName = new XElement("name", "total-time");
+            XElement xeTotalValue = new XElement("value", (total).ToString());
 
-            xeData2.Add(xeName2);
-            xeData2.Add(xeValue2);
-            xeRoot.Add(xeData2);
+            xeTotal.Add(xeTotalName);
+            xeTotal.Add(xeTotalValue);
+            xeRoot.Add(xeTotal);
 
             String appCache = System.IO.Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData) + @"\PELRAVAN\MyvScan");
             if (!System.IO.Directory.Exists(appCache))
@@ -2057,7 +2057,7 @@ namespace MyVScan.Util
             ulong time_met = 0;
             ulong time_s131 = 0;
             ulong time_s33 = 0;
-            ulong time_s32 = 0;
+            ulong time_s512 = 0;
             ulong time_s640 = 0;
             ulong time_dual = 0;
 
@@ -2071,20 +2071,20 @@ namespace MyVScan.Util
             string temp_freqVal = String.Empty;
 
             
-            XElement TTT = QueryTimeLineEvent();
+            XElement timeLine = QueryTimeLineEvent();
 
-            foreach (XElement XEDataB in (TTT != null ? TTT.Elements() : Enumerable.Empty<XElement>()))
+            foreach (XElement xeEvent in (timeLine != null ? timeLine.Elements() : Enumerable.Empty<XElement>()))
             {
-                string tempA = XEDataB.Element("FreqValue").Value;
-                string tempB = XEDataB.Element("FreqStatus").Value;
-                string tempC = XEDataB.Element("Eventmarker").Value;
+                string freqValueText = xeEvent.Element("FreqValue").Value;
+                string freqStatusText = xeEvent.Element("FreqStatus").Value;
+                string eventMarkerText = xeEvent.Element("Eventmarker").Value;
 
-                long.TryParse(tempB, out long tempFreqSta);
+                long.TryParse(freqStatusText, out long tempFreqSta);
 
                 int tempEventMarker;
                 ulong tempTime;
                 
-                if (int.TryParse(tempC, out tempEventMarker) && ulong.TryParse(XEDataB.Element("RTC").Value, out tempTime))
+                if (int.TryParse(eventMarkerText, out tempEventMarker) && ulong.TryParse(xeEvent.Element("RTC").Value, out tempTime))
                 {
                     
                     if (temp_start_time == 0 || tempEventMarker == 3)
@@ -2092,7 +2092,7 @@ namespace MyVScan.Util
                         temp_start_time = tempTime;
                         temp_freqSta = tempFreqSta;
 
-                        temp_freqVal = tempA;
+                        temp_freqVal = freqValueText;
                     }
                     else if (temp_end_time == 0)
                     {
@@ -2133,7 +2133,7 @@ namespace MyVScan.Util
                                 time_120 += time_length;
                                 break;
                             case "512":
-                                time_s32 += time_length;
+                                time_s512 += time_length;
                                 break;
                             case "640":
                                 time_s640 += time_length;
@@ -2141,7 +2141,7 @@ namespace MyVScan.Util
                         }
                         temp_start_time = temp_end_time;
                         temp_end_time = 0;
-                        temp_freqVal = tempA;
+                        temp_freqVal = freqValueText;
                         temp_freqSta = tempFreqSta;
 
 
@@ -2163,7 +2163,7 @@ namespace MyVScan.Util
             XElement xeRoot = new XElement("ModeSummary");
 
             ulong total = time_132k + time_33k + time_100 + time_120 + time_radio + time_50 + time_60 + time_met + time_s131 + time_s33
-                + time_dual + time_s32 + time_s640;
+                + time_dual + time_s512 + time_s640;
             if (total == 0)
                 total = 1;
 
@@ -2277,11 +2277,11 @@ namespace MyVScan.Util
                 xeData.Add(xeValue);
                 xeRoot.Add(xeData);
             }
-            if (time_s32 >= 1)
+            if (time_s512 >= 1)
             {
                 XElement xeData = new XElement("Record");
                 XElement xeName = new XElement("name", "Sonde-512");
-                XElement xeValue = new XElement("value", ((float)time_s32 / (float)total).ToString("F4"));
+                XElement xeValue = new XElement("value", ((float)time_s512 / (float)total).ToString("F4"));
 
                 xeData.Add(xeName);
                 xeData.Add(xeValue);
@@ -2298,13 +2298,13 @@ namespace MyVScan.Util
                 xeRoot.Add(xeData);
             }
 
-            XElement xeData2 = new XElement("Record");
-            XElement xeName2 = new XElement("name", "total-time");
-            XElement xeValue2 = new XElement("value", (total).ToString());
+            XElement xeTotal = new XElement("Record");
+            XElement xeTotalName = new XElement("name", "total-time");
+            XElement xeTotalValue = new XElement("value", (total).ToString());
 
-            xeData2.Add(xeName2);
-            xeData2.Add(xeValue2);
-            xeRoot.Add(xeData2);
+            xeTotal.Add(xeTotalName);
+            xeTotal.Add(xeTotalValue);
+            xeRoot.Add(xeTotal);
 
             String appCache = System.IO.Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData) + @"\PELRAVAN\MyvScan");
             if (!System.IO.Directory.Exists(appCache))
@@ -2357,18 +2357,18 @@ namespace MyVScan.Util
 
                 result = rd.command_vscan_2way("$MTC,2007,0," + i.ToString() + "*00\r\n", "$MTR,2007");
                 pieces = result.Split(new char[] { ',', '*' });
-                XElement xeData2 = new XElement("bottom_high", pieces[4]);
-                XElement xeElementMember2 = new XElement("bottom_low", pieces[5]);
+                XElement xeBottomHigh = new XElement("bottom_high", pieces[4]);
+                XElement xeBottomLow = new XElement("bottom_low", pieces[5]);
 
-                XElement xeData3 = new XElement("top_high", pieces[6]);
-                XElement xeElementMember3 = new XElement("top_low", pieces[7]);
+                XElement xeTopHigh = new XElement("top_high", pieces[6]);
+                XElement xeTopLow = new XElement("top_low", pieces[7]);
                 XElement xeRecord = new XElement("record");
                 xeRecord.Add(xeData);
                 xeRecord.Add(xeElementMember);
-                xeRecord.Add(xeData2);
-                xeRecord.Add(xeElementMember2);
-                xeRecord.Add(xeData3);
-                xeRecord.Add(xeElementMember3);
+                xeRecord.Add(xeBottomHigh);
+                xeRecord.Add(xeBottomLow);
+                xeRecord.Add(xeTopHigh);
+                xeRecord.Add(xeTopLow);
                 xeRoot.Add(xeRecord);
 
 
