@@ -2098,7 +2098,7 @@ namespace MyVScan.Util
                     {
                         temp_end_time = tempTime;
                 
-                        ulong time_length = (ulong)(temp_end_time>temp_start_time ? temp_end_time - temp_start_time : 0);
+                        ulong time_length = temp_end_time>temp_start_time ? temp_end_time - temp_start_time : 0;
 
                         if (((temp_freqSta >> 24) & 0x7f) == 3)
                             time_radio += time_length;
