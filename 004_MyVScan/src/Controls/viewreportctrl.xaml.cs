@@ -55,14 +55,12 @@ using Point = System.Windows.Point;
 using NumberFormatInfo = System.Globalization.NumberFormatInfo;
 using Paragraph = iTextSharp.text.Paragraph;
 using Document = iTextSharp.text.Document;
-using Image2 = iTextSharp.text.Image;
+using PdfImage = iTextSharp.text.Image;
 using Thread = System.Threading.Thread;
 using Chart = System.Windows.Forms.DataVisualization.Charting.Chart;
-using Rectangle2 = System.Drawing.Rectangle;
 using PdfPTable = iTextSharp.text.pdf.PdfPTable;
 using System.Windows.Controls.Primitives;
 using System.Windows.Media;
-using Rectangle3 = System.Windows.Shapes.Rectangle;
 
 namespace MyVScan.Controls
 {
@@ -1622,7 +1620,7 @@ namespace MyVScan.Controls
                             var rfPart = new RectangleF(0, 0, chart.Width, chart.Height);
 
                             var bmPartImage = bitmap.Clone(rfPart, PixelFormat.Undefined);
-                            var img = Image2.GetInstance(PngBytes(bmPartImage));
+                            var img = PdfImage.GetInstance(PngBytes(bmPartImage));
                             img.ScalePercent((docWidth / chart.Width) * 100);
                             document.Add(img);
                         }));
@@ -1641,7 +1639,7 @@ namespace MyVScan.Controls
                                     e.Frames.Add(BitmapFrame.Create(map.map.ToImageSource() as BitmapSource));
                                     e.Save(ms);
                                     ms.Flush();
-                                    var img = Image2.GetInstance(PngBytes(System.Drawing.Image.FromStream(ms)));
+                                    var img = PdfImage.GetInstance(PngBytes(System.Drawing.Image.FromStream(ms)));
                                     img.ScalePercent(80);
                                     document.Add(img);
                                 }
