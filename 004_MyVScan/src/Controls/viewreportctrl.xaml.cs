@@ -1118,13 +1118,13 @@ namespace MyVScan.Controls
             // value is shown as its UTC date followed by the long time.
             if (_main._SetFilterPage.LastTestChk.IsChecked == true)
             {
-                uint lastCal1;
-                if (uint.TryParse(lastCal.ToString(CultureInfo.InvariantCulture), out lastCal1))
+                uint lastCalRtc;
+                if (uint.TryParse(lastCal.ToString(CultureInfo.InvariantCulture), out lastCalRtc))
                 {
-                    if (lastCal1 != 0)
+                    if (lastCalRtc != 0)
                     {
                         var date = new DateTime(1970, 1, 1, 0, 0, 0, DateTimeKind.Utc);
-                        date = date.AddSeconds(lastCal1);
+                        date = date.AddSeconds(lastCalRtc);
                         string result = date.ToString();
 
                         lstTitle.Add(new KeyValuePair<string, string>(Properties.Resources.LastSelftest,
@@ -1142,13 +1142,13 @@ namespace MyVScan.Controls
             }
             if (_main._SetFilterPage.NextTestChk.IsChecked == true)
             {
-                uint nextCal1;
-                if (uint.TryParse(nextCal.ToString(CultureInfo.InvariantCulture), out nextCal1))
+                uint nextCalRtc;
+                if (uint.TryParse(nextCal.ToString(CultureInfo.InvariantCulture), out nextCalRtc))
                 {
-                    if (nextCal1 != 0)
+                    if (nextCalRtc != 0)
                     {
                         var date = new DateTime(1970, 1, 1, 0, 0, 0, DateTimeKind.Utc);
-                        date = date.AddSeconds(nextCal1);
+                        date = date.AddSeconds(nextCalRtc);
                         string result = date.ToString();
 
                         lstTitle.Add(new KeyValuePair<string, string>(Properties.Resources.NextSelftest,
@@ -2931,9 +2931,9 @@ namespace MyVScan.Controls
                 {
                     var date = new DateTime(1970, 1, 1, 0, 0, 0, DateTimeKind.Utc);
                     date = date.AddSeconds(time);
-                    string result1 = date.ToString();
-                    sw.WriteLine("Date= " + DateTime.Parse(result1).ToShortDateString());
-                    sw.WriteLine("Time= " + DateTime.Parse(result1).ToLongTimeString());
+                    string dateText = date.ToString();
+                    sw.WriteLine("Date= " + DateTime.Parse(dateText).ToShortDateString());
+                    sw.WriteLine("Time= " + DateTime.Parse(dateText).ToLongTimeString());
                 }
                 else
                 {
@@ -2951,13 +2951,13 @@ namespace MyVScan.Controls
                     }
                     else if ((heardList[j] == "Swing") || (heardList[j] == "Compass"))
                     {
-                        uint result1;
-                        if (uint.TryParse(rtc, out result1))
+                        uint value;
+                        if (uint.TryParse(rtc, out value))
                         {
                             // The raw value is multiplied by 180/3.1415926, divided by 2 to the
                             // power 31, and truncated. For example, 1073741824 gives about 28.65,
                             // which is written as 28.
-                            sw.WriteLine(string.Format("{0}= {1}", heardList[j], (int)(result1 * (180.0 / 3.1415926) / Math.Pow(2.0, 31.0))));
+                            sw.WriteLine(string.Format("{0}= {1}", heardList[j], (int)(value * (180.0 / 3.1415926) / Math.Pow(2.0, 31.0))));
                         }
                         else
                         {
@@ -2966,12 +2966,12 @@ namespace MyVScan.Controls
                     }
                     else if (heardList[j] == "Depth")
                     {
-                        double result1;
-                        if (double.TryParse(rtc, out result1))
+                        double value;
+                        if (double.TryParse(rtc, out value))
                         {
                             // Depth gets an "m" suffix and Current an "mA" suffix. Unparsable text
                             // is written raw with the same suffix.
-                            sw.WriteLine(string.Format("{0}= {1}m", heardList[j], result1));
+                            sw.WriteLine(string.Format("{0}= {1}m", heardList[j], value));
                         }
                         else
                         {
@@ -2980,10 +2980,10 @@ namespace MyVScan.Controls
                     }
                     else if (heardList[j] == "Current")
                     {
-                        double result1;
-                        if (double.TryParse(rtc, out result1))
+                        double value;
+                        if (double.TryParse(rtc, out value))
                         {
-                            sw.WriteLine(string.Format("{0}= {1}mA", heardList[j], result1));
+                            sw.WriteLine(string.Format("{0}= {1}mA", heardList[j], value));
                         }
                         else
                         {
@@ -2992,10 +2992,10 @@ namespace MyVScan.Controls
                     }
                     else
                     {
-                        double result1;
-                        if (double.TryParse(rtc, out result1))
+                        double value;
+                        if (double.TryParse(rtc, out value))
                         {
-                            sw.WriteLine(string.Format("{0}= {1}", heardList[j], result1));
+                            sw.WriteLine(string.Format("{0}= {1}", heardList[j], value));
                         }
                         else
                         {
