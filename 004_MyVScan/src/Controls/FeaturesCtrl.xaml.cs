@@ -56,7 +56,7 @@ namespace MyVScan.Controls
             showTimer.Start();
             StartLocatorCombo.Items.Add(MyVScan.Properties.Resources.LastMode);
             DateTime dateUtc = Convert.ToDateTime(DateTimeTextbox.Text);
-            DateTime date1970 = Convert.ToDateTime(new DateTime(1970, 1, 1, 0, 0, 0, DateTimeKind.Utc));
+            DateTime date1970 = new DateTime(1970, 1, 1, 0, 0, 0, DateTimeKind.Utc);
             TimeSpan ts = dateUtc.Subtract(date1970);
             double dateMS = ts.TotalSeconds;
         }

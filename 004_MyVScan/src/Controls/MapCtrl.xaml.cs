@@ -361,7 +361,7 @@ namespace MyVScan.Controls
                                 else
                                     pmarker.Shape = new CustomMarker(map, pmarker, point.ptInfo);
 
-                                pmarker.ZIndex = (int)65;
+                                pmarker.ZIndex = 65;
                                 map.Markers.Add(pmarker);
                             }));
                     }

@@ -93,7 +93,7 @@ namespace MyVScan.Controls
                     {
                         // Cancel leaves the settings, the file system and the template list as
                         // they were.
-                        if (MessageBoxResult.OK == MessageBox.Show((Window)this._main, "Are you sure to change default template path to this path?", "Warning", MessageBoxButton.OKCancel))
+                        if (MessageBoxResult.OK == MessageBox.Show(this._main, "Are you sure to change default template path to this path?", "Warning", MessageBoxButton.OKCancel))
                         {
                             // The new folder is stored and shown on the default-location page
                             // before the template is built and written.
@@ -106,14 +106,14 @@ namespace MyVScan.Controls
                             BinaryFormatter formatter = new BinaryFormatter();
                             formatter.Serialize(fs1, template);
                             fs1.Close();
-                            MessageBox.Show((Window)this._main, MyVScan.Properties.Resources.SaveTmtSucc);
+                            MessageBox.Show(this._main, MyVScan.Properties.Resources.SaveTmtSucc);
                             // Reloads the data-file page's template list once the stream is
                             // closed.
                             this._main._SelectDataFilePage.LoadTemplate();
                         }
                         else
                         {
-                            MessageBox.Show((Window)this._main, "Your template will not be saved.");
+                            MessageBox.Show(this._main, "Your template will not be saved.");
                         }
                     }
                     else
@@ -126,7 +126,7 @@ namespace MyVScan.Controls
                         BinaryFormatter formatter = new BinaryFormatter();
                         formatter.Serialize(fs1, template);
                         fs1.Close();
-                        MessageBox.Show((Window)this._main, MyVScan.Properties.Resources.SaveTmtSucc);
+                        MessageBox.Show(this._main, MyVScan.Properties.Resources.SaveTmtSucc);
                         this._main._SelectDataFilePage.LoadTemplate();
                     }
                 }
@@ -515,7 +515,7 @@ namespace MyVScan.Controls
         /// </summary>
         private void DataCombo_OnSelectTextChanged()
         {
-            MessageBox.Show((Window)this._main, "You have to select one field at least!");
+            MessageBox.Show(this._main, "You have to select one field at least!");
         }
 
         /// <summary>
