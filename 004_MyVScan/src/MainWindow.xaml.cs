@@ -96,7 +96,7 @@ namespace MyVScan
 
             if (Properties.Settings.Default.NotShowAgain)
             {
-                navigate.NavigateIndex = 0;
+                navigate.NavigateIndex = (int)NavigateType.Config;
                 navigate.PageIndex = 0;
             }
         }

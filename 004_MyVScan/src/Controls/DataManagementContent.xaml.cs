@@ -42,9 +42,9 @@ namespace MyVScan.Controls
 				// Entering from another section first resets PageIndex to
 				// CanvasWithControl.DefaultNum. A button name not matched below therefore leaves
 				// that default page selected.
-				if (_main.navigate.NavigateIndex != 1)
+				if (_main.navigate.NavigateIndex != (int)MainWindow.NavigateType.Data)
 				{
-					_main.navigate.NavigateIndex = 1;
+					_main.navigate.NavigateIndex = (int)MainWindow.NavigateType.Data;
 					_main.navigate.PageIndex = CanvasWithControl.DefaultNum;
 				}
 				Button button = e.OriginalSource as Button;

@@ -35,25 +35,25 @@ namespace MyVScan.Controls
             MyVScan.Properties.Settings.Default.NotShowAgain = true;
             MyVScan.Properties.Settings.Default.Save();
 
-            _main.navigate.NavigateIndex = 0;
+            _main.navigate.NavigateIndex = (int)MainWindow.NavigateType.Config;
             _main.navigate.PageIndex = 0;
         }
 
         private void Cfg_Hyperlink_Click(object sender, RoutedEventArgs e)
         {
-            _main.navigate.NavigateIndex = 0;
+            _main.navigate.NavigateIndex = (int)MainWindow.NavigateType.Config;
             _main.navigate.PageIndex = 0;
         }
 
         private void Manage_Hyperlink_Click(object sender, RoutedEventArgs e)
         {
-            _main.navigate.NavigateIndex = 1;
+            _main.navigate.NavigateIndex = (int)MainWindow.NavigateType.Data;
             _main.navigate.PageIndex = 0;
         }
 
         private void About_Hyperlink_Click(object sender, RoutedEventArgs e)
         {
-            _main.navigate.NavigateIndex = 2;
+            _main.navigate.NavigateIndex = (int)MainWindow.NavigateType.Option;
             _main.navigate.PageIndex = 0;
         }
     }

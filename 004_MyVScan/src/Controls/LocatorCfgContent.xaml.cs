@@ -33,9 +33,9 @@ namespace MyVScan.Controls
                 // When another navigation section is active, this switches to section 0 and resets
                 // PageIndex to CanvasWithControl.DefaultNum before the button's own page is set
                 // below. If no case then matches, PageIndex stays at that default.
-                if (_main.navigate.NavigateIndex != 0)
+                if (_main.navigate.NavigateIndex != (int)MainWindow.NavigateType.Config)
                 {
-                    _main.navigate.NavigateIndex = 0;
+                    _main.navigate.NavigateIndex = (int)MainWindow.NavigateType.Config;
                     _main.navigate.PageIndex = CanvasWithControl.DefaultNum;
                 }
                 Button btn = e.OriginalSource as Button;
