@@ -26,8 +26,8 @@ namespace MyVScan.Util
     internal class Rawdata
     {
         /// <summary>
-        /// Record type ids, each a single bit; they match the literal ids accepted by
-        /// is_good_record and dispatched in put_file_database.
+        /// Record type ids, each a single bit; they are the ids accepted by is_good_record and
+        /// dispatched in put_file_database.
         /// </summary>
         private const int idINFO0 = 1;
         private const int idINFO1 = 2;
@@ -630,43 +630,43 @@ namespace MyVScan.Util
                         {
                             switch (size)
                             {
-                                case 1:
+                                case idINFO0:
                                     parse_INFO(binaryReader, 0, rtc, num1);
                                     offset1 += num1;
                                     break;
-                                case 2:
+                                case idINFO1:
                                     parse_INFO(binaryReader, 1, rtc, num1);
                                     offset1 += num1;
                                     break;
-                                case 4:
+                                case idLOC:
                                     parse_LOC(binaryReader, rtc);
                                     offset1 += num1;
                                     break;
-                                case 8:
+                                case idALERTS:
                                     parse_ALERTS(binaryReader, rtc);
                                     offset1 += num1;
                                     break;
-                                case 16: // 0x00000010
+                                case idGPS:
                                     parse_GPS(binaryReader, rtc);
                                     offset1 += num1;
                                     break;
-                                case 32: // 0x00000020
+                                case idTICKET:
                                     parse_TICKET(binaryReader, rtc);
                                     offset1 += num1;
                                     break;
-                                case 64: // 0x00000040
+                                case idSELFTE:
                                     parse_SELFTE(binaryReader, rtc);
                                     offset1 += num1;
                                     break;
-                                case 128: // 0x00000080
+                                case idSTATUS:
                                     parse_STATUS(binaryReader, rtc);
                                     offset1 += num1;
                                     break;
-                                case 256: // 0x00000100
+                                case idSELFEX:
                                     parse_SELFEX(binaryReader, rtc);
                                     offset1 += num1;
                                     break;
-                                case 512: // 0x00000200
+                                case idINFO2:
                                     parse_INFO(binaryReader, 2, rtc, num1);
                                     offset1 += num1;
                                     break;
@@ -709,7 +709,7 @@ namespace MyVScan.Util
         private void parse_INFO(BinaryReader f, int press, uint rtc, uint len)
         {
             string commandText = "insert into tab_info (tabid, rtc, freqvalue, freqstatus, press, depth, current, tilt, compass, sensitivity, strength, batlevel, poi) ";
-            string str1 = commandText + "values (" + 1.ToString() + "," + rtc.ToString() + "," + f.ReadInt32().ToString() + "," + f.ReadInt32().ToString() + "," + press.ToString() + "," + f.ReadSingle().ToString(floatFormat) + "," + f.ReadSingle().ToString(floatFormat) + "," + f.ReadInt32().ToString() + "," + f.ReadInt32().ToString() + "," + f.ReadSingle().ToString(floatFormat) + ",";
+            string str1 = commandText + "values (" + idINFO0.ToString() + "," + rtc.ToString() + "," + f.ReadInt32().ToString() + "," + f.ReadInt32().ToString() + "," + press.ToString() + "," + f.ReadSingle().ToString(floatFormat) + "," + f.ReadSingle().ToString(floatFormat) + "," + f.ReadInt32().ToString() + "," + f.ReadInt32().ToString() + "," + f.ReadSingle().ToString(floatFormat) + ",";
             if (len == 48U)
             {
                 str1 = str1 + "0.0, 0.0, " + flag_poi.ToString() + ");";
@@ -739,7 +739,7 @@ namespace MyVScan.Util
         private void parse_LOC(BinaryReader f, uint rtc)
         {
             string commandText = "insert into tab_loc (tabid, rtc, freqvalue, freqstatus, bmag, tmag, cmag, bphi, tphi, cphi, bsd, tsd, dbmag) ";
-            string str = commandText + "values (" + 4.ToString() + "," + rtc.ToString() + "," + f.ReadInt32().ToString() + "," + f.ReadInt32().ToString() + "," + f.ReadSingle().ToString(floatFormat) + "," + f.ReadSingle().ToString(floatFormat) + "," + f.ReadSingle().ToString(floatFormat) + "," + f.ReadInt32().ToString() + "," + f.ReadInt32().ToString() + "," + f.ReadInt32().ToString() + "," + f.ReadSingle().ToString(floatFormat) + "," + f.ReadSingle().ToString(floatFormat) + "," + f.ReadSingle().ToString(floatFormat) + ");";
+            string str = commandText + "values (" + idLOC.ToString() + "," + rtc.ToString() + "," + f.ReadInt32().ToString() + "," + f.ReadInt32().ToString() + "," + f.ReadSingle().ToString(floatFormat) + "," + f.ReadSingle().ToString(floatFormat) + "," + f.ReadSingle().ToString(floatFormat) + "," + f.ReadInt32().ToString() + "," + f.ReadInt32().ToString() + "," + f.ReadInt32().ToString() + "," + f.ReadSingle().ToString(floatFormat) + "," + f.ReadSingle().ToString(floatFormat) + "," + f.ReadSingle().ToString(floatFormat) + ");";
             command = new SQLiteCommand(m_dbConnection);
             command.CommandText = str;
             command.ExecuteNonQuery();
@@ -768,7 +768,7 @@ namespace MyVScan.Util
             int num11 = (num1 & 2) == 0 ? 0 : 1;
             int num12 = (num1 & 1) == 0 ? 0 : 1;
             string commandText = "insert into tab_alerts (tabid, rtc, vibration_warn, audio_warn,  display_warn,  uploadoverdue, lowbattery, proximity, servicedue, testfail, overhead, swing, overload, status, poi) ";
-            string str = commandText + "values (" + 8.ToString() + "," + rtc.ToString() + "," + num2.ToString() + "," + num3.ToString() + "," + num4.ToString() + "," + num5.ToString() + "," + num6.ToString() + "," + num7.ToString() + "," + num8.ToString() + "," + num9.ToString() + "," + num10.ToString() + "," + num11.ToString() + "," + num12.ToString() + "," + num1.ToString() + "," + flag_poi.ToString() + ");";
+            string str = commandText + "values (" + idALERTS.ToString() + "," + rtc.ToString() + "," + num2.ToString() + "," + num3.ToString() + "," + num4.ToString() + "," + num5.ToString() + "," + num6.ToString() + "," + num7.ToString() + "," + num8.ToString() + "," + num9.ToString() + "," + num10.ToString() + "," + num11.ToString() + "," + num12.ToString() + "," + num1.ToString() + "," + flag_poi.ToString() + ");";
             command = new SQLiteCommand(m_dbConnection);
             command.CommandText = str;
             command.ExecuteNonQuery();
@@ -781,7 +781,7 @@ namespace MyVScan.Util
         private void parse_GPS(BinaryReader f, uint rtc)
         {
             string commandText = "insert into tab_gps (tabid, rtc, latitude, longitude, altitude, gpstime, hdop) ";
-            string str = commandText + "values (" + 16.ToString() + "," + rtc.ToString() + "," + f.ReadInt32().ToString() + "," + f.ReadInt32().ToString() + "," + f.ReadInt32().ToString() + "," + f.ReadInt32().ToString() + "," + f.ReadInt32().ToString() + ");";
+            string str = commandText + "values (" + idGPS.ToString() + "," + rtc.ToString() + "," + f.ReadInt32().ToString() + "," + f.ReadInt32().ToString() + "," + f.ReadInt32().ToString() + "," + f.ReadInt32().ToString() + "," + f.ReadInt32().ToString() + ");";
             command = new SQLiteCommand(m_dbConnection);
             command.CommandText = str;
             command.ExecuteNonQuery();
@@ -795,7 +795,7 @@ namespace MyVScan.Util
         private void parse_TICKET(BinaryReader f, uint rtc)
         {
             string commandText = "insert into tab_ticket (tabid, rtc, status, desc) ";
-            string str = commandText + "values (" + 32.ToString() + "," + rtc.ToString() + "," + f.ReadInt32().ToString() + ",@desc);";
+            string str = commandText + "values (" + idTICKET.ToString() + "," + rtc.ToString() + "," + f.ReadInt32().ToString() + ",@desc);";
             string desc = Encoding.ASCII.GetString(f.ReadBytes(128)).TrimEnd(new char[1]);
             command = new SQLiteCommand(m_dbConnection);
             command.CommandText = str;
@@ -815,7 +815,7 @@ namespace MyVScan.Util
             int num2 = f.ReadInt32();
             int num3 = f.ReadInt32();
             int num4 = num1 | num2 | num3;
-            string str = commandText + "values (" + 64.ToString() + "," + rtc.ToString() + "," + num1.ToString() + "," + num2.ToString() + "," + num3.ToString() + "," + num4.ToString() + ");";
+            string str = commandText + "values (" + idSELFTE.ToString() + "," + rtc.ToString() + "," + num1.ToString() + "," + num2.ToString() + "," + num3.ToString() + "," + num4.ToString() + ");";
             command = new SQLiteCommand(m_dbConnection);
             command.CommandText = str;
             command.ExecuteNonQuery();
@@ -830,7 +830,7 @@ namespace MyVScan.Util
         {
             int num = 0;
             string commandText = "insert into tab_status (tabid, rtc, freqvalue, freqstatus, eventmarker) ";
-            string str = commandText + "values (" + 128.ToString() + "," + rtc.ToString() + "," + f.ReadInt32().ToString() + "," + f.ReadInt32().ToString() + ",";
+            string str = commandText + "values (" + idSTATUS.ToString() + "," + rtc.ToString() + "," + f.ReadInt32().ToString() + "," + f.ReadInt32().ToString() + ",";
             num = f.ReadInt32();
             if ((num & 8) != 0)
                 flag_poi = 1;
@@ -849,7 +849,7 @@ namespace MyVScan.Util
         private void parse_SELFEX(BinaryReader f, uint rtc)
         {
             string commandText = "insert into tab_selfex (tabid, rtc, freqid, dtop_low, dbot_low, dphase_low, dtop_high, dbot_high, dphase_high) ";
-            string str = commandText + "values (" + 256.ToString() + "," + rtc.ToString() + "," + f.ReadInt32().ToString() + "," + f.ReadSingle().ToString(floatFormat) + "," + f.ReadSingle().ToString(floatFormat) + "," + f.ReadSingle().ToString(floatFormat) + "," + f.ReadSingle().ToString(floatFormat) + "," + f.ReadSingle().ToString(floatFormat) + "," + f.ReadSingle().ToString(floatFormat) + ");";
+            string str = commandText + "values (" + idSELFEX.ToString() + "," + rtc.ToString() + "," + f.ReadInt32().ToString() + "," + f.ReadSingle().ToString(floatFormat) + "," + f.ReadSingle().ToString(floatFormat) + "," + f.ReadSingle().ToString(floatFormat) + "," + f.ReadSingle().ToString(floatFormat) + "," + f.ReadSingle().ToString(floatFormat) + "," + f.ReadSingle().ToString(floatFormat) + ");";
             command = new SQLiteCommand(m_dbConnection);
             command.CommandText = str;
             command.ExecuteNonQuery();
@@ -862,7 +862,7 @@ namespace MyVScan.Util
         /// </summary>
         private bool is_good_record(uint rtc, uint id)
         {
-            return rtc >= 1262304001U && ((int)id == 1 || (int)id == 2 || (int)id == 4 || (int)id == 8 || (int)id == 16 || (int)id == 32 || (int)id == 64 || (int)id == 128 || (int)id == 256 || (int)id == 512);
+            return rtc >= 1262304001U && (id == idINFO0 || id == idINFO1 || id == idLOC || id == idALERTS || id == idGPS || id == idTICKET || id == idSELFTE || id == idSTATUS || id == idSELFEX || id == idINFO2);
         }
 
         /// <summary>
