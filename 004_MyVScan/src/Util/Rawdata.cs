@@ -125,13 +125,13 @@ namespace MyVScan.Util
             while (PortRead(buf));
             command_vscan_1way("$MTC,1000,0*00\r\n");
             Thread.Sleep(1000);
-            bool flag = PortRead(buf);
+            bool alive = PortRead(buf);
             // Discards the rest of the reply so the next command starts on empty input.
             do
             {
             }
             while (PortRead(buf));
-            return flag;
+            return alive;
         }
 
         /// <summary>
@@ -174,17 +174,17 @@ namespace MyVScan.Util
             s = command_vscan_2way("$MTC,4100*00\r\n", "$MTR,4100");
             if (s == null)
                 return -1;
-            string[] strArray = s.Split(',', '*');
-            if (strArray[0] == "$MTR" && strArray.Length >= 6)
+            string[] fields = s.Split(',', '*');
+            if (fields[0] == "$MTR" && fields.Length >= 6)
             {
-                int.TryParse(strArray[3], out startfile);
-                int.TryParse(strArray[4], out endfile);
+                int.TryParse(fields[3], out startfile);
+                int.TryParse(fields[4], out endfile);
                 endfile += startfile;
             }
-            else if (strArray[0] == "$MTR" && strArray.Length >= 5)
+            else if (fields[0] == "$MTR" && fields.Length >= 5)
             {
-                int.TryParse(strArray[2], out startfile);
-                int.TryParse(strArray[3], out endfile);
+                int.TryParse(fields[2], out startfile);
+                int.TryParse(fields[3], out endfile);
             }
             else
                 return -1;
@@ -192,11 +192,11 @@ namespace MyVScan.Util
             s = command_vscan_2way("$MTC,1005*00\r\n", "$MTR,1005");
             if (s == null)
                 return -1;
-            string[] strArray2 = s.Split(',', '*');
+            string[] snFields = s.Split(',', '*');
             // The serial number is field 3 of the 1005 reply; no reply or a shorter one returns -1.
-            if (strArray2.Length < 4)
+            if (snFields.Length < 4)
                 return -1;
-            serialno = strArray2[3];
+            serialno = snFields[3];
             return endfile;
         }
 
@@ -245,22 +245,22 @@ namespace MyVScan.Util
             string mtc = "$MTC,4101," + fileno + "*00\r\n";
             byte[] buf = new byte[1024];
             string tok = ">>>>>>>>>>>>>>";
-            string[] strArray = command_vscan_2way(mtc, "$MTR,4101").Split(',', '*');
+            string[] fields = command_vscan_2way(mtc, "$MTR,4101").Split(',', '*');
             // The 4101 reply must split into exactly eight fields, and field 4 gives the file size
             // in bytes.
-            if (strArray.Length != 8)
+            if (fields.Length != 8)
                 return 0;
-            int result;
-            if (!int.TryParse(strArray[4], out result))
+            int size;
+            if (!int.TryParse(fields[4], out size))
                 return 0;
-            byte[] numArray = new byte[result];
+            byte[] data = new byte[size];
             command_vscan_1way("$MTC,4103," + fileno + "*00\r\n");
             // Raw data follows only after the marker line of '>' characters and is read as one
             // block of the announced size; a short read returns -1.
             if (read_line_withtoken(buf, tok) >= tok.Length)
             {
-                int num = read_block(numArray, result);
-                if (num != result)
+                int read = read_block(data, size);
+                if (read != size)
                     return -1;
             }
             else
@@ -269,8 +269,8 @@ namespace MyVScan.Util
             // leaves no file behind.
             if (read_line_withtoken(buf, "$MTR,4103") >= 14)
             {
-                File.WriteAllBytes(pc_path, numArray);
-                return result;
+                File.WriteAllBytes(pc_path, data);
+                return size;
             }
             return -1;
         }
@@ -393,18 +393,18 @@ namespace MyVScan.Util
             _main.mtc.vScan_GetCfgFromLocator((ushort)1000, "0", out cfgresult);
             if (_main.mtc.vScan_GetCfgFromLocator((ushort)4100, "", out cfgresult) == 0U)
             {
-                string[] strArray = cfgresult.Split(',');
+                string[] fields = cfgresult.Split(',');
                 // A single value is the end with start 0, so "20" gives 0..20; two values are
                 // start and count, so "5,20" gives startfile 5 and endfile 25.
-                if (strArray.Length <= 1)
+                if (fields.Length <= 1)
                 {
                     startfile = 0;
-                    int.TryParse(strArray[0], out endfile);
+                    int.TryParse(fields[0], out endfile);
                 }
                 else
                 {
-                    int.TryParse(strArray[0], out startfile);
-                    int.TryParse(strArray[1], out endfile);
+                    int.TryParse(fields[0], out startfile);
+                    int.TryParse(fields[1], out endfile);
                     endfile += startfile;
                 }
             }
@@ -468,11 +468,11 @@ namespace MyVScan.Util
         /// </summary>
         public void update_lastvcal_rtc()
         {
-            uint num;
+            uint lastVcal;
             try
             {
-                string[] strArray = command_vscan_2way("$MTC,2013,0*00\r\n", "$MTR,2013").Split(',', '*');
-                num = Convert.ToUInt32(strArray[3]);
+                string[] fields = command_vscan_2way("$MTC,2013,0*00\r\n", "$MTR,2013").Split(',', '*');
+                lastVcal = Convert.ToUInt32(fields[3]);
             }
             catch
             {
@@ -481,7 +481,7 @@ namespace MyVScan.Util
             if (m_dbConnection == null)
                 return;
             command = new SQLiteCommand(m_dbConnection);
-            command.CommandText = "update tab_scalar set lastvcal=" + num.ToString() + ";";
+            command.CommandText = "update tab_scalar set lastvcal=" + lastVcal.ToString() + ";";
             command.ExecuteNonQuery();
             command.Dispose();
         }
@@ -531,7 +531,7 @@ namespace MyVScan.Util
         /// </summary>
         public int initialize_database(string dbname)
         {
-            int num = -1;
+            int topLog = -1;
             string path = Path.Combine(raw_data_bank, dbname);
             if (!Directory.Exists(raw_data_bank))
                 Directory.CreateDirectory(raw_data_bank);
@@ -543,11 +543,11 @@ namespace MyVScan.Util
                 {
                     System.Windows.Forms.MessageBox.Show("CreateDB error");
                     System.IO.File.Delete(path);
-                    return num;
+                    return topLog;
                 }
                 else
                 {
-                    num = 0;
+                    topLog = 0;
                     m_dbConnection.Open();
                     // tab_scalar starts with toplog 0 and lastvcal 0; single quotes in the serial
                     // number are doubled so it stays a valid SQL literal.
@@ -575,15 +575,15 @@ namespace MyVScan.Util
             reader = command.ExecuteReader();
             // Leaves -1 when tab_scalar has no row.
             if (reader.Read())
-                num = Convert.ToInt32(reader[0]);
+                topLog = Convert.ToInt32(reader[0]);
             reader.Close();
             command.Dispose();
-            return num;
+            return topLog;
         }
  
         /// <summary>
         /// Walks the file as a chain of length-prefixed records. Each 16-byte header holds the
-        /// length, an unnamed word, the rtc and the record id (held in size). Records with a bad
+        /// length, an unnamed word, the rtc and the record id. Records with a bad
         /// header or checksum are skipped by their length, good ones are parsed into one row each,
         /// and it always returns 0.
         /// </summary>
@@ -592,93 +592,93 @@ namespace MyVScan.Util
             BinaryReader binaryReader = new BinaryReader((Stream)System.IO.File.Open(path, FileMode.Open));
             if (binaryReader == null)
                 return 0;
-            uint offset1 = 0;
+            uint offset = 0;
             uint length = (uint)binaryReader.BaseStream.Length;
             flag_poi = 0;
             // A record needs more than its 16-byte header, so scanning stops once fewer bytes
             // remain.
-            while ((int)offset1 + 16 < (int)length)
+            while ((int)offset + 16 < (int)length)
             {
-                binaryReader.BaseStream.Seek((long)offset1, SeekOrigin.Begin);
+                binaryReader.BaseStream.Seek((long)offset, SeekOrigin.Begin);
                 // The first word counts 4-byte words, so shifting by 2 gives bytes: 12 becomes 48.
-                uint num1 = binaryReader.ReadUInt32() << 2;
-                uint num2 = binaryReader.ReadUInt32();
+                uint len = binaryReader.ReadUInt32() << 2;
+                uint num = binaryReader.ReadUInt32();
                 uint rtc = binaryReader.ReadUInt32();
-                uint size = binaryReader.ReadUInt32();
+                uint id = binaryReader.ReadUInt32();
                 // Stops on a record that would run past the end of the file, or on a zero length,
                 // which would never advance the offset.
-                if ((int)offset1 + (int)num1 > (int)length || num1 == 0U)
+                if ((int)offset + (int)len > (int)length || len == 0U)
                     break;
-                if (!is_good_record(rtc, size))
+                if (!is_good_record(rtc, id))
                 {
-                    offset1 += num1;
+                    offset += len;
                 }
                 else
                 {
                     // Rewinds so the checksum covers the whole record, header included.
-                    binaryReader.BaseStream.Seek((long)offset1, SeekOrigin.Begin);
-                    if (!is_good_crc(binaryReader, num1))
+                    binaryReader.BaseStream.Seek((long)offset, SeekOrigin.Begin);
+                    if (!is_good_crc(binaryReader, len))
                     {
-                        offset1 += num1;
+                        offset += len;
                     }
                     else
                     {
                         // Skips the header so each parser starts at its first payload field.
-                        binaryReader.BaseStream.Seek((long)offset1 + 16L, SeekOrigin.Begin);
+                        binaryReader.BaseStream.Seek((long)offset + 16L, SeekOrigin.Begin);
                         // A record whose parsing throws is skipped by its length, like a bad one.
                         try
                         {
-                            switch (size)
+                            switch (id)
                             {
                                 case idINFO0:
-                                    parse_INFO(binaryReader, 0, rtc, num1);
-                                    offset1 += num1;
+                                    parse_INFO(binaryReader, 0, rtc, len);
+                                    offset += len;
                                     break;
                                 case idINFO1:
-                                    parse_INFO(binaryReader, 1, rtc, num1);
-                                    offset1 += num1;
+                                    parse_INFO(binaryReader, 1, rtc, len);
+                                    offset += len;
                                     break;
                                 case idLOC:
                                     parse_LOC(binaryReader, rtc);
-                                    offset1 += num1;
+                                    offset += len;
                                     break;
                                 case idALERTS:
                                     parse_ALERTS(binaryReader, rtc);
-                                    offset1 += num1;
+                                    offset += len;
                                     break;
                                 case idGPS:
                                     parse_GPS(binaryReader, rtc);
-                                    offset1 += num1;
+                                    offset += len;
                                     break;
                                 case idTICKET:
                                     parse_TICKET(binaryReader, rtc);
-                                    offset1 += num1;
+                                    offset += len;
                                     break;
                                 case idSELFTE:
                                     parse_SELFTE(binaryReader, rtc);
-                                    offset1 += num1;
+                                    offset += len;
                                     break;
                                 case idSTATUS:
                                     parse_STATUS(binaryReader, rtc);
-                                    offset1 += num1;
+                                    offset += len;
                                     break;
                                 case idSELFEX:
                                     parse_SELFEX(binaryReader, rtc);
-                                    offset1 += num1;
+                                    offset += len;
                                     break;
                                 case idINFO2:
-                                    parse_INFO(binaryReader, 2, rtc, num1);
-                                    offset1 += num1;
+                                    parse_INFO(binaryReader, 2, rtc, len);
+                                    offset += len;
                                     break;
                                 default:
-                                    MessageBox.Show("sz=" + num1.ToString() + " num= " + num2.ToString() + " rtc=" + rtc.ToString() + " id=" + size.ToString(), "file parsing error: " + path);
-                                    offset1 += num1;
+                                    MessageBox.Show("sz=" + len.ToString() + " num= " + num.ToString() + " rtc=" + rtc.ToString() + " id=" + id.ToString(), "file parsing error: " + path);
+                                    offset += len;
                                     break;
                             }
                         }
                         catch
                         {
-                            offset1 += num1;
+                            offset += len;
                             continue;
                         }
                         binaryReader.ReadUInt32();
@@ -755,20 +755,20 @@ namespace MyVScan.Util
         /// </summary>
         private void parse_ALERTS(BinaryReader f, uint rtc)
         {
-            int num1 = f.ReadInt32();
-            int num2 = num1 >> 24 & byte.MaxValue;
-            int num3 = num1 >> 16 & byte.MaxValue;
-            int num4 = num1 >> 8 & byte.MaxValue;
-            int num5 = (num1 & 128) == 0 ? 0 : 1;
-            int num6 = (num1 & 64) == 0 ? 0 : 1;
-            int num7 = (num1 & 32) == 0 ? 0 : 1;
-            int num8 = (num1 & 16) == 0 ? 0 : 1;
-            int num9 = (num1 & 8) == 0 ? 0 : 1;
-            int num10 = (num1 & 4) == 0 ? 0 : 1;
-            int num11 = (num1 & 2) == 0 ? 0 : 1;
-            int num12 = (num1 & 1) == 0 ? 0 : 1;
+            int status = f.ReadInt32();
+            int vibrationWarn = status >> 24 & byte.MaxValue;
+            int audioWarn = status >> 16 & byte.MaxValue;
+            int displayWarn = status >> 8 & byte.MaxValue;
+            int uploadOverdue = (status & 128) == 0 ? 0 : 1;
+            int lowBattery = (status & 64) == 0 ? 0 : 1;
+            int proximity = (status & 32) == 0 ? 0 : 1;
+            int serviceDue = (status & 16) == 0 ? 0 : 1;
+            int testFail = (status & 8) == 0 ? 0 : 1;
+            int overhead = (status & 4) == 0 ? 0 : 1;
+            int swing = (status & 2) == 0 ? 0 : 1;
+            int overload = (status & 1) == 0 ? 0 : 1;
             string commandText = "insert into tab_alerts (tabid, rtc, vibration_warn, audio_warn,  display_warn,  uploadoverdue, lowbattery, proximity, servicedue, testfail, overhead, swing, overload, status, poi) ";
-            string str = commandText + "values (" + idALERTS.ToString() + "," + rtc.ToString() + "," + num2.ToString() + "," + num3.ToString() + "," + num4.ToString() + "," + num5.ToString() + "," + num6.ToString() + "," + num7.ToString() + "," + num8.ToString() + "," + num9.ToString() + "," + num10.ToString() + "," + num11.ToString() + "," + num12.ToString() + "," + num1.ToString() + "," + flag_poi.ToString() + ");";
+            string str = commandText + "values (" + idALERTS.ToString() + "," + rtc.ToString() + "," + vibrationWarn.ToString() + "," + audioWarn.ToString() + "," + displayWarn.ToString() + "," + uploadOverdue.ToString() + "," + lowBattery.ToString() + "," + proximity.ToString() + "," + serviceDue.ToString() + "," + testFail.ToString() + "," + overhead.ToString() + "," + swing.ToString() + "," + overload.ToString() + "," + status.ToString() + "," + flag_poi.ToString() + ");";
             command = new SQLiteCommand(m_dbConnection);
             command.CommandText = str;
             command.ExecuteNonQuery();
@@ -811,11 +811,11 @@ namespace MyVScan.Util
         private void parse_SELFTE(BinaryReader f, uint rtc)
         {
             string commandText = "insert into tab_selfte (tabid, rtc, powerbe, radiobe, gennybe, status) ";
-            int num1 = f.ReadInt32();
-            int num2 = f.ReadInt32();
-            int num3 = f.ReadInt32();
-            int num4 = num1 | num2 | num3;
-            string str = commandText + "values (" + idSELFTE.ToString() + "," + rtc.ToString() + "," + num1.ToString() + "," + num2.ToString() + "," + num3.ToString() + "," + num4.ToString() + ");";
+            int powerbe = f.ReadInt32();
+            int radiobe = f.ReadInt32();
+            int gennybe = f.ReadInt32();
+            int status = powerbe | radiobe | gennybe;
+            string str = commandText + "values (" + idSELFTE.ToString() + "," + rtc.ToString() + "," + powerbe.ToString() + "," + radiobe.ToString() + "," + gennybe.ToString() + "," + status.ToString() + ");";
             command = new SQLiteCommand(m_dbConnection);
             command.CommandText = str;
             command.ExecuteNonQuery();
@@ -828,15 +828,15 @@ namespace MyVScan.Util
         /// </summary>
         private void parse_STATUS(BinaryReader f, uint rtc)
         {
-            int num = 0;
+            int eventMarker = 0;
             string commandText = "insert into tab_status (tabid, rtc, freqvalue, freqstatus, eventmarker) ";
             string str = commandText + "values (" + idSTATUS.ToString() + "," + rtc.ToString() + "," + f.ReadInt32().ToString() + "," + f.ReadInt32().ToString() + ",";
-            num = f.ReadInt32();
-            if ((num & 8) != 0)
+            eventMarker = f.ReadInt32();
+            if ((eventMarker & 8) != 0)
                 flag_poi = 1;
-            else if ((num & 16) != 0)
+            else if ((eventMarker & 16) != 0)
                 flag_poi = 0;
-            string str2 = str + num.ToString() + ");";
+            string str2 = str + eventMarker.ToString() + ");";
             command = new SQLiteCommand(m_dbConnection);
             command.CommandText = str2;
             command.ExecuteNonQuery();
@@ -872,24 +872,24 @@ namespace MyVScan.Util
         /// </summary>
         private bool is_good_crc(BinaryReader bin, uint sz)
         {
-            uint[] numArray = new uint[256];
+            uint[] crcTable = new uint[256];
             for (uint index1 = 0; index1 < 256U; ++index1)
             {
-                uint num1 = index1 << 24;
+                uint entry = index1 << 24;
                 for (uint index2 = 0; index2 < 8U; ++index2)
                 {
-                    num1 = (num1 & 2147483648U) != 0U ? (num1 << 1 ^ 79764919U) : num1 << 1;
+                    entry = (entry & 2147483648U) != 0U ? (entry << 1 ^ 79764919U) : entry << 1;
                 }
-                numArray[index1] = num1;
+                crcTable[index1] = entry;
             }
-            uint num3 = 0;
+            uint crc = 0;
             // Consumes exactly sz bytes, so the caller must seek back before reading the payload.
             for (uint index = 0; index < sz; ++index)
             {
-                byte num1 = bin.ReadByte();
-                num3 = num3 << 8 ^ numArray[((int)(num3 >> 24) ^ (int)num1) & byte.MaxValue];
+                byte b = bin.ReadByte();
+                crc = crc << 8 ^ crcTable[((int)(crc >> 24) ^ (int)b) & byte.MaxValue];
             }
-            return num3 == 0U;
+            return crc == 0U;
         }
     }
 }
