@@ -500,7 +500,7 @@ namespace MyVScan.Util
             if (m_dbConnection == null)
                 return;
             m_dbConnection.Close();
-            m_dbConnection = (SQLiteConnection)null;
+            m_dbConnection = null;
         }
 
         /// <summary>
@@ -589,7 +589,7 @@ namespace MyVScan.Util
         /// </summary>
         private int put_file_database(string path)
         {
-            BinaryReader binaryReader = new BinaryReader((Stream)System.IO.File.Open(path, FileMode.Open));
+            BinaryReader binaryReader = new BinaryReader(System.IO.File.Open(path, FileMode.Open));
             if (binaryReader == null)
                 return 0;
             uint offset = 0;
@@ -599,7 +599,7 @@ namespace MyVScan.Util
             // remain.
             while ((int)offset + 16 < (int)length)
             {
-                binaryReader.BaseStream.Seek((long)offset, SeekOrigin.Begin);
+                binaryReader.BaseStream.Seek(offset, SeekOrigin.Begin);
                 // The first word counts 4-byte words, so shifting by 2 gives bytes: 12 becomes 48.
                 uint len = binaryReader.ReadUInt32() << 2;
                 uint num = binaryReader.ReadUInt32();
@@ -616,7 +616,7 @@ namespace MyVScan.Util
                 else
                 {
                     // Rewinds so the checksum covers the whole record, header included.
-                    binaryReader.BaseStream.Seek((long)offset, SeekOrigin.Begin);
+                    binaryReader.BaseStream.Seek(offset, SeekOrigin.Begin);
                     if (!is_good_crc(binaryReader, len))
                     {
                         offset += len;
@@ -624,7 +624,7 @@ namespace MyVScan.Util
                     else
                     {
                         // Skips the header so each parser starts at its first payload field.
-                        binaryReader.BaseStream.Seek((long)offset + 16L, SeekOrigin.Begin);
+                        binaryReader.BaseStream.Seek(offset + 16L, SeekOrigin.Begin);
                         // A record whose parsing throws is skipped by its length, like a bad one.
                         try
                         {
