@@ -46,7 +46,7 @@ namespace MyVScan.Util
         private int flag_poi;
         private MainWindow _main;
         /// <summary>
-        /// Defaults to the empty myfunc, so it holds a callable value until a caller replaces it.
+        /// Defaults to the empty no_progress, so it holds a callable value until a caller replaces it.
         /// </summary>
         private IMTCConnection.FileTransferProgress call_back_f;
         /// <summary>
@@ -278,7 +278,7 @@ namespace MyVScan.Util
         /// <summary>
         /// Empty default progress callback.
         /// </summary>
-        private void myfunc(int v1, int v2)
+        private void no_progress(int totalBytes, int currentByteCount)
         {
         }
 
@@ -293,7 +293,7 @@ namespace MyVScan.Util
             // touches Application.Current.MainWindow; this lets the object be built on a worker
             // thread.
             Application.Current.Dispatcher.Invoke((Action)(() => _main = Application.Current.MainWindow as MainWindow));
-            call_back_f = myfunc;
+            call_back_f = no_progress;
             floatFormat = new NumberFormatInfo();
             floatFormat.NumberDecimalSeparator = ".";
         }
@@ -306,7 +306,7 @@ namespace MyVScan.Util
             sql_data_bank = sql;
             // Reads MainWindow directly, so this constructor must run on the UI thread.
             _main = Application.Current.MainWindow as MainWindow;
-            call_back_f = myfunc;
+            call_back_f = no_progress;
             floatFormat = new NumberFormatInfo();
             floatFormat.NumberDecimalSeparator = ".";
         }
