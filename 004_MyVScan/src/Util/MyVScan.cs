@@ -343,16 +343,16 @@ namespace MyVScan.Util
 			appExt = "zip";
 			ldrExt = "bin";
 			documentList = new DataTable("document");
-			string[] array = new string[8] { "name", "version-label", "download-name", "id", "category-id", "file-size", "discription", "updated-at" };
-			for (int i = 0; i < array.Length; i++)
+			string[] columnNames = new string[8] { "name", "version-label", "download-name", "id", "category-id", "file-size", "discription", "updated-at" };
+			for (int i = 0; i < columnNames.Length; i++)
 			{
-				documentList.Columns.Add(array[i]);
+				documentList.Columns.Add(columnNames[i]);
 			}
 			documentOldList = new DataTable("document-version");
-			string[] array2 = new string[8] { "name", "version-label", "download-name", "id", "category-id", "file-size", "discription", "updated-at" };
-			for (int j = 0; j < array2.Length; j++)
+			string[] oldColumnNames = new string[8] { "name", "version-label", "download-name", "id", "category-id", "file-size", "discription", "updated-at" };
+			for (int j = 0; j < oldColumnNames.Length; j++)
 			{
-				documentOldList.Columns.Add(array2[j]);
+				documentOldList.Columns.Add(oldColumnNames[j]);
 			}
 		}
 
@@ -377,9 +377,9 @@ namespace MyVScan.Util
 			webClient.Headers.Add("Authorization", "Basic " + Convert.ToBase64String(Encoding.ASCII.GetBytes(DownloadUser + ":" + DownloadPassword)));
 			webClient.DownloadStringCompleted += webClient_DownloadStringCompleted;
 			webClient.DownloadFileCompleted += webClient_DownloadFileCompleted;
-			string text = WebRequest.DefaultWebProxy.GetProxy(new Uri(MyLocatorUri)).ToString();
+			string proxy = WebRequest.DefaultWebProxy.GetProxy(new Uri(MyLocatorUri)).ToString();
 			authorizationRequired = false;
-			if (text != MyLocatorUri)
+			if (proxy != MyLocatorUri)
 			{
 				CheckProxyAuthorization();
 			}
@@ -436,18 +436,18 @@ namespace MyVScan.Util
 		public void WebUpdateCompleteChecking()
 		{
 			string filterExpression = "name = '" + appName + "' AND [download-name] LIKE '*." + appExt + "'";
-			DataRow[] array = documentList.Select(filterExpression);
-			DataRow[] array2;
-			if (array.Length == 1)
+			DataRow[] rows = documentList.Select(filterExpression);
+			DataRow[] oldRows;
+			if (rows.Length == 1)
 			{
-				documentRecord = array[0];
-				string text = documentRecord["version-label"].ToString();
-				Version v = new Version(text);
+				documentRecord = rows[0];
+				string appVersionLabel = documentRecord["version-label"].ToString();
+				Version appVersion = new Version(appVersionLabel);
 				if (this.OnCheckAppUpdatedFinnished != null)
 				{
-					if (v != currentVersion)
+					if (appVersion != currentVersion)
 					{
-						lastestAppVersion = text;
+						lastestAppVersion = appVersionLabel;
 						this.OnCheckAppUpdatedFinnished(WebCheckingAndUpdatingStatus.UpdateAvaliable, MyVScan.Properties.Resources.FoundUpdate);
 					}
 					else
@@ -459,20 +459,20 @@ namespace MyVScan.Util
 			if (locatorConnected)
 			{
 				filterExpression = "name = '" + ldrName + "' AND [download-name] LIKE '*." + ldrExt + "'";
-				array = documentList.Select(filterExpression);
-				if (array.Length == 1)
+				rows = documentList.Select(filterExpression);
+				if (rows.Length == 1)
 				{
-					documentBinRecord = array[0];
-					string text2 = documentBinRecord["version-label"].ToString();
+					documentBinRecord = rows[0];
+					string ldrVersionLabel = documentBinRecord["version-label"].ToString();
 					ldrID = documentBinRecord["id"].ToString();
-					if (!string.IsNullOrEmpty(text2))
+					if (!string.IsNullOrEmpty(ldrVersionLabel))
 					{
-						Version v2 = new Version(text2);
+						Version latestLdrVersion = new Version(ldrVersionLabel);
 						if (ldrVersion != null && this.OnCheckLdrUpdatedFinnished != null)
 						{
-							if (v2 != ldrVersion)
+							if (latestLdrVersion != ldrVersion)
 							{
-								lastestFirmwareVersion = text2;
+								lastestFirmwareVersion = ldrVersionLabel;
 								updateNote = documentBinRecord["discription"].ToString();
 								this.OnCheckLdrUpdatedFinnished(WebCheckingAndUpdatingStatus.UpdateAvaliable, MyVScan.Properties.Resources.FoundUpdate);
 							}
@@ -487,33 +487,33 @@ namespace MyVScan.Util
 			if (getOldLdr && locatorConnected)
 			{
 				filterExpression = "name = '" + ldrName + "'";
-				array2 = documentOldList.Select(filterExpression);
-				if (array2.Length >= 1)
+				oldRows = documentOldList.Select(filterExpression);
+				if (oldRows.Length >= 1)
 				{
-					bool flag = false;
-					DataRow[] array3 = array2;
+					bool foundOld = false;
+					DataRow[] array3 = oldRows;
 					foreach (DataRow dataRow in array3)
 					{
-						string text3 = dataRow["version-label"].ToString();
-						if (string.IsNullOrEmpty(text3))
+						string oldVersionLabel = dataRow["version-label"].ToString();
+						if (string.IsNullOrEmpty(oldVersionLabel))
 						{
 							continue;
 						}
-						Version version = new Version(text3);
-						if (!(ldrVersion > version))
+						Version oldVersion = new Version(oldVersionLabel);
+						if (!(ldrVersion > oldVersion))
 						{
 							continue;
 						}
 						documentOldBinRecord = dataRow;
 						if (!string.IsNullOrEmpty(documentOldBinRecord["version-label"].ToString()))
 						{
-							flag = true;
-							previousFirmwareVersion = text3;
+							foundOld = true;
+							previousFirmwareVersion = oldVersionLabel;
 							this.OnCheckOldLdrFinnished(WebCheckingAndUpdatingStatus.UpdateAvaliable, MyVScan.Properties.Resources.FoundUpdate);
 							break;
 						}
 					}
-					if (!flag)
+					if (!foundOld)
 					{
 						this.OnCheckOldLdrFinnished(WebCheckingAndUpdatingStatus.NoUpdate, MyVScan.Properties.Resources.NoOldVersion);
 					}
@@ -550,22 +550,22 @@ namespace MyVScan.Util
 
 		public void WebDownloadFileStart()
 		{
-			string text = string.Empty;
-			bool flag = false;
-			string text2 = MyLocatorUri + "documents/";
-			string text3 = string.Empty;
+			string downloadName = string.Empty;
+			bool startDownload = false;
+			string documentsUri = MyLocatorUri + "documents/";
+			string documentId = string.Empty;
 			switch (updateType)
 			{
 			case UpdateType.App:
 			{
-				text = documentRecord["download-name"].ToString();
+				downloadName = documentRecord["download-name"].ToString();
 				SaveFileDialog saveFileDialog = new SaveFileDialog();
-				saveFileDialog.FileName = text;
-				text3 = documentRecord["id"].ToString();
+				saveFileDialog.FileName = downloadName;
+				documentId = documentRecord["id"].ToString();
 				if (saveFileDialog.ShowDialog() == true)
 				{
 					filePath = saveFileDialog.FileName;
-					flag = true;
+					startDownload = true;
 				}
 				else
 				{
@@ -574,9 +574,9 @@ namespace MyVScan.Util
 				break;
 			}
 			case UpdateType.Ldr:
-				text = documentBinRecord["download-name"].ToString();
-				filePath = Path.Combine(LdrLibraryFolder(), text);
-				text3 = documentBinRecord["id"].ToString();
+				downloadName = documentBinRecord["download-name"].ToString();
+				filePath = Path.Combine(LdrLibraryFolder(), downloadName);
+				documentId = documentBinRecord["id"].ToString();
 				if (ValidateDownloadFile())
 				{
 					updateState = UpdateStatus.Saving;
@@ -584,13 +584,13 @@ namespace MyVScan.Util
 				}
 				else
 				{
-					flag = true;
+					startDownload = true;
 				}
 				break;
 			case UpdateType.OldLdr:
-				text = documentOldBinRecord["name"].ToString() + "_" + documentOldBinRecord["version-label"].ToString() + ".bin";
-				text3 = documentOldBinRecord["id"].ToString();
-				filePath = Path.Combine(LdrLibraryFolder(), text);
+				downloadName = documentOldBinRecord["name"].ToString() + "_" + documentOldBinRecord["version-label"].ToString() + ".bin";
+				documentId = documentOldBinRecord["id"].ToString();
+				filePath = Path.Combine(LdrLibraryFolder(), downloadName);
 				if (ValidateDownloadFile())
 				{
 					updateState = UpdateStatus.Saving;
@@ -598,16 +598,16 @@ namespace MyVScan.Util
 				}
 				else
 				{
-					flag = true;
+					startDownload = true;
 				}
 				break;
 			}
-			if (flag)
+			if (startDownload)
 			{
-				string url = text2 + text3 + "/download";
+				string url = documentsUri + documentId + "/download";
 				if (updateType == UpdateType.OldLdr)
 				{
-					url = MyLocatorUri + "document_versions/" + text3 + "/download";
+					url = MyLocatorUri + "document_versions/" + documentId + "/download";
 				}
 				updateState = UpdateStatus.Saving;
 				webClient.DownloadFileAsync(new Uri(url), filePath);
@@ -616,40 +616,40 @@ namespace MyVScan.Util
 
 		private string LdrLibraryFolder()
 		{
-			string text = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData), "PELRAVAN\\MyvScan");
-			if (!Directory.Exists(text))
+			string folder = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData), "PELRAVAN\\MyvScan");
+			if (!Directory.Exists(folder))
 			{
-				Directory.CreateDirectory(text);
+				Directory.CreateDirectory(folder);
 			}
-			return text;
+			return folder;
 		}
 
 		public void webClient_DownloadFileCompleted(object sender, AsyncCompletedEventArgs e)
 		{
-			bool flag = false;
+			bool valid = false;
 			if (e.Error == null)
 			{
-				flag = ValidateDownloadFile();
+				valid = ValidateDownloadFile();
 			}
 			else
 			{
 				System.Windows.Forms.MessageBox.Show(e.Error.ToString());
 			}
-			if (flag)
+			if (valid)
 			{
 				WebUpdateComplete(MyVScan.Properties.Resources.SavingComplete);
 				if (updateType == UpdateType.App)
 				{
-					string text = string.Empty;
+					string setupName = string.Empty;
 					if (filePath.LastIndexOf("\\") >= 0)
 					{
-						text = filePath.Substring(filePath.LastIndexOf("\\") + 1);
-						if (text.Contains(".zip"))
+						setupName = filePath.Substring(filePath.LastIndexOf("\\") + 1);
+						if (setupName.Contains(".zip"))
 						{
-							text = text.Replace(".zip", ".exe");
+							setupName = setupName.Replace(".zip", ".exe");
 						}
 					}
-					if (System.Windows.Forms.MessageBox.Show(string.Format(MyVScan.Properties.Resources.QuitApplicationWarning, text), MyVScan.Properties.Resources.DownloadComplete, System.Windows.Forms.MessageBoxButtons.YesNo, System.Windows.Forms.MessageBoxIcon.Asterisk, System.Windows.Forms.MessageBoxDefaultButton.Button2) == System.Windows.Forms.DialogResult.Yes)
+					if (System.Windows.Forms.MessageBox.Show(string.Format(MyVScan.Properties.Resources.QuitApplicationWarning, setupName), MyVScan.Properties.Resources.DownloadComplete, System.Windows.Forms.MessageBoxButtons.YesNo, System.Windows.Forms.MessageBoxIcon.Asterisk, System.Windows.Forms.MessageBoxDefaultButton.Button2) == System.Windows.Forms.DialogResult.Yes)
 					{
 						System.Windows.Application.Current.Shutdown();
 					}
@@ -714,20 +714,20 @@ namespace MyVScan.Util
 			}
 			FileInfo fileInfo = new FileInfo(filePath);
 			long length = fileInfo.Length;
-			long num = 0L;
+			long expectedLength = 0L;
 			switch (updateType)
 			{
 			case UpdateType.App:
-				num = Convert.ToInt64(documentRecord["file-size"]);
+				expectedLength = Convert.ToInt64(documentRecord["file-size"]);
 				break;
 			case UpdateType.Ldr:
-				num = Convert.ToInt64(documentBinRecord["file-size"]);
+				expectedLength = Convert.ToInt64(documentBinRecord["file-size"]);
 				break;
 			case UpdateType.OldLdr:
-				num = Convert.ToInt64(documentOldBinRecord["file-size"]);
+				expectedLength = Convert.ToInt64(documentOldBinRecord["file-size"]);
 				break;
 			}
-			return length == num;
+			return length == expectedLength;
 		}
 	}
 }
