@@ -491,8 +491,7 @@ namespace MyVScan.Util
 				if (oldRows.Length >= 1)
 				{
 					bool foundOld = false;
-					DataRow[] array3 = oldRows;
-					foreach (DataRow dataRow in array3)
+					foreach (DataRow dataRow in oldRows)
 					{
 						string oldVersionLabel = dataRow["version-label"].ToString();
 						if (string.IsNullOrEmpty(oldVersionLabel))
