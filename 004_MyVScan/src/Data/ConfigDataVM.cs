@@ -1021,7 +1021,7 @@ namespace MyVScan.Data
         /// Raw rental expiry length in seconds. Writing it raises the text form too, so
         /// RentalExpiredDaysText recomputes its day count from the new seconds.
         /// </summary>
-        public UInt32 RentalExpiredDays
+        public UInt32 rentalExpiredDays
         {
             get { return cfgData.maintenanceConfig.rentalExpiredDays; }
             set
