@@ -1049,13 +1049,13 @@ namespace MyVScan.Data
 
                 // Integer division drops any remainder, so the multiply-back test on the next line
                 // is what detects a partial day.
-                UInt32 days = cfgData.maintenanceConfig.rentalExpiredDays / 86400;         // 86400 = 60*60*24
+                UInt32 conver = cfgData.maintenanceConfig.rentalExpiredDays / 86400;         // 86400 = 60*60*24
                 // Example: 604800 seconds gives 7 and 7 times 86400 equals 604800, so the text is
                 // "7"; 90000 gives 1 but 86400 differs from 90000, so the text is empty.
                 // UInt32.MaxValue also fails this test and shows empty.
-                if (days > 0 && days * 86400 == cfgData.maintenanceConfig.rentalExpiredDays)
+                if (conver > 0 && conver * 86400 == cfgData.maintenanceConfig.rentalExpiredDays)
                 {
-                    dayStr = days.ToString();
+                    dayStr = conver.ToString();
                 }
 
                 return dayStr;
@@ -1067,14 +1067,14 @@ namespace MyVScan.Data
             {
                 if (!string.IsNullOrEmpty(value))
                 {
-                    UInt32 days = 0;
-                    if (UInt32.TryParse(value, out days))
+                    UInt32 conver = 0;
+                    if (UInt32.TryParse(value, out conver))
                     {
-                        if (days != 0)
+                        if (conver != 0)
                         {
                             // Example: "30" becomes 2592000 seconds. The product fits in UInt32
                             // only up to 49710 days.
-                            cfgData.maintenanceConfig.rentalExpiredDays = days * 24 * 60 * 60; // 86400 = 60*60*24
+                            cfgData.maintenanceConfig.rentalExpiredDays = conver * 24 * 60 * 60; // 86400 = 60*60*24
                         }
                     }
                 }
@@ -1093,12 +1093,12 @@ namespace MyVScan.Data
             get
             {
                 String dayStr = String.Empty;
-                UInt32 days = cfgData.maintenanceConfig.serviceExpiredDays / 86400;         // 86400 = 60*60*24
+                UInt32 conver = cfgData.maintenanceConfig.serviceExpiredDays / 86400;         // 86400 = 60*60*24
                 // Example: 2592000 seconds is exactly 30 days and shows "30"; 2600000 is 30 days
                 // plus 8000 seconds and shows empty.
-                if (days > 0 && days * 86400 == cfgData.maintenanceConfig.serviceExpiredDays)
+                if (conver > 0 && conver * 86400 == cfgData.maintenanceConfig.serviceExpiredDays)
                 {
-                    dayStr = days.ToString();
+                    dayStr = conver.ToString();
                 }
 
                 return dayStr;
@@ -1110,14 +1110,14 @@ namespace MyVScan.Data
             {
                 if (!string.IsNullOrEmpty(value))
                 {
-                    UInt32 days = 0;
-                    if (UInt32.TryParse(value, out days))
+                    UInt32 conver = 0;
+                    if (UInt32.TryParse(value, out conver))
                     {
-                        if (days != 0)
+                        if (conver != 0)
                         {
                             // Example: "14" stores 1209600 seconds; as with the rental length, the
                             // product fits UInt32 up to 49710 days.
-                            cfgData.maintenanceConfig.serviceExpiredDays = days * 24 * 60 * 60;       // 86400 = 60*60*24
+                            cfgData.maintenanceConfig.serviceExpiredDays = conver * 24 * 60 * 60;       // 86400 = 60*60*24
                         }
                     }
 
